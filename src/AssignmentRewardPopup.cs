@@ -1,0 +1,116 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows the last completed assignment's rewards, grants them and logs the analytics event when it
+/// opens.
+/// </summary>
+public class AssignmentRewardPopup : BasePopup {
+	
+	public Text captainNameTxt;
+	public Text assignmentCompletedTxt;
+	public Text nextAssignmentAvailableTimeTxt;
+	public Text xpRewardTxt;
+	public Text goldRewardTxt;
+	public Text cashRewardTxt;
+	public Text skillPointsTxt;
+
+	public CaptainPopup captainPopup;
+
+	CaptainInfo m_captionInfo;
+
+	#region UNITY_CALLBACKS
+	void Awake() {
+		base.Awake();
+	}
+
+	void Start() {
+		base.Start();
+	}
+
+	void Update() {
+		base.Update();
+	}
+	
+	/// <summary>
+	/// Rewards are granted on every enable, so enabling this popup twice for the same assignment
+	/// grants them twice; CaptainInfoObj must be set first or this throws.
+	/// </summary>
+	void OnEnable() {
+		base.OnEnable();
+
+		// CurrentAssignmentNumber has already moved past the completed assignment, so one less
+		// gives the number just finished.
+		int assignmentNumber = m_captionInfo.CurrentAssignmentNumber - 1;
+		captainNameTxt.text = m_captionInfo.CaptainName;
+		assignmentCompletedTxt.text = string.Format (LangaugesTextManager.Instance.GetTextById("custom_assignment_completed_txt"), assignmentNumber);
+		nextAssignmentAvailableTimeTxt.text = string.Format (LangaugesTextManager.Instance.GetTextById("custom_next_assignment_time_txt"), Utility.FormatTime(m_captionInfo.NextAssignmentWaitTime));
+		xpRewardTxt.text = string.Format ("{0}", m_captionInfo.LastAssignmentInfo.XPReward);
+		goldRewardTxt.text = string.Format ("{0}", m_captionInfo.LastAssignmentInfo.GoldReward);
+		cashRewardTxt.text = string.Format ("{0}", Utility.FormatNumber(m_captionInfo.LastAssignmentInfo.CashReward, 2));
+		skillPointsTxt.text = string.Format ("{0}", m_captionInfo.LastAssignmentInfo.SkillPointsReward);
+
+		//Player Level up
+		if(PlayerLevelManager.Instance.AddXP(m_captionInfo.LastAssignmentInfo.XPReward)){
+			LevelUpPopup.Instance.PlayerLevelDataObj = PlayerLevelManager.Instance.PlayerLevelDataObj;
+			BaseUI.m_menuManager.ShowPopupInQueue(LevelUpPopup.Instance);
+		}
+		TopPanelManager.Instance.UpdateLevelPanel();
+
+		//Gold Reward
+		MyProfile.Instance.CurrencyBalance.AddGold(m_captionInfo.LastAssignmentInfo.GoldReward);
+		TopPanelManager.Instance.UpdateGoldPanel();
+
+		//Cash Reward
+		MyProfile.Instance.CurrencyBalance.AddCash(m_captionInfo.LastAssignmentInfo.CashReward);
+		TopPanelManager.Instance.UpdateCashPanel();
+
+		//Skill Points
+		MyProfile.Instance.AddSkillPoints(m_captionInfo.LastAssignmentInfo.SkillPointsReward);
+
+		//Firebase event
+		List<Firebase.Analytics.Parameter> parameter = new List<Firebase.Analytics.Parameter>();
+		// The ID joins captain and assignment number, e.g. captain 4 and assignment 2 give
+		// "4Assignment2".
+		parameter.Add(new Firebase.Analytics.Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captionInfo.CaptainID, assignmentNumber)));
+		parameter.Add(new Firebase.Analytics.Parameter("XPReward", (long)m_captionInfo.LastAssignmentInfo.XPReward));
+		parameter.Add(new Firebase.Analytics.Parameter("GoldReward", (long)m_captionInfo.LastAssignmentInfo.GoldReward));
+		// Cash is passed without a long cast, unlike the other rewards, so it keeps its own
+		// numeric type.
+		parameter.Add(new Firebase.Analytics.Parameter("CashReward", m_captionInfo.LastAssignmentInfo.CashReward));
+		parameter.Add(new Firebase.Analytics.Parameter("SkillPointsReward", (long)m_captionInfo.LastAssignmentInfo.SkillPointsReward));
+		parameter.Add(new Firebase.Analytics.Parameter("AmmoRequired", (long)m_captionInfo.LastAssignmentInfo.TotalAmmoRequired));
+		CustomAnalyticsEvent.LogEvent("CaptainAssignmentCompleted", parameter);
+	}
+	#endregion
+
+	#region PROPERTIES
+	public CaptainInfo CaptainInfoObj {
+		get{return m_captionInfo;}
+		set{m_captionInfo = value;}
+	}
+	#endregion
+
+	#region UI_CALLBACKS
+	public void ContinueDelegate() {
+		SoundController.Instance.PlayClip(eSoundType.Click);
+
+		captainPopup.CaptainInfoObj = m_captionInfo;
+		captainPopup.CaptainsListingPanelObj = null;
+		BaseUI.m_menuManager.ShowPopupInQueue(captainPopup);
+		// The captain popup is queued before this one closes.
+		base.CloseDelegate();
+		//On AssignmentComplete
+		if(!FTUEConfigManager.Instance.IsFTUECompleted) {
+			BaseUI.m_menuManager.ftueMgr.NextFTUEStep();
+			FTUEConfigManager.Instance.SaveFTUENextPrimaryStep();
+		}
+	}
+	
+	public void CloseDelegate() {
+		base.CloseDelegate();
+		SoundController.Instance.PlayClip(eSoundType.BackOrClose);
+	}
+	#endregion
+}

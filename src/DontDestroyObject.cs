@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DontDestroyObject : MonoBehaviour {
+    void Awake()
+    {
+        // Keeps this GameObject and its children alive across scene loads.
+        DontDestroyOnLoad(gameObject);
+    }
+}

@@ -1,0 +1,234 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+public class MissionsScreenManager : BaseScreen {
+	//Unity UI Refs
+	public Transform missionContents;
+	public Transform missionPrefab;
+	public Transform subMissionContainerPrefab;
+	public Transform subMissionPrefab;
+
+	public TasksScreenManager tasksScrMgr;
+
+	//private member variables
+	AccordionElement lastAccElement;
+	GameObject lastSubMissionActiveGO;
+	private int regCtr;
+
+	private Dictionary<string, Transform> m_missionTransList = new Dictionary<string, Transform>();
+	private Dictionary<string, Transform> m_subMissionTransList = new Dictionary<string, Transform>();
+
+	#region methods
+
+	private void Awake()
+	{
+		base.Awake();
+	}
+
+	private void Start()
+	{
+		base.Start();
+		AddMissions();
+	}
+
+	// Update is called once per frame
+	void Update () {
+		base.Update();
+	}
+
+	private void OnEnable()
+	{
+		base.OnEnable();
+
+		// OnEnable runs before Start on first activation, when nothing is built yet; AddMissions
+		// sets the initial state then.
+		if(m_missionTransList.Count == 0) { return; }
+
+		// This pass only unlocks and refreshes entries that are now reachable. It never locks one
+		// again.
+		foreach(MissionInfo smi in MissionSystemManager.Instance.MissionList) {
+			if(PlayerLevelManager.Instance.CurrentPlayerLevel >= smi.UnlockPlayerLvl) {
+
+				// Throws if a mission ID was not present when AddMissions ran.
+				Transform missTrans = m_missionTransList[smi.ID];
+				missTrans.Find("unlock_txt").GetComponent<Text>().text = "";
+
+				missTrans.GetComponent<Button>().interactable = true;
+				// Null makes the Image use the default UI material instead of the prefab's.
+				missTrans.GetComponent<Image>().material = null;
+
+				// 3 of 8 tasks gives "37.5". With zero tasks the float division yields NaN instead
+				// of throwing.
+				missTrans.Find("completed_perc_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}",((float)smi.NoOfCompletedTasks / smi.NoOfTasks) * 100));
+
+			}
+
+			foreach(SubMissionInfo subMInfo in smi.SubMissionList) {
+				if(PlayerLevelManager.Instance.CurrentPlayerLevel >= subMInfo.UnlockPlayerLvl) {
+					Transform subMissTrans = m_subMissionTransList[subMInfo.ID];
+					subMissTrans.Find("unlock_txt").GetComponent<Text>().text = "";
+					subMissTrans.GetComponent<Button>().interactable = true;
+
+					//completed
+
+					if(subMInfo.IsCompleted) {
+						subMissTrans.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_completed_txt");
+					}
+					else {
+						subMissTrans.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_inprogress_txt");
+					}
+				}
+			}
+		}
+
+	}
+
+	private void AddMissions()
+	{
+		foreach(MissionInfo smi in MissionSystemManager.Instance.MissionList) {
+			GameObject newMissionGO;
+			newMissionGO = Instantiate(missionPrefab).gameObject;
+			newMissionGO.name = smi.ID;
+            newMissionGO.transform.Find("mission_name").GetComponent<Text>().text = smi.Name;
+			Texture2D tex2D = Resources.Load("images/missions/" + smi.ImageName) as Texture2D;
+			if (tex2D != null) {
+				newMissionGO.GetComponent<Image>().sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
+			}
+
+			newMissionGO.transform.SetParent(missionContents, false);
+			Button subActivityButton = newMissionGO.GetComponent<Button>();
+			if(PlayerLevelManager.Instance.CurrentPlayerLevel < smi.UnlockPlayerLvl) {
+				newMissionGO.transform.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"),  smi.UnlockPlayerLvl);
+				subActivityButton.interactable = false;
+
+			}
+			else {
+				newMissionGO.GetComponent<Image>().material = null;
+				newMissionGO.transform.Find("completed_perc_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}",((float)smi.NoOfCompletedTasks / smi.NoOfTasks) * 100));
+			}
+
+			// Duplicate mission IDs make Add throw.
+			m_missionTransList.Add(smi.ID, newMissionGO.transform);
+
+			Transform subMissionContainerGO = Instantiate(subMissionContainerPrefab);
+			subMissionContainerGO.name = "container-"+smi.ID;
+			// Parenting the container right after its mission button keeps the alternating child
+			// order the fallbacks depend on.
+			subMissionContainerGO.SetParent(missionContents, false);
+
+			subActivityButton.onClick.AddListener(() =>
+			{
+                SoundController.Instance.PlayClip(eSoundType.Click);
+				AccordionElement elem = subMissionContainerGO.GetComponent<AccordionElement>();
+				elem.isOn = true;
+				// Only one accordion group stays open at a time.
+				if(lastAccElement != null && lastAccElement != elem) {
+					lastAccElement.isOn = false;
+				}
+				lastAccElement = elem;
+				ServerPlayerPref.SetString("LastMissionVisitedID", smi.ID);
+			});
+
+			// TO add sub mission (under mission)
+			AddSubMissions(smi, subMissionContainerGO);
+
+			// A saved mission ID that matches no mission leaves lastAccElement null, so the
+			// fallback below applies.
+			if(ServerPlayerPref.HasKey("LastMissionVisitedID")) {
+				if(smi.ID == ServerPlayerPref.GetString("LastMissionVisitedID", "")) {
+					lastAccElement = subMissionContainerGO.GetComponent<AccordionElement>();
+				}
+			}
+		}
+
+		if(lastAccElement == null) {
+			// Children of missionContents alternate mission button and sub-mission container, so
+			// index 1 is the first mission's container. This throws when there are no missions or
+			// other children come first.
+			lastAccElement = missionContents.GetChild(1).GetComponent<AccordionElement>();
+		}
+
+		lastAccElement.isOn = true;
+
+		//set default selection
+		if(lastSubMissionActiveGO == null) {
+			// The first sub-mission of the first mission is the fallback marker, so that mission
+			// needs at least one sub-mission. A marker restored in AddSubMissions skips this.
+			lastSubMissionActiveGO = missionContents.GetChild(1).GetChild(0).Find("active").gameObject;
+		}
+		lastSubMissionActiveGO.SetActive(true);
+	}
+	private void AddSubMissions(MissionInfo mission, Transform srContainer)
+	{
+		foreach(SubMissionInfo smi in mission.SubMissionList) {
+			Transform subMissionGO;
+			subMissionGO = Instantiate(subMissionPrefab);
+			subMissionGO.name = smi.ID;
+            subMissionGO.Find("name").GetComponent<Text>().text = smi.Name;
+			subMissionGO.SetParent(srContainer, false);
+			Button subActivityButton = subMissionGO.GetComponent<Button>();
+			if(PlayerLevelManager.Instance.CurrentPlayerLevel < smi.UnlockPlayerLvl) {
+				subMissionGO.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), smi.UnlockPlayerLvl);
+				subActivityButton.interactable = false;
+			}
+			else {
+				//completed
+				if(smi.IsCompleted) {
+					subMissionGO.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_completed_txt");
+				}
+				else {
+					subMissionGO.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_inprogress_txt");
+				}
+			}
+
+            m_subMissionTransList.Add(smi.ID, subMissionGO.transform);
+            subActivityButton.onClick.AddListener(() =>
+			{
+                SoundController.Instance.PlayClip(eSoundType.Click);
+                // This screen is hidden before the task screen is shown.
+                gameObject.SetActive(false);
+                tasksScrMgr.ScreenTitle = mission.Name;
+                tasksScrMgr.ScreenSubTitle = smi.Name;
+				Texture2D tex2D = Resources.Load("images/missions/" + mission.ImageName) as Texture2D;
+				if (tex2D != null) {
+					tasksScrMgr.missionImg.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
+				}
+
+                tasksScrMgr.SubMissionInfoObj = smi;
+                
+				GameObject currentGO = subMissionGO.Find("active").gameObject;
+				currentGO.SetActive(true);
+
+				// Only one sub-mission's "active" marker is visible at a time.
+				if(lastSubMissionActiveGO != null && lastSubMissionActiveGO != currentGO) {
+					lastSubMissionActiveGO.SetActive(false);
+				}
+				lastSubMissionActiveGO = currentGO;
+
+				//last selection
+				ServerPlayerPref.SetString("LastSubMissionVisitedID", smi.ID);
+
+                BaseUI.m_menuManager.ShowScreen(tasksScrMgr);
+
+                // The tutorial advances on each selection only until it is completed.
+                if (!FTUEConfigManager.Instance.IsFTUECompleted)
+                {
+                    BaseUI.m_menuManager.ftueMgr.NextFTUEStep();
+                    FTUEConfigManager.Instance.SaveFTUEPrimaryStep();
+                }
+            });
+
+			// The last matching sub-mission across all missions becomes the marker shown when
+			// AddMissions finishes.
+			if(ServerPlayerPref.HasKey("LastSubMissionVisitedID")) {
+				if(smi.ID == ServerPlayerPref.GetString("LastSubMissionVisitedID", "")) {
+					lastSubMissionActiveGO = subMissionGO.Find("active").gameObject;
+				}
+			}
+		}
+	}
+
+	#endregion
+}
