@@ -1,0 +1,17 @@
+public enum eSoundType
+{
+	Click,
+	BackOrClose,
+	AttackBtn,
+	AttackSfx,
+	LevelUp,
+	FacilityConstructAndUpgrade,
+	PvPVictory,
+	PvPDefeat,
+	UnitScrActive,
+	CaptainScrActive,
+	MercScrActive,
+	MilitaryDrillScrActive,
+	HospitalScrActive,
+	BankScrActive
+}

@@ -1,0 +1,170 @@
+// Stand-in for the Unity engine: GameObject (components, activation, placeholders for unwritten scene/prefab content).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		// Scene or prefab content that is not written: Find on its transform and GetComponent supply what is asked.
+		public bool IsPlaceholder;
+		// Fills the serialized fields of a component that a placeholder supplied, before its Awake (the host may replace it).
+		public static Action<Component> FillPlaceholderComponent = FillWithPlaceholders;
+		public static int PlaceholderArrayLength = 5;
+
+		internal List<Component> m_components = new List<Component>();
+		internal bool m_activeSelf = true;
+		internal bool m_dontDestroyOnLoad;
+		Transform m_transform;
+		static int s_fillDepth;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name)
+		{
+			this.name = name;
+			m_transform = (Transform)AttachComponent(typeof(RectTransform));
+			EngineLoop.s_objects.Add(this);
+		}
+
+		public Transform transform { get { return m_transform; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return m_activeSelf; } }
+		public bool activeInHierarchy
+		{
+			get { return !m_destroyed && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_activeSelf == value) return;
+			bool was = activeInHierarchy;
+			m_activeSelf = value;
+			if (was == activeInHierarchy) return;
+			if (value) EngineLoop.Activate(this); else EngineLoop.Deactivate(this);
+		}
+
+		internal Component AttachComponent(Type t)
+		{
+			var c = (Component)Activator.CreateInstance(t, true);
+			c.m_gameObject = this;
+			m_components.Add(c);
+			if (c is MonoBehaviour mb) EngineLoop.s_behaviours.Add(mb);
+			return c;
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type t) { return AddComponent(t, false); }
+		Component AddComponent(Type t, bool supplied)
+		{
+			if (t == typeof(Transform) || t == typeof(RectTransform)) return m_transform;
+			Component c = AttachComponent(t);
+			if (supplied && FillPlaceholderComponent != null) FillPlaceholderComponent(c);
+			if (c is MonoBehaviour mb && activeInHierarchy) mb.AwakeAndEnable();
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(Type t)
+		{
+			foreach (Component c in m_components)
+				if (t.IsInstanceOfType(c)) return c;
+			return Supply(t);
+		}
+
+		public T[] GetComponents<T>()
+		{
+			var r = new List<T>();
+			foreach (Component c in m_components)
+				if (c is T x) r.Add(x);
+			return r.ToArray();
+		}
+
+		Component Supply(Type t)
+		{
+			if (!IsPlaceholder || m_destroyed) return null;
+			if (t == typeof(UI.Graphic) || t == typeof(UI.MaskableGraphic)) t = typeof(UI.Image);
+			else if (t == typeof(UI.Selectable)) t = typeof(UI.Button);
+			if (t.IsAbstract || t.IsInterface || !typeof(Component).IsAssignableFrom(t)) return null;
+			return AddComponent(t, true);
+		}
+
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+		public Component GetComponentInChildren(Type t) { return GetComponentInChildren(t, false); }
+		public Component GetComponentInChildren(Type t, bool includeInactive)
+		{
+			var found = new List<Component>();
+			Collect(t, includeInactive, found, true);
+			return found.Count > 0 ? found[0] : Supply(t);
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var found = new List<Component>();
+			Collect(typeof(T), includeInactive, found, false);
+			var r = new T[found.Count];
+			for (int i = 0; i < r.Length; i++) r[i] = (T)(object)found[i];
+			return r;
+		}
+
+		void Collect(Type t, bool includeInactive, List<Component> found, bool first)
+		{
+			if (!includeInactive && !activeInHierarchy) return;
+			foreach (Component c in m_components)
+				if (t.IsInstanceOfType(c)) { found.Add(c); if (first) return; }
+			foreach (Transform child in m_transform.m_children)
+			{
+				child.gameObject.Collect(t, includeInactive, found, first);
+				if (first && found.Count > 0) return;
+			}
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			for (Transform p = m_transform; p != null; p = p.m_parent)
+				if (p.gameObject.activeInHierarchy)
+					foreach (Component c in p.gameObject.m_components)
+						if (c is T x) return x;
+			return default(T);
+		}
+
+		// The default fill: each empty serialized field of a component or GameObject type gets a placeholder child named
+		// after the field (arrays: PlaceholderArrayLength of them), holding the component.
+		public static void FillWithPlaceholders(Component c)
+		{
+			if (s_fillDepth > 4) return;
+			s_fillDepth++;
+			try
+			{
+				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!IsSerializedField(f)) continue;
+						Type ft = f.FieldType;
+						if (ft.IsArray && IsFillable(ft.GetElementType()))
+						{
+							Array a = f.GetValue(c) as Array;
+							if (a != null && a.Length > 0) continue;
+							a = Array.CreateInstance(ft.GetElementType(), PlaceholderArrayLength);
+							for (int i = 0; i < a.Length; i++) a.SetValue(PlaceholderChild(c, f.Name + "[" + i + "]", ft.GetElementType()), i);
+							f.SetValue(c, a);
+						}
+						else if (IsFillable(ft) && (f.GetValue(c) as Object) == null)
+							f.SetValue(c, PlaceholderChild(c, f.Name, ft));
+					}
+			}
+			finally { s_fillDepth--; }
+		}
+
+		static bool IsFillable(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+		static object PlaceholderChild(Component owner, string name, Type t)
+		{
+			var go = new GameObject(name) { IsPlaceholder = true };
+			go.transform.SetParent(owner.transform, false);
+			return t == typeof(GameObject) ? (object)go : go.GetComponent(t);
+		}
+	}
+}
