@@ -25,11 +25,15 @@ public class GameHost
 	};
 
 	const int MaxSettleFrames = 600;
+	const int MaxFillDepth = 4;
+	const int PlaceholderCount = 3;
+	// Fields typed with these get only what the scene names for them.
+	static readonly HashSet<string> BaseClasses = new HashSet<string> { "BaseUI", "BaseScreen", "BasePopup", "BasePanel", "SplashUI" };
 	static readonly Assembly GameAssembly = typeof(Utility).Assembly;
 	static readonly BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 	readonly DateTime m_started = DateTime.UtcNow;
-	List<GameObject> m_sceneObjects = new List<GameObject>();
+	List<MonoBehaviour> m_scene = new List<MonoBehaviour>();
 
 	public string SceneName { get; private set; }
 	public bool Quit { get { return EngineLoop.QuitRequested; } }
@@ -38,77 +42,102 @@ public class GameHost
 
 	public GameHost(string dataDir)
 	{
+		ResetGameStatics();
 		EngineLoop.ResetAll();
 		BackendServer.Start(dataDir);
 		LoadScene("Splash");
 		Settle();
 	}
 
+	// A start is a fresh process: the game's static state is set back to what its type initializers give.
+	static void ResetGameStatics()
+	{
+		foreach (Type t in GameAssembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+		{
+			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly))
+				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer == null)
+				continue;
+			var initializer = new System.Reflection.Emit.DynamicMethod("Initialize" + t.Name, null, Type.EmptyTypes, t.Module, true);
+			var il = initializer.GetILGenerator();
+			il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+			il.Emit(System.Reflection.Emit.OpCodes.Ret);
+			initializer.Invoke(null, null);
+		}
+	}
+
 	public void LoadScene(string name)
 	{
 		EngineLoop.UnloadScene();
 		SceneName = name;
-		var entries = Scenes[name].Select(e => e.Split('=')).Select(p => new { Name = p[0], Type = GameAssembly.GetType(p[p.Length - 1]) })
+		string[] list;
+		Scenes.TryGetValue(name, out list);
+		var entries = (list ?? new string[0]).Select(e => e.Split('=')).Select(p => new { Name = p[0], Type = GameAssembly.GetType(p[p.Length - 1]) })
 			.Where(e => e.Type != null).ToList();
-		m_sceneObjects = new List<GameObject>();
-		var behaviours = new List<MonoBehaviour>();
+		m_scene = new List<MonoBehaviour>();
+		GameObject.FillPlaceholderComponent = c => FillFields(c, 0);
 		foreach (var e in entries)
 		{
 			var go = new GameObject(e.Name);
 			go.IsPlaceholder = true;
 			go.SetActive(false);
-			behaviours.Add((MonoBehaviour)go.AddComponent(e.Type));
-			m_sceneObjects.Add(go);
+			m_scene.Add((MonoBehaviour)go.AddComponent(e.Type));
 		}
-		foreach (var b in behaviours)
-			FillFields(b, behaviours);
-		foreach (var go in m_sceneObjects)
-			go.SetActive(true);
+		foreach (var b in m_scene)
+			FillFields(b, 0);
+		foreach (var b in m_scene)
+			b.gameObject.SetActive(true);
 	}
 
-	// Fills every serialized field of a Unity object type the way a scene file would.
-	void FillFields(MonoBehaviour owner, List<MonoBehaviour> scene)
+	// Fills every empty serialized field of a Unity object type the way a scene file would: a game
+	// behaviour type gets the scene's object of that name or type, and content that is not written a
+	// placeholder child named after the field (a field of a base class gets nothing but what the scene names).
+	void FillFields(Component owner, int depth)
 	{
-		for (var t = owner.GetType(); t != null && t.Assembly == GameAssembly; t = t.BaseType)
+		if (depth > MaxFillDepth)
+			return;
+		for (var t = owner.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 		{
 			foreach (var f in t.GetFields(InstanceFields))
 			{
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)))
+				if (!UnityEngine.Object.IsSerializedField(f))
 					continue;
-				if (f.GetValue(owner) is UnityEngine.Object existing && existing != null)
-					continue;
+				object current = f.GetValue(owner);
 				Type ft = f.FieldType;
-				if (ft.IsArray && IsUnityType(ft.GetElementType()))
+				if (ft.IsArray && IsUnityType(ft.GetElementType()) && (current == null || ((Array)current).Length == 0))
 				{
-					var array = Array.CreateInstance(ft.GetElementType(), 3);
+					var array = Array.CreateInstance(ft.GetElementType(), PlaceholderCount);
 					for (int i = 0; i < array.Length; i++)
-						array.SetValue(Placeholder(owner, f.Name + i, ft.GetElementType()), i);
+						array.SetValue(Placeholder(owner, f.Name + i, ft.GetElementType(), depth), i);
 					f.SetValue(owner, array);
 				}
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsUnityType(ft.GetGenericArguments()[0]))
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && (current == null || ((IList)current).Count == 0))
 				{
-					var list = (IList)Activator.CreateInstance(ft);
-					for (int i = 0; i < 3; i++)
-						list.Add(Placeholder(owner, f.Name + i, ft.GetGenericArguments()[0]));
-					f.SetValue(owner, list);
+					Type entry = ft.GetGenericArguments()[0];
+					if (IsUnityType(entry))
+					{
+						var list = (IList)Activator.CreateInstance(ft);
+						for (int i = 0; i < PlaceholderCount; i++)
+							list.Add(Placeholder(owner, f.Name + i, entry, depth));
+						f.SetValue(owner, list);
+					}
+					else if (IsSoundOrArtTable(entry))
+						f.SetValue(owner, SoundOrArtTable(owner, ft, depth));
 				}
-				else if (IsUnityType(ft))
+				else if (IsUnityType(ft) && (UnityEngine.Object)current == null)
 				{
-					var inScene = scene.FirstOrDefault(b => b.gameObject.name == f.Name && ft.IsInstanceOfType(b))
-						?? scene.FirstOrDefault(b => b.GetType() == ft);
-					f.SetValue(owner, inScene != null ? (ft == typeof(GameObject) ? (object)inScene.gameObject : inScene) : Placeholder(owner, f.Name, ft));
+					var inScene = m_scene.FirstOrDefault(b => b.gameObject.name == f.Name && ft.IsInstanceOfType(b)) ?? m_scene.FirstOrDefault(b => b.GetType() == ft);
+					if (inScene != null)
+						f.SetValue(owner, ft == typeof(GameObject) ? (object)inScene.gameObject : inScene);
+					else if (!BaseClasses.Contains(ft.Name))
+						f.SetValue(owner, Placeholder(owner, f.Name, ft, depth));
 				}
 			}
 		}
 	}
 
-	static bool IsUnityType(Type t)
-	{
-		return typeof(UnityEngine.Object).IsAssignableFrom(t);
-	}
-
-	// Content the scene file would hold that is not written: a placeholder child named after the field.
-	static UnityEngine.Object Placeholder(MonoBehaviour owner, string name, Type type)
+	// Content that is not written: a placeholder child named after the field, holding the component.
+	UnityEngine.Object Placeholder(Component owner, string name, Type type, int depth)
 	{
 		var go = new GameObject(name);
 		go.IsPlaceholder = true;
@@ -117,9 +146,43 @@ public class GameHost
 			return go;
 		if (type == typeof(Transform) || type == typeof(RectTransform))
 			return go.transform;
-		if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-			return go.GetComponent(type);
-		return null;
+		if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+			return (UnityEngine.Object)Activator.CreateInstance(type, true);
+		go.SetActive(false);
+		var component = go.AddComponent(type);
+		FillFields(component, depth + 1);
+		go.SetActive(true);
+		return component;
+	}
+
+	// A scene's table of sounds or art by kind (e.g. a clip for each eSoundType): one entry per value of
+	// the enum, each holding blank placeholders.
+	static bool IsSoundOrArtTable(Type t)
+	{
+		var fields = t.GetFields();
+		return t.Assembly == GameAssembly && t.IsDefined(typeof(SerializableAttribute)) && fields.Count(f => f.FieldType.IsEnum) == 1
+			&& fields.All(f => f.FieldType.IsEnum || f.FieldType.Assembly == typeof(GameObject).Assembly);
+	}
+
+	IList SoundOrArtTable(Component owner, Type listType, int depth)
+	{
+		Type entryType = listType.GetGenericArguments()[0];
+		var list = (IList)Activator.CreateInstance(listType);
+		FieldInfo kind = entryType.GetFields().Single(f => f.FieldType.IsEnum);
+		foreach (object value in Enum.GetValues(kind.FieldType))
+		{
+			object entry = Activator.CreateInstance(entryType);
+			kind.SetValue(entry, value);
+			foreach (var f in entryType.GetFields().Where(f => f != kind))
+				f.SetValue(entry, Placeholder(owner, value.ToString(), f.FieldType, depth));
+			list.Add(entry);
+		}
+		return list;
+	}
+
+	static bool IsUnityType(Type t)
+	{
+		return typeof(UnityEngine.Object).IsAssignableFrom(t);
 	}
 
 	// Runs one frame, keeping the game's time no ahead of the clock, and loads a scene the game asked for.

@@ -50,6 +50,12 @@ public class AmmoRefillPopup : BasePopup {
 			refillCostTxt.text = string.Format ("#GOLD {0}", m_refillCost);
 		}
 	}
+
+	private void OnDisable() {
+		// However the popup is hidden (closed, refilled, or by a screen change), the callback goes
+		// with it, so it runs at most once per AddListner and never for another screen.
+		m_refillCallback = null;
+	}
 	#endregion
 
 	#region PUBLIC_METHODS
@@ -68,6 +74,7 @@ public class AmmoRefillPopup : BasePopup {
 			TopPanelManager.Instance.UpdateGoldPanel();
 
 			EnergyPanelManager.Instance.FullRechargeAmmo();
+			System.Action refillCallback = m_refillCallback;
 			base.CloseDelegate();
 			// Only a zero-cost refill advances the free counter, including one that was free by
 			// rounding down.
@@ -75,10 +82,8 @@ public class AmmoRefillPopup : BasePopup {
 				m_freeAmmoRefill ++;
 				ServerPlayerPref.SetInt("FreeAmmoRefill", m_freeAmmoRefill);
 			}
-			if(null != m_refillCallback) {
-				m_refillCallback();
-				// Cleared after the call so the callback runs at most once per AddListner.
-				m_refillCallback = null;
+			if(null != refillCallback) {
+				refillCallback();
 			}
 
 			//FireBase

@@ -75,6 +75,7 @@ public class BattleGroundScreenManager : BaseScreen
     void OnEnable()
     {
         base.OnEnable();
+        battleResultScrMgr.backScreenObj = this;
 
         // Both are called, but each does its work only when its own toggle is on.
         OpponentListToggleDelegate();

@@ -101,7 +101,7 @@ public class BattleLogPanel : BasePanel
 		
 		StringBuilder buffer = new StringBuilder();
 
-		if(m_battleLogInfo.BattleLogType == eBattleType.ATTACK)
+		if(m_battleLogInfo.BattleLogType == eBattleLogType.Attacker)
 		{
 			// Any Result other than the exact string "WON" is shown as a loss.
 			if(m_battleLogInfo.Result == "WON")
@@ -169,7 +169,7 @@ public class BattleLogPanel : BasePanel
 		string playerName = string.Format("<color=lightblue>{0}</color>", m_battleLogInfo.OpponentProfileObj.PlayerName);
 		StringBuilder buffer = new StringBuilder();
 		
-		if(m_battleLogInfo.BattleLogType == eBattleType.ATTACK)
+		if(m_battleLogInfo.BattleLogType == eBattleLogType.Attacker)
 		{
 			if(m_battleLogInfo.Result == "WON")
 			{

@@ -147,7 +147,7 @@ public class BattleResultScreenManager : BaseScreen {
 		playerUnitSurvivedVal.text = string.Format ("{0}", (lives));
 
 		// Healing is offered only for a real player profile that has injured units.
-		if ((m_playerProfile.ProfileObjectType == eProfileObjectType.Player) && (injuredUnit > 0)) {
+		if ((m_playerProfile.ProfileObjectType == eProfileObjectType.SELF) && (injuredUnit > 0)) {
 			healingPanel.SetActive (true);
 		} else {
 			healingPanel.SetActive (false);
@@ -171,7 +171,7 @@ public class BattleResultScreenManager : BaseScreen {
 
 		// On an attack, the player's missiles are set against the opponent's defences. Otherwise
 		// labels and data swap sides, so each side's value field always matches its label.
-		if (m_battleLogType == eBattleLogType.Attack) {
+		if (m_battleLogType == eBattleLogType.Attacker) {
 			playerMissileDefenseLossesTxt.text = LangaugesTextManager.Instance.GetTextById ("missiles_losses_txt");
 			opponentMissileDefenseLossesTxt.text = LangaugesTextManager.Instance.GetTextById ("defense_damages_txt");
 
@@ -246,7 +246,7 @@ public class BattleResultScreenManager : BaseScreen {
 		bonusesPanalObj.gameObject.SetActive (false);
 		unitsPanalObj.gameObject.SetActive (false);
 
-        if (m_playerProfile.ProfileObjectType == eProfileObjectType.Player)
+        if (m_playerProfile.ProfileObjectType == eProfileObjectType.SELF)
         {
             // Victory is detected by comparing the status text with the localized "you_win_txt"
             // string. The status text must therefore be set to that exact string before the screen
@@ -272,7 +272,7 @@ public class BattleResultScreenManager : BaseScreen {
 		// Unit attributes are reset only when the screen closes, after the summary and the detail
 		// panels have read the battle values. The opponent profile is not null-checked and must be
 		// set.
-		if (m_playerProfile != null && m_playerProfile.ProfileObjectType == eProfileObjectType.Player) {
+		if (m_playerProfile != null && m_playerProfile.ProfileObjectType == eProfileObjectType.SELF) {
 			m_playerProfile.UnitMgrObj.ResetUnitsAttributes ();
 			m_opponentProfile.UnitMgrObj.ResetUnitsAttributes ();
 		}
@@ -318,7 +318,7 @@ public class BattleResultScreenManager : BaseScreen {
 		// Each panel gets its data while it is still inactive and is activated only afterwards.
 		// The missile and defence filters match those used in OnEnable.
 		missilesDefefsesPanalObj.BattleLogType = m_battleLogType;
-		if (m_battleLogType == eBattleLogType.Attack) {
+		if (m_battleLogType == eBattleLogType.Attacker) {
 
 			missilesDefefsesPanalObj.MissilesList = m_playerProfile.UnitMgrObj.UnitList.FindAll (x =>x.SelectedQty>0 && x.UnitCommandType == eUnitCommandType.Missiles);
 			missilesDefefsesPanalObj.DefensesList = m_opponentProfile.UnitMgrObj.UnitList.FindAll (x => x.SelectedQty > 0 && x.UnitCommandType == eUnitCommandType.Defense);

@@ -65,7 +65,7 @@ public class BattleScreenManager : BaseScreen
 		playerNameTxt.text = MyProfile.Instance.PlayerName;
 		opponentNameTxt.text = m_opponentProfile.PlayerName;
 		
-		BattleLogicV2 battleLogic = new BattleLogicV2();
+		BattleLogic battleLogic = new BattleLogic();
 		battleLogic.AddPlayerUnits(new List<UnitInfo>(MyProfile.Instance.SelectedUnitList.Values));
 		battleLogic.AddOpponentUnits(m_opponentProfile.UnitMgrObj.UnitList);
 
@@ -87,12 +87,12 @@ public class BattleScreenManager : BaseScreen
 		BaseUI.m_menuManager.ftueMgr.betweenInputControlPanel.SetActive(false);
 	}
 
-	IEnumerator UpdateTurn(BattleLogicV2 battleLogic)
+	IEnumerator UpdateTurn(BattleLogic battleLogic)
 	{
 		while(battleLogic.ProcessTurn()) {}
 		yield return new WaitForEndOfFrame();
-		m_playerMaxHealth = battleLogic.PlayerSurrenderHealth;
-		m_opponentMaxHealth = battleLogic.OpponentSurrenderHealth;
+		m_playerMaxHealth = battleLogic.PlayerSurrenderMaxHealth;
+		m_opponentMaxHealth = battleLogic.OpponentSurrenderMaxHealth;
 
 		long cashLooted = 0;
 		long cashBonus = 0;

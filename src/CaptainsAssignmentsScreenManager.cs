@@ -65,7 +65,7 @@ public class CaptainsAssignmentsScreenManager : BaseScreen
 		List<CaptainInfo> captainList = MyProfile.Instance.CaptainsMgrObj.CaptainsList;
 		for(int i=0; i<captainList.Count; i++)
 		{
-			if(captainList[i].AcquireBy == eAcquireType.Freemium)
+			if(captainList[i].AcquireBy == eAcquireBy.Freemium)
 			{
 				if(captainList[i].IsAttackActive == true)
 				{
@@ -96,7 +96,7 @@ public class CaptainsAssignmentsScreenManager : BaseScreen
 	{
 		foreach(CaptainInfo _captainInfo in MyProfile.Instance.CaptainsMgrObj.CaptainsList)
 		{
-			if(_captainInfo.AcquireBy == eAcquireType.Freemium)
+			if(_captainInfo.AcquireBy == eAcquireBy.Freemium)
 			{
 				Transform clone = Instantiate(captainAssignmentPanelPrefab);
 				clone.name = _captainInfo.CaptainID;

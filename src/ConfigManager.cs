@@ -174,7 +174,7 @@ public class ConfigManager
                         Debug.Log("LoadGameConfig data size C7 " + obj.JSONString.Length);
                         MyProfile.Instance.PropertiesMgrObj.HospitalObj.LoadData(PvPSystem.playerData.GetGSData("healing_data"));
                         ShopManager.Instance.LoadData(obj.PropertySet.GetGSData("ShopConfig"));
-                        BattleLogicV2.LoadBattleLogicData(obj.PropertySet.GetGSData("BattleLogicConfig"));
+                        BattleLogic.LoadBattleLogicData(obj.PropertySet.GetGSData("BattleLogicConfig"));
                         // This manager's Init ran in batch 1, but its data only arrives here.
                         FTUEConfigManager.Instance.LoadData(obj.PropertySet.GetGSData("FTUEConfig"));
 

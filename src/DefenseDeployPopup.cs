@@ -232,7 +232,7 @@ public class DefenseDeployPopup : BasePopup
 
             ownedCountVal.SetNumber(m_unitInfo.OwnedQty, LangaugesTextManager.Instance.GetTextById("cust_unit_owned_txt"));
 
-            if(m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+            if(m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
             {
                 unitCostVal.SetNumber(m_unitInfo.CurrentLevelObj.BuyCost,"#CASH {0}");
 
@@ -297,7 +297,7 @@ public class DefenseDeployPopup : BasePopup
 
             healthVal.SetNumber(m_unitInfo.CurrentLevelObj.HealthStat);
 
-            if (m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+            if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
             {
                 unitCostVal.SetNumber(m_unitInfo.CurrentLevelObj.BuyCost, "#CASH {0}");
             }
@@ -344,7 +344,7 @@ public class DefenseDeployPopup : BasePopup
         {
             // This reads NextLevelObj before the max-level check, so NextLevelObj must be non-null
             // even at max level.
-            if (m_unitInfo.NextLevelObj.UpgradeCostType == UnitInfo.eCostType.Cash)
+            if (m_unitInfo.NextLevelObj.UpgradeCostType == eCurrencyType.Cash)
             {
                 upgradeCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.NextLevelObj.UpgradeCost,2));
             }
@@ -484,7 +484,7 @@ public class DefenseDeployPopup : BasePopup
             return;
         }
 
-        if (m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             long cash = m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount;
 
@@ -531,7 +531,7 @@ public class DefenseDeployPopup : BasePopup
 
         deployCountTxt.text = string.Format("{0}", m_deployUnitCount);
 
-        if (m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount,2));
         }
@@ -549,7 +549,7 @@ public class DefenseDeployPopup : BasePopup
 
         deployCountTxt.text = string.Format("{0}", m_deployUnitCount);
 
-        if (m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount,2));
         }
@@ -568,7 +568,7 @@ public class DefenseDeployPopup : BasePopup
 
         disbandCountTxt.text = string.Format("{0}", m_disbandUnitCount);
 
-        if (m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalSellCostVal.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_sell_cost"),
                                                     "#CASH", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount, 2));
@@ -596,7 +596,7 @@ public class DefenseDeployPopup : BasePopup
 
         disbandCountTxt.text = string.Format("{0}", m_disbandUnitCount);
 
-        if (m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalSellCostVal.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_sell_cost"),
                                                                 "#CASH", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount, 2));
@@ -609,7 +609,7 @@ public class DefenseDeployPopup : BasePopup
 
         // Selling only happens for cash-type units that have at least one owned unit. Otherwise
         // the click does nothing beyond the sound.
-        if (m_unitInfo.OwnedQty > 0 && m_unitInfo.CurrentLevelObj.CostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.OwnedQty > 0 && m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             // Cash
             long cost = m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount;
@@ -757,7 +757,7 @@ public class DefenseDeployPopup : BasePopup
             return;
         }
 
-        if (m_unitInfo.NextLevelObj.UpgradeCostType == UnitInfo.eCostType.Cash)
+        if (m_unitInfo.NextLevelObj.UpgradeCostType == eCurrencyType.Cash)
         {
             if (MyProfile.Instance.CurrencyBalance.BalanceCash >= m_unitInfo.NextLevelObj.UpgradeCost)
             {

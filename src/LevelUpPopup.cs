@@ -146,7 +146,7 @@ public class LevelUpPopup : BasePopup
         CustomAnalyticsEvent.LogEvent("RefillAmmo", eventParameters2);
     }
 
-    void OnDisbale()
+    void OnDisable()
     {
         if (m_spOpsCompleted)
         {

@@ -11,13 +11,13 @@ public class LocalNotification{
     /// delayTimeSpan is in seconds. param fills {0} in the custom_ texts, and types whose text
     /// takes no param ignore it.
     /// </summary>
-    public static void ScheduleNotification(eLocalNotifcationType notificationType, long delayTimeSpan, string param, int idMultipler = 0)
+    public static void ScheduleNotification(eLocalNotifcationType notificationType, long delayTimeSpan, string param = "", int idMultipler = 0)
     {
         int idIndex = (int)notificationType;
 
         // The id is the type index times (multiplier + 1). Example: index 3 gives 3 with
         // multiplier 0 and 9 with multiplier 2. Index 2 with multiplier 2 and index 3 with
-        // multiplier 1 both give 6. A type whose enum value is 0 always gets id 0.
+        // multiplier 1 both give 6. The types start at 1, so no id is 0.
         var notificationParams = new NotificationParams
         {
             Id = (idIndex * idMultipler) + idIndex,

@@ -263,7 +263,7 @@ public class MenuManager : MonoBehaviour
 				//If unlock new unit, need also to update the population cap
 				TopPanelManager.Instance.UpdatePopulation();
 
-				NotificationSystem.Instance.AddNotification();
+				NotificationSystem.Instance.AddNotification(unitUpgraded);
 
 				//Update notification indicator
 				bottomPanelMgr.UpdateNotificationsIndicator();
@@ -346,6 +346,8 @@ public class MenuManager : MonoBehaviour
 
 		// The screen's GameObject name is used as the text id for its title.
 		TopPanelManager.Instance.UpdateScreenTitle(LangaugesTextManager.Instance.GetTextById(m_currentScreen.name));
+
+		MusicController.Instance.Play(eMusicType.MainBG);
 	}
 
 	/// <summary>

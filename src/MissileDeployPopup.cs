@@ -170,7 +170,7 @@ public class MissileDeployPopup : BasePopup
             // they were.
             switch (m_unitInfo.CurrentLevelObj.CostType)
             {
-                case UnitItems.eUnitCostType.CASH:
+                case eCurrencyType.Cash:
                     unitCostVal.SetNumber(m_unitInfo.CurrentLevelObj.BuyCost, "#CASH {0}");
                     totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount, 2));
                     break;
@@ -222,7 +222,7 @@ public class MissileDeployPopup : BasePopup
             attackVal.SetNumber(m_unitInfo.CurrentLevelObj.AttackStat);
             switch (m_unitInfo.CurrentLevelObj.CostType)
             {
-                case UnitItems.eUnitCostType.CASH:
+                case eCurrencyType.Cash:
                     unitCostVal.SetNumber(m_unitInfo.CurrentLevelObj.BuyCost, "#CASH {0}");
                     break;
             }
@@ -261,7 +261,7 @@ public class MissileDeployPopup : BasePopup
             // branch where no upgrade is running.
             switch (m_unitInfo.NextLevelObj.UpgradeCostType)
             {
-                case UnitItems.eUnitCostType.CASH:
+                case eCurrencyType.Cash:
                     upgradeCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.NextLevelObj.UpgradeCost, 2));
                     break;
             }
@@ -409,7 +409,7 @@ public class MissileDeployPopup : BasePopup
 
         switch (m_unitInfo.CurrentLevelObj.CostType)
         {
-            case UnitItems.eUnitCostType.CASH:
+            case eCurrencyType.Cash:
                 long costToDeploy = m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount;
                 if (MyProfile.Instance.CurrencyBalance.BalanceCash >= costToDeploy)
                 {
@@ -471,7 +471,7 @@ public class MissileDeployPopup : BasePopup
 
         switch (m_unitInfo.CurrentLevelObj.CostType)
         {
-            case UnitItems.eUnitCostType.CASH:
+            case eCurrencyType.Cash:
                 totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount, 2));
                 break;
         }
@@ -501,7 +501,7 @@ public class MissileDeployPopup : BasePopup
 
         switch (m_unitInfo.CurrentLevelObj.CostType)
         {
-            case UnitItems.eUnitCostType.CASH:
+            case eCurrencyType.Cash:
                 totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount, 2));
                 break;
         }
@@ -520,7 +520,7 @@ public class MissileDeployPopup : BasePopup
         disbandCountTxt.text = string.Format("{0}", m_disbandUnitCount);
         switch (m_unitInfo.CurrentLevelObj.CostType)
         {
-            case UnitItems.eUnitCostType.CASH:
+            case eCurrencyType.Cash:
                 totalSellCostVal.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_sell_cost"), "#CASH", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount, 2));
                 break;
         }
@@ -547,7 +547,7 @@ public class MissileDeployPopup : BasePopup
 
         switch (m_unitInfo.CurrentLevelObj.CostType)
         {
-            case UnitItems.eUnitCostType.CASH:
+            case eCurrencyType.Cash:
                 totalSellCostVal.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_sell_cost"), "#CASH", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount, 2)); ;
                 break;
         }
@@ -561,7 +561,7 @@ public class MissileDeployPopup : BasePopup
         {
             switch (m_unitInfo.CurrentLevelObj.CostType)
             {
-                case UnitItems.eUnitCostType.CASH:
+                case eCurrencyType.Cash:
                     // The payout is computed before owned is reduced, using the selected count.
                     long sellCost = m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount;
                     MyProfile.Instance.CurrencyBalance.AddCash(sellCost);
@@ -678,7 +678,7 @@ public class MissileDeployPopup : BasePopup
             {
                 switch (m_unitInfo.NextLevelObj.UpgradeCostType)
                 {
-                    case UnitItems.eUnitCostType.CASH:
+                    case eCurrencyType.Cash:
                         if (MyProfile.Instance.CurrencyBalance.BalanceCash >= m_unitInfo.NextLevelObj.UpgradeCost)
                         {
                             UpgradeUsingCash();

@@ -210,6 +210,7 @@ public class MissionsScreenManager : BaseScreen {
 				//last selection
 				ServerPlayerPref.SetString("LastSubMissionVisitedID", smi.ID);
 
+                tasksScrMgr.backScreenObj = this;
                 BaseUI.m_menuManager.ShowScreen(tasksScrMgr);
 
                 // The tutorial advances on each selection only until it is completed.

@@ -432,7 +432,7 @@ public class Profile
         }
 
         set {
-            m_authType = "FB";
+            m_authType = value;
         }
     }
 

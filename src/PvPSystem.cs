@@ -172,10 +172,10 @@ public class PvPSystem
         });
     }
 
-    public static void UpdateUnitUpgradeTime(string unitId, long upgradeTime)
+    public static void UpdateUnitUpgradeTime(string unitId, long upgradeTime, int level)
     {
         new LogEventRequest().SetEventKey("UpdateUnitUpgradeTime")
-        .SetEventAttribute("unitId", unitId).SetEventAttribute("upgradeTime", upgradeTime).SetDurable(true)
+        .SetEventAttribute("unitId", unitId).SetEventAttribute("upgradeTime", upgradeTime).SetEventAttribute("level", level).SetDurable(true)
         .Send((obj) =>
         {
             if (obj.HasErrors)
@@ -188,7 +188,7 @@ public class PvPSystem
     public static void UpdateCaptain(string captainId, int rank)
     {
         new LogEventRequest().SetEventKey("UpdateCaptain")
-        .SetEventAttribute("captainId", captainId).SetEventAttribute("rank", rank).SetDurable(true)
+        .SetEventAttribute("captainId", captainId).SetEventAttribute("isOwn", 1).SetEventAttribute("rank", rank).SetDurable(true)
         .Send((obj) =>
         {
             if (obj.HasErrors)

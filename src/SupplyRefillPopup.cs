@@ -56,6 +56,13 @@ public class SupplyRefillPopup : BasePopup
             refillCostTxt.text = string.Format("#GOLD {0}", m_refillCost);
         }
     }
+
+    void OnDisable()
+    {
+        // However the popup is hidden (closed, refilled, or by a screen change), the callback goes
+        // with it, so a later showing without AddListner never runs another screen's action.
+        m_refillCallback = null;
+    }
     #endregion
     //======================================
 
@@ -85,6 +92,7 @@ public class SupplyRefillPopup : BasePopup
             TopPanelManager.Instance.UpdateGoldPanel();
             EnergyPanelManager.Instance.FullRechargeSupply();
 
+            System.Action refillCallback = m_refillCallback;
             base.CloseDelegate();
 
             // Every zero-cost refill advances the free count, including one made free by
@@ -95,10 +103,9 @@ public class SupplyRefillPopup : BasePopup
                 ServerPlayerPref.SetInt("FreeSupplyRefill", m_freeSupplyRefill);
             }
 
-            if (m_refillCallback != null)
+            if (refillCallback != null)
             {
-                m_refillCallback();
-                m_refillCallback = null;
+                refillCallback();
             }
 
             List<Parameter> parameters = new List<Parameter>();

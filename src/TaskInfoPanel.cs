@@ -110,6 +110,7 @@ public class TaskInfoPanel : BasePanel
     /// </summary>
     private void FillRequiredUnitDetails()
     {
+        m_unitInfoList.Clear();
         for (int index = 0; index < m_taskInfo.RequiredUnitList.Count; index++)
         {
             // Fill the details

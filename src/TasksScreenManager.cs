@@ -77,7 +77,7 @@ public class TasksScreenManager : BaseScreen
             }
 
             missinSubMissionTxt.text = string.Format("{0} > {1}", m_screenTitle, m_screenSubTitle);
-            missinCompletedPercTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}", (m_subMissionInfo.ParentMission.NoOfCompletedTasks / m_subMissionInfo.ParentMission.NoOfTasks) * 100f));
+            missinCompletedPercTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}", ((float)m_subMissionInfo.ParentMission.NoOfCompletedTasks / m_subMissionInfo.ParentMission.NoOfTasks) * 100f));
 
             AddSectorsToggleAndPanel();
         }
@@ -150,7 +150,7 @@ public class TasksScreenManager : BaseScreen
                 panel.UpdateInfo();
             }
         }
-        missinCompletedPercTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}", (m_subMissionInfo.ParentMission.NoOfCompletedTasks / m_subMissionInfo.ParentMission.NoOfTasks) * 100f));
+        missinCompletedPercTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}", ((float)m_subMissionInfo.ParentMission.NoOfCompletedTasks / m_subMissionInfo.ParentMission.NoOfTasks) * 100f));
     }
     /// <summary>
     /// Builds one toggle and one hidden content panel per sector, in SectorsList order.

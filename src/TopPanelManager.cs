@@ -29,6 +29,8 @@ public class TopPanelManager : BaseUI
 
     public CashFlowDetailPopup cashFlowDetailPopup;
 
+    public UserRegisterPopup userRegisterPopup;
+
     /// <summary>
     /// The first instance becomes Instance. Any later copy destroys its own GameObject.
     /// </summary>
@@ -154,6 +156,17 @@ public class TopPanelManager : BaseUI
         // The current screen is recorded so the profile screen's back button returns to it.
         playerProfileScrMgr.backScreenObj = m_menuManager.CurrentScreen;
         m_menuManager.ShowScreen(playerProfileScrMgr);
+
+        // A guest is offered to link the account to an e-mail login.
+        if (MyProfile.Instance.AuthType == "Device")
+        {
+            userRegisterPopup.registerCallback = () =>
+            {
+                MyProfile.Instance.AuthType = "EmailPassword";
+                InfoPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("account_linked_title"), LangaugesTextManager.Instance.GetTextById("account_linked_txt"));
+            };
+            m_menuManager.ShowPopupInQueue(userRegisterPopup);
+        }
     }
 
     public long TimeRemainingForCashFlowCollection

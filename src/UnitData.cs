@@ -18,6 +18,7 @@ public class UnitData
     private int   m_usedInBattle;
     private long  m_damageTimeTicks;
     private float m_prevHealth;
+    private long  m_upgradeTime;
 
     public UnitData(GSData data)
     {
@@ -51,6 +52,8 @@ public class UnitData
         if(data.ContainsKey("usedInBattle")) m_usedInBattle = (int)data.GetInt("usedInBattle");
         if (data.ContainsKey("damageTimeTicks")) m_damageTimeTicks = (long)data.GetLong("damageTimeTicks");
         if (data.ContainsKey("prevHealth")) m_prevHealth = (int)data.GetInt("prevHealth");
+        // UTC ticks at which the running upgrade started, as UpdateUnitUpgradeTime stores it.
+        if (data.ContainsKey("upgradeTime")) m_upgradeTime = (long)data.GetLong("upgradeTime");
 
     }
 
@@ -105,6 +108,12 @@ public class UnitData
     public float PreviousHealth {
         get {
             return m_prevHealth;
+        }
+    }
+
+    public long UpgradeTime {
+        get {
+            return m_upgradeTime;
         }
     }
 }

@@ -162,7 +162,7 @@ public class UnitDeployPopup : BasePopup
             } else {
                 totalUnitSizeVal.text = string.Format ("#POPULATION <color=red>{0}</color>", (m_deployUnitCount * m_unitInfo.UnitSize));
             }
-            if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+            if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
             {
                 unitCostVal.SetNumber(m_unitInfo.CurrentLevelObj.BuyCost,"#CASH {0}");
                 totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount,2));
@@ -217,7 +217,7 @@ public class UnitDeployPopup : BasePopup
             attackVal.SetNumber(m_unitInfo.CurrentLevelObj.AttackStat);
             defenseVal.SetNumber(m_unitInfo.CurrentLevelObj.DefenseStat);
             healthVal.SetNumber(m_unitInfo.CurrentLevelObj.HealthStat);
-            if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+            if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
             {
                 unitCostVal.SetNumber(m_unitInfo.CurrentLevelObj.BuyCost,"#CASH {0}");
             }
@@ -273,7 +273,7 @@ public class UnitDeployPopup : BasePopup
         }
         else
         {
-            if(m_unitInfo.NextLevelObj.UpgradeCostType==eCostType.CASH)
+            if(m_unitInfo.NextLevelObj.UpgradeCostType==eCurrencyType.Cash)
             {
                 upgradeCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.NextLevelObj.UpgradeCost, 2));
             }
@@ -465,7 +465,7 @@ public class UnitDeployPopup : BasePopup
             }
             return;
         }
-        if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             long cost = m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount;
             if (MyProfile.Instance.CurrencyBalance.BalanceCash >= cost)
@@ -520,7 +520,7 @@ public class UnitDeployPopup : BasePopup
             totalUnitSizeVal.text = string.Format ("#POPULATION <color=red>{0}</color>", (m_deployUnitCount * m_unitInfo.UnitSize));
         }
         deployCountTxt.text = string.Format("{0}", m_deployUnitCount);
-        if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount,2));
         }
@@ -542,7 +542,7 @@ public class UnitDeployPopup : BasePopup
             totalUnitSizeVal.text = string.Format ("#POPULATION <color=red>{0}</color>", (m_deployUnitCount * m_unitInfo.UnitSize));
         }
         deployCountTxt.text = string.Format("{0}", m_deployUnitCount);
-        if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalCostVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.BuyCost * m_deployUnitCount,2));
         }
@@ -561,7 +561,7 @@ public class UnitDeployPopup : BasePopup
             m_disbandUnitCount = m_unitInfo.OwnedQty;
         }
         disbandCountTxt.text = string.Format("{0}", m_disbandUnitCount);
-        if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalSellCostVal.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_sell_cost"), "#CASH", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount, 2));
         }
@@ -587,7 +587,7 @@ public class UnitDeployPopup : BasePopup
         }
 
         disbandCountTxt.text = string.Format("{0}", m_disbandUnitCount);
-        if (m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+        if (m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             totalSellCostVal.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_sell_cost"), "#CASH", Utility.FormatNumber(m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount, 2));
         }
@@ -600,7 +600,7 @@ public class UnitDeployPopup : BasePopup
     public void DisbandBtnDelegate()
     {
         SoundController.Instance.PlayClip(eSoundType.Click);
-        if (m_unitInfo.OwnedQty > 0 && m_unitInfo.CurrentLevelObj.CostType == eCostType.CASH)
+        if (m_unitInfo.OwnedQty > 0 && m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             long cost = m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount;
             MyProfile.Instance.CurrencyBalance.AddCash(cost);
@@ -717,7 +717,7 @@ public class UnitDeployPopup : BasePopup
             base.CloseDelegate();
             return;
         }
-        if (m_unitInfo.NextLevelObj.UpgradeCostType == eCostType.CASH)
+        if (m_unitInfo.NextLevelObj.UpgradeCostType == eCurrencyType.Cash)
         {
             if (MyProfile.Instance.CurrencyBalance.BalanceCash >= m_unitInfo.NextLevelObj.UpgradeCost)
             {

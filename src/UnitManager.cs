@@ -6,7 +6,7 @@ using System.Linq;
 
 /// <summary>
 /// Holds the unit definitions and counts for one profile. Upkeep is tracked only when the profile
-/// is MyPlayer.
+/// is SELF.
 /// </summary>
 public class UnitManager
 {
@@ -130,7 +130,7 @@ public class UnitManager
             }
         }
         // Upkeep is skipped for other profiles, so their upkeep properties stay at zero.
-        if (m_objectType == eProfileObjectType.MyPlayer)
+        if (m_objectType == eProfileObjectType.SELF)
         {
             UpdateUpkeep();
         }
@@ -148,7 +148,7 @@ public class UnitManager
                 m_unitList[i].LoadOwnData(unitDataList[m_unitList[i].ID]);
             }
         }
-        if (m_objectType == eProfileObjectType.MyPlayer)
+        if (m_objectType == eProfileObjectType.SELF)
         {
             UpdateUpkeep();
         }
@@ -238,7 +238,7 @@ public class UnitManager
 
     /// <summary>
     /// Recomputes the three upkeep totals from scratch and pushes them into MyProfile's stats, so
-    /// it is only called for the MyPlayer profile. Total always equals reserved plus actual. For
+    /// it is only called for the SELF profile. Total always equals reserved plus actual. For
     /// example, owned 10, injured 2, upkeep 5, upgrading to upkeep 8: total = 12*5 + 12*3 = 96,
     /// reserved = 2*5 + 36 = 46, actual = 10*5 = 50.
     /// </summary>
@@ -274,7 +274,7 @@ public class UnitManager
 
     /// <summary>
     /// Only units selected for battle update their quantities, after which upkeep is recomputed for
-    /// MyPlayer.
+    /// SELF.
     /// </summary>
     public void UpdateUnits()
     {
@@ -285,7 +285,7 @@ public class UnitManager
                 m_unitList[i].UpdateQty();
             }
         }
-        if (m_objectType == eProfileObjectType.MyPlayer)
+        if (m_objectType == eProfileObjectType.SELF)
         {
             UpdateUpkeep();
         }

@@ -9,15 +9,13 @@ namespace UnityEngine
 	{
 		// Scene or prefab content that is not written: Find on its transform and GetComponent supply what is asked.
 		public bool IsPlaceholder;
-		// Fills the serialized fields of a component that a placeholder supplied, before its Awake (the host may replace it).
-		public static Action<Component> FillPlaceholderComponent = FillWithPlaceholders;
-		public static int PlaceholderArrayLength = 5;
+		// Fills the serialized fields of a component that a placeholder supplied, before its Awake (set by the host).
+		public static Action<Component> FillPlaceholderComponent;
 
 		internal List<Component> m_components = new List<Component>();
 		internal bool m_activeSelf = true;
 		internal bool m_dontDestroyOnLoad;
 		Transform m_transform;
-		static int s_fillDepth;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -128,43 +126,6 @@ namespace UnityEngine
 					foreach (Component c in p.gameObject.m_components)
 						if (c is T x) return x;
 			return default(T);
-		}
-
-		// The default fill: each empty serialized field of a component or GameObject type gets a placeholder child named
-		// after the field (arrays: PlaceholderArrayLength of them), holding the component.
-		public static void FillWithPlaceholders(Component c)
-		{
-			if (s_fillDepth > 4) return;
-			s_fillDepth++;
-			try
-			{
-				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!IsSerializedField(f)) continue;
-						Type ft = f.FieldType;
-						if (ft.IsArray && IsFillable(ft.GetElementType()))
-						{
-							Array a = f.GetValue(c) as Array;
-							if (a != null && a.Length > 0) continue;
-							a = Array.CreateInstance(ft.GetElementType(), PlaceholderArrayLength);
-							for (int i = 0; i < a.Length; i++) a.SetValue(PlaceholderChild(c, f.Name + "[" + i + "]", ft.GetElementType()), i);
-							f.SetValue(c, a);
-						}
-						else if (IsFillable(ft) && (f.GetValue(c) as Object) == null)
-							f.SetValue(c, PlaceholderChild(c, f.Name, ft));
-					}
-			}
-			finally { s_fillDepth--; }
-		}
-
-		static bool IsFillable(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
-
-		static object PlaceholderChild(Component owner, string name, Type t)
-		{
-			var go = new GameObject(name) { IsPlaceholder = true };
-			go.transform.SetParent(owner.transform, false);
-			return t == typeof(GameObject) ? (object)go : go.GetComponent(t);
 		}
 	}
 }

@@ -44,6 +44,7 @@ namespace GameSparks.Server
 			{ "UpdateProfileData", UpdateProfileData },
 			{ "UpdateFacilityProperty", UpdateFacilityProperty },
 			{ "UpdateIncomeProperty", UpdateIncomeProperty },
+			{ "UpdateHealingData", UpdateHealingData },
 			{ "GoogleIAPValidation", GoogleIAPValidation },
 		};
 
@@ -115,14 +116,14 @@ namespace GameSparks.Server
 
 		static Dictionary<string, object> UpdateUnitUpgradeTime(GSData a, Account me)
 		{
-			Copy(a, Entry(ListOf(me.Profile, "units"), "unitId", a.GetString("unitId"), "ownedQty", 0L), "upgradeTime");
+			Copy(a, Entry(ListOf(me.Profile, "units"), "unitId", a.GetString("unitId"), "ownedQty", 0L), "upgradeTime", "level");
 			return null;
 		}
 
 		// The event sends no "isOwn", which a captain entry needs: a captain added this way is owned.
 		static Dictionary<string, object> UpdateCaptain(GSData a, Account me)
 		{
-			Copy(a, Entry(ListOf(me.Profile, "captains"), "captainId", a.GetString("captainId"), "isOwn", true), "rank");
+			Copy(a, Entry(ListOf(me.Profile, "captains"), "captainId", a.GetString("captainId"), "isOwn", true), "isOwn", "rank");
 			return null;
 		}
 
@@ -308,6 +309,12 @@ namespace GameSparks.Server
 		static Dictionary<string, object> UpdateIncomeProperty(GSData a, Account me)
 		{
 			Copy(a, Entry(ListOf(Part<Dictionary<string, object>>(me.Profile, "base"), "incomePropeties"), "propertyId", a.GetString("propertyId")), "ownedQty");
+			return null;
+		}
+
+		static Dictionary<string, object> UpdateHealingData(GSData a, Account me)
+		{
+			me.HealingData = (Dictionary<string, object>)a.BaseData["healingData"];
 			return null;
 		}
 

@@ -233,11 +233,14 @@ namespace GameSparks.Server
 			reply["displayName"] = player.DisplayName;
 		}
 
-		// A new account whose profile is a copy of NewPlayerProfile.json with its id, name and sign-in type.
+		// A new account whose profile is a copy of NewPlayerProfile.json with its id, name and sign-in type; the copy's
+		// "healing_data" is the account's healing data document.
 		static Account NewAccount(string displayName, string authType)
 		{
 			Account player = new Account { Id = NewId(), DisplayName = displayName };
 			player.Profile = (Dictionary<string, object>)GSJson.From(GSJson.To(s_newProfile));
+			player.HealingData = (Dictionary<string, object>)player.Profile["healing_data"];
+			player.Profile.Remove("healing_data");
 			player.Profile["_id"] = player.Id;
 			player.Profile["playerName"] = displayName;
 			player.Profile["authType"] = authType;

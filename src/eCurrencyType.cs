@@ -1,0 +1,5 @@
+public enum eCurrencyType
+{
+	Cash,
+	Gold
+}

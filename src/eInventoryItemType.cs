@@ -1,0 +1,13 @@
+public enum eInventoryItemType
+{
+	Supplies,
+	Ammo,
+	BronzeShield,
+	SilverShield,
+	GoldShield,
+	PlatinumShield,
+	Cash,
+	Gold,
+	XP,
+	SkillPoints
+}

@@ -1,0 +1,7 @@
+public enum eLimitType
+{
+	CityLevel,
+	Defense,
+	Property,
+	Unit
+}

@@ -1,0 +1,6 @@
+public enum eStats
+{
+	Attack,
+	Defense,
+	Health
+}

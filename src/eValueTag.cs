@@ -1,0 +1,6 @@
+public enum eValueTag
+{
+	None,
+	BestSelling,
+	BestValue
+}
