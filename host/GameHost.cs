@@ -22,12 +22,39 @@ public class GameHost
 		{ "Splash", new[] { "SplashManager", "ChooseAccountScreenManager", "LoginScreenManager", "UserRegisterScreenManager",
 			"ForgottenPasswordScreenManager", "ResetPasswordScreenManager", "MessageScreenManager", "AppQuitScreenManager",
 			"GSManager", "SoundController", "MusicController" } },
+		{ "Menu", new[] { "MenuManager", "TopPanelManager", "BottomPanelManager", "EnergyPanelManager", "NotificationPanelManager",
+			"FTUEManager", "TopTipsManager",
+			"homeScr=BaseScreen", "missionScr=MissionsScreenManager", "notificationsScr=NotificationsScreenManager",
+			"inventoryScr=ItemsScreenManager", "menuScr=MenuScreenManager", "helpAndFAQScr=BaseScreen", "settingsScr=BaseScreen",
+			"PropertiesScreenManager", "UnitsScreenManager", "LeadersScreenManager", "ShopScreenManager", "PlayerProfileScreenManager",
+			"BankScreenManager", "HospitalScreenManager", "MilitaryDrillsScreenManager", "CaptainsAssignmentsScreenManager",
+			"SpOpsScreenManager", "RewardsScreenManager", "TasksScreenManager", "BattleGroundScreenManager", "OpponentInfoScreenManager",
+			"UnitSelectionScreenManager", "BattleScreenManager", "BattleResultScreenManager",
+			"InfoPopup", "ConfirmPopup", "ConnectionLostPopup", "LevelUpPopup", "NotEnoughResourcePopup", "SkipTimePopup",
+			"InstantCompleteUpgradePopup", "LimitReachedPopup", "UserRegisterPopup", "NPCOneTextPopup", "SergeantReportingPopup",
+			"FTUEBattlePopup", "CashFlowDetailPopup", "FacilityPropertyInfoPopup", "IncomePropertyInfoPopup", "DefenseDeployPopup",
+			"UnitDeployPopup", "MissileDeployPopup", "MoreUnitsPopup", "UpgradeUnitsPopup", "InventoryItemBuyPopup", "AmmoRefillPopup",
+			"SupplyRefillPopup", "HonorCollectRewardPopup", "CaptainPopup", "PremiumCaptainPopup", "MercenaryPopup",
+			"AssignmentRewardPopup", "TaskEngageRewardPopup", "TaskCompletedPopup", "SectorCompletedPopup", "SpOpsRewardPopup",
+			"ShieldDeactivateConfirmPopup", "OpponentShieldActiveInfoPopup", "IntelligenceUnlockDetailPopup",
+			"IAPManager", "GSManager", "SoundController", "MusicController" } },
+	};
+
+	// What a scene file wires besides its objects' fields: "Object.toggle>Method" makes the toggle call the
+	// object's Method (given the toggle, its value or nothing, as the method takes) when it changes, the
+	// toggles of one object sharing a ToggleGroup in which the first listed starts on; "Object.field=Name"
+	// sets the field to the scene's object Name, "Object.field=" leaves it empty.
+	public static readonly Dictionary<string, string[]> Wiring = new Dictionary<string, string[]>
+	{
+		{ "Menu", new[] { "BottomPanelManager.homeToggle>HomeToggleDelegate", "BottomPanelManager.alertToggle>NotificationsToggleDelegate",
+			"BottomPanelManager.invertoryItemsToggle>InventoryToggleDelegate", "BottomPanelManager.menuToggle>MenuToggleDelegate",
+			"homeScr.backScreenObj=", "notificationsScr.backScreenObj=", "inventoryScr.backScreenObj=", "menuScr.backScreenObj=" } },
 	};
 
 	const int MaxSettleFrames = 600;
 	const int MaxFillDepth = 4;
-	const int PlaceholderCount = 3;
-	// Fields typed with these get only what the scene names for them.
+	const int PlaceholderCount = 7;
+	// Fields typed with these get the scene's object of that name or type, never a placeholder.
 	static readonly HashSet<string> BaseClasses = new HashSet<string> { "BaseUI", "BaseScreen", "BasePopup", "BasePanel", "SplashUI" };
 	static readonly Assembly GameAssembly = typeof(Utility).Assembly;
 	static readonly BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -85,8 +112,36 @@ public class GameHost
 		}
 		foreach (var b in m_scene)
 			FillFields(b, 0);
+		string[] wiring;
+		if (Wiring.TryGetValue(name, out wiring))
+			foreach (string w in wiring)
+				Wire(w);
 		foreach (var b in m_scene)
 			b.gameObject.SetActive(true);
+	}
+
+	void Wire(string entry)
+	{
+		string[] parts = entry.Split('>', '=');
+		int dot = parts[0].IndexOf('.');
+		MonoBehaviour owner = m_scene.First(b => b.gameObject.name == parts[0].Substring(0, dot));
+		FieldInfo field = owner.GetType().GetField(parts[0].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		if (entry.Contains('='))
+		{
+			MonoBehaviour target = m_scene.FirstOrDefault(b => b.gameObject.name == parts[1]);
+			field.SetValue(owner, target == null ? null : field.FieldType == typeof(GameObject) ? (object)target.gameObject : target);
+			return;
+		}
+		Toggle toggle = (Toggle)field.GetValue(owner);
+		ToggleGroup group = owner.gameObject.GetComponents<ToggleGroup>().FirstOrDefault();
+		if (group == null)
+		{
+			group = owner.gameObject.AddComponent<ToggleGroup>();
+			toggle.isOn = true;
+		}
+		toggle.group = group;
+		MethodInfo method = owner.GetType().GetMethod(parts[1]);
+		toggle.onValueChanged.AddListener(on => method.Invoke(owner, method.GetParameters().Select(p => p.ParameterType == typeof(bool) ? (object)on : toggle).ToArray()));
 	}
 
 	// Fills every empty serialized field of a Unity object type the way a scene file would: a game
@@ -246,7 +301,7 @@ public class GameHost
 	// The active object of that name, searched from the scene's roots.
 	public GameObject Find(string name)
 	{
-		return AllActive().FirstOrDefault(go => go.name == name);
+		return AllActive().FirstOrDefault(go => name.Contains('/') ? PathOf(go.transform).EndsWith(name) : go.name == name);
 	}
 
 	IEnumerable<GameObject> AllActive()
@@ -265,6 +320,16 @@ public class GameHost
 	void Tap(string target, string argument)
 	{
 		int dot = target.LastIndexOf('.');
+		if (dot < 0)
+		{
+			// A button or toggle whose listener the game's code added: pressed as the player does.
+			var pressed = Find(target) ?? throw new ArgumentException("no active object " + target);
+			if (pressed.GetComponents<Button>().Length > 0)
+				pressed.GetComponent<Button>().onClick.Invoke();
+			else
+				pressed.GetComponent<Toggle>().isOn = true;
+			return;
+		}
 		var go = Find(target.Substring(0, dot)) ?? throw new ArgumentException("no active object " + target.Substring(0, dot));
 		string method = target.Substring(dot + 1);
 		foreach (var c in go.GetComponents<MonoBehaviour>())
@@ -273,11 +338,20 @@ public class GameHost
 			if (m == null)
 				continue;
 			var parameters = m.GetParameters();
-			object[] args = parameters.Length == 0 ? null : new[] { Convert.ChangeType(argument, parameters[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+			object[] args = parameters.Length == 0 ? null : new[] { Argument(argument, parameters[0].ParameterType) };
 			m.Invoke(c, args);
 			return;
 		}
 		throw new ArgumentException("no method " + target);
+	}
+
+	// A button's argument as a scene file holds it: a value, or one of the scene's objects by name.
+	object Argument(string argument, Type type)
+	{
+		if (!IsUnityType(type))
+			return Convert.ChangeType(argument, type, System.Globalization.CultureInfo.InvariantCulture);
+		var target = m_scene.FirstOrDefault(b => b.gameObject.name == argument) ?? throw new ArgumentException("no scene object " + argument);
+		return type == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(type);
 	}
 
 	void Set(string target, string value)
@@ -314,10 +388,12 @@ public class GameHost
 			foreach (var text in go.GetComponents<Text>())
 				if (!string.IsNullOrEmpty(text.text))
 					sb.Append(PathOf(go.transform)).Append(": ").Append(text.text).Append('\n');
+			if (go.GetComponents<Button>().Any(b => b.onClick.ListenerCount > 0) || go.GetComponents<Toggle>().Any(t => t.onValueChanged.ListenerCount > 0))
+				sb.Append(PathOf(go.transform)).Append(" [tap]\n");
 			foreach (var b in go.GetComponents<MonoBehaviour>().Where(b => b.GetType().Assembly == GameAssembly))
 			{
 				var buttons = b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-					.Where(m => m.DeclaringType.Assembly == GameAssembly && ButtonName.IsMatch(m.Name)).Select(m => "[" + m.Name + "]").ToList();
+					.Where(m => m.DeclaringType.Assembly == GameAssembly && ButtonName.IsMatch(m.Name)).Select(m => "[" + m.Name + "]").Distinct().ToList();
 				if (buttons.Count > 0)
 					sb.Append(PathOf(go.transform)).Append(" ").Append(string.Join(" ", buttons)).Append('\n');
 			}

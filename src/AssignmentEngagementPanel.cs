@@ -226,10 +226,10 @@ public class AssignmentEngagementPanel : BasePanel
 				CustomAnalyticsEvent.LogEvent("CaptainAssignmentStarted", list);
 			}
 			
-			bool result = m_captionInfo.EngageToAssignment();
-			
-			// Ammo is consumed after every engagement, whether or not it completed the assignment.
+			// Ammo is consumed for every engagement, before a completion moves on to the next
+			// assignment and its AmmoRequired.
 			EnergyPanelManager.Instance.ConsumeAmmo(m_captionInfo.CurrentAssignmentInfo.AmmoRequired);
+			bool result = m_captionInfo.EngageToAssignment();
 			enegagementbar.value = m_captionInfo.CurrentEngagementPercentage;
 			engagementPercVal.text = string.Format("{0:0.0}%", m_captionInfo.CurrentEngagementPercentage);
 			

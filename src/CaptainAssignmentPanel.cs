@@ -177,6 +177,7 @@ public class CaptainAssignmentPanel : BasePanel
 	{
 		// Requirement ctr fills units[ctr], so a list longer than the units array throws. Slots
 		// past the list's count keep their previous state.
+		m_unitInfoList.Clear();
 		for (int ctr=0; ctr<m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
 		{
 			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];

@@ -691,6 +691,7 @@ public class DefenseDeployPopup : BasePopup
         TopPanelManager.Instance.UpdateCashPanel();
 
         m_unitInfo.StartUpgrade();
+        MyProfile.Instance.UnitMgrObj.UpdateUpkeep();
 
         UpdateInfoOnUpgrade();
 

@@ -258,7 +258,7 @@ public class FacilityPropertyInfoPanel : BasePanel {
 		if(m_propertyInfo.CurrentLevel == 0){
 			buildBtn.SetActive(true);
 		}else{
-			upgradeBtn.SetActive(true);
+			upgradeBtn.SetActive(m_propertyInfo.CurrentLevel < m_propertyInfo.MaxLevel);
 		}
 	}
 

@@ -268,7 +268,7 @@ public class FacilityPropertyInfoPopup : BasePopup
 		else
 		{
 			buildBtn.SetActive(false);
-			upgradeBtn.SetActive(true);
+			upgradeBtn.SetActive(m_propertyInfo.CurrentLevel < m_propertyInfo.MaxLevel);
 		}
 	}
 	

@@ -618,6 +618,7 @@ public class MissileDeployPopup : BasePopup
         MyProfile.Instance.CurrencyBalance.SubtrackCash(m_unitInfo.NextLevelObj.UpgradeCost);
         TopPanelManager.Instance.UpdateCashPanel();
         m_unitInfo.StartUpgrade();
+        MyProfile.Instance.UnitMgrObj.UpdateUpkeep();
         UpdateInfoOnUpgrade();
         if (m_parentPanel != null)
         {

@@ -167,7 +167,6 @@ public class SkillsPanel : BaseUI
 
 			//Update power, max supply count
 			EnergyPanelManager.Instance.UpgradeSupply();
-			EnergyPanelManager.Instance.UpgradeSupply();
 			// Labels are refreshed after the upgrade so they show the reduced points and the new
 			// cap.
 			skillPointsValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_skill_points_val"), MyProfile.Instance.SkillPoints);

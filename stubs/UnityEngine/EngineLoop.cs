@@ -52,9 +52,8 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in s_behaviours.ToArray())
 					if (!mb.m_started && mb.m_enabledCalled && !mb.m_destroyed)
 					{
-						mb.m_started = true;
 						any = true;
-						if (mb.Call("Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
+						mb.RunStart();
 					}
 			}
 

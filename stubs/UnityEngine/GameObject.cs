@@ -84,7 +84,10 @@ namespace UnityEngine
 			if (t == typeof(UI.Graphic) || t == typeof(UI.MaskableGraphic)) t = typeof(UI.Image);
 			else if (t == typeof(UI.Selectable)) t = typeof(UI.Button);
 			if (t.IsAbstract || t.IsInterface || !typeof(Component).IsAssignableFrom(t)) return null;
-			return AddComponent(t, true);
+			// Content that was there all along has started already.
+			Component c = AddComponent(t, true);
+			if (c is MonoBehaviour mb && mb.m_enabledCalled && !mb.m_started) mb.RunStart();
+			return c;
 		}
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }

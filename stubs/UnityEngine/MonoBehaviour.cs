@@ -50,6 +50,12 @@ namespace UnityEngine
 			}
 		}
 
+		internal void RunStart()
+		{
+			m_started = true;
+			if (Call("Start") is System.Collections.IEnumerator routine) StartCoroutine(routine);
+		}
+
 		internal void Disable()
 		{
 			if (!m_enabledCalled) return;

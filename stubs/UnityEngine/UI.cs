@@ -17,6 +17,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction a) { m_listeners.Remove(a); }
 		public void RemoveAllListeners() { m_listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in m_listeners.ToArray()) a(); }
+		public int ListenerCount { get { return m_listeners.Count; } }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
@@ -26,6 +27,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0> a) { m_listeners.Remove(a); }
 		public void RemoveAllListeners() { m_listeners.Clear(); }
 		public void Invoke(T0 arg) { foreach (UnityAction<T0> a in m_listeners.ToArray()) a(arg); }
+		public int ListenerCount { get { return m_listeners.Count; } }
 	}
 }
 

@@ -1,0 +1,7 @@
+public enum eToolTipsAlignment
+{
+	TopLeft,
+	TopRight,
+	BottomLeft,
+	BottomRight
+}
