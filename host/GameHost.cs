@@ -76,6 +76,18 @@ public class GameHost
 		Settle();
 	}
 
+	// The game closed and started again on this device: the backend keeps its accounts.
+	public void Restart()
+	{
+		ResetGameStatics();
+		EngineLoop.ResetAll();
+		GameSparks.Core.GS.GameSparksAvailable = null;
+		GameSparks.Core.GS.GameSparksAuthenticated = null;
+		GameSparks.Core.GS.Reset();
+		LoadScene("Splash");
+		Settle();
+	}
+
 	// A start is a fresh process: the game's static state is set back to what its type initializers give.
 	static void ResetGameStatics()
 	{

@@ -18,20 +18,19 @@ static class ModelPlay
 		return host;
 	}
 
-	// The menu's log-out: the sign-in scene comes back on its login screen.
+	// The game is closed and started again, and the player goes to the login screen.
 	public static void LogOut(GameHost host)
 	{
-		Utility.SplashUIType = "login";
-		host.LoadScene("Splash");
-		host.Settle();
+		host.Restart();
+		host.Do("tap ChooseAccountScreenManager.EmailSignInDelegate");
+		host.Do("tap UserRegisterScreenManager.LoginBtnDelegate");
 	}
 
-	// Logs out and signs in as the guest of a device (the same device finds the same account).
+	// Restarts the game and signs in as the guest of a device (the same device finds the same account).
 	public static void SignInAgainAsGuest(GameHost host, string device = "device-1")
 	{
-		LogOut(host);
+		host.Restart();
 		BackendServer.DeviceId = device;
-		host.Do("tap LoginScreenManager.BackBtnDegelate");
 		host.Do("tap ChooseAccountScreenManager.GuestSignInDegelate");
 		Assert.Equal("Menu", host.SceneName);
 	}
@@ -146,6 +145,7 @@ public class ModelTests
 		host.Settle();
 
 		ModelPlay.SignInAgainAsGuest(host);
+		profile = MyProfile.Instance;
 		Assert.Equal(90, profile.CurrencyBalance.BalanceGold);
 		Assert.Equal(3, profile.SkillPoints);
 		// Level 1 needs 100 XP: 150 leave level 2 with 50.
