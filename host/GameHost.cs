@@ -28,8 +28,13 @@ public class GameHost
 			"inventoryScr=ItemsScreenManager", "menuScr=MenuScreenManager", "helpAndFAQScr=BaseScreen", "settingsScr=BaseScreen",
 			"PropertiesScreenManager", "UnitsScreenManager", "LeadersScreenManager", "ShopScreenManager", "PlayerProfileScreenManager",
 			"BankScreenManager", "HospitalScreenManager", "MilitaryDrillsScreenManager", "CaptainsAssignmentsScreenManager",
+			"homeScr/SkillsPanel=SkillsPanel", "homeScr/CommandingPanel=CommandingPanel",
 			"SpOpsScreenManager", "RewardsScreenManager", "TasksScreenManager", "BattleGroundScreenManager", "OpponentInfoScreenManager",
 			"UnitSelectionScreenManager", "BattleScreenManager", "BattleResultScreenManager",
+			"inventoryScr/suppliesStorePanel=InventoryStorePanel", "inventoryScr/ammoStorePanel=InventoryStorePanel",
+			"inventoryScr/bronzeShieldStorePanel=InventoryStorePanel", "inventoryScr/silverShieldStorePanel=InventoryStorePanel",
+			"inventoryScr/goldShieldStorePanel=InventoryStorePanel", "inventoryScr/platinumShieldStorePanel=InventoryStorePanel",
+			"PlayerProfileScreenManager/rankingPanel=RankingPanel",
 			"InfoPopup", "ConfirmPopup", "ConnectionLostPopup", "LevelUpPopup", "NotEnoughResourcePopup", "SkipTimePopup",
 			"InstantCompleteUpgradePopup", "LimitReachedPopup", "UserRegisterPopup", "NPCOneTextPopup", "SergeantReportingPopup",
 			"FTUEBattlePopup", "CashFlowDetailPopup", "FacilityPropertyInfoPopup", "IncomePropertyInfoPopup", "DefenseDeployPopup",
@@ -43,12 +48,18 @@ public class GameHost
 	// What a scene file wires besides its objects' fields: "Object.toggle>Method" makes the toggle call the
 	// object's Method (given the toggle, its value or nothing, as the method takes) when it changes, the
 	// toggles of one object sharing a ToggleGroup in which the first listed starts on; "Object.field=Name"
-	// sets the field to the scene's object Name, "Object.field=" leaves it empty.
+	// sets the field to the scene's object Name (an enum field to its value Name), "Object.field=" leaves it empty.
 	public static readonly Dictionary<string, string[]> Wiring = new Dictionary<string, string[]>
 	{
-		{ "Menu", new[] { "BottomPanelManager.homeToggle>HomeToggleDelegate", "BottomPanelManager.alertToggle>NotificationsToggleDelegate",
+		{ "Menu", new[] { "inventoryScr.invetoryToggle>ToggleDelegate", "inventoryScr.storeToggle>ToggleDelegate",
+			"suppliesStorePanel.itemType=Supplies", "ammoStorePanel.itemType=Ammo", "bronzeShieldStorePanel.itemType=BronzeShield",
+			"silverShieldStorePanel.itemType=SilverShield", "goldShieldStorePanel.itemType=GoldShield", "platinumShieldStorePanel.itemType=PlatinumShield",
+			"rankingPanel.powerRankingToggle>PowerRankingToggleDelegate", "rankingPanel.pvpWinsRankingToggle>PvPWinsRankingToggleDelegate",
+			"BottomPanelManager.homeToggle>HomeToggleDelegate", "BottomPanelManager.alertToggle>NotificationsToggleDelegate",
 			"BottomPanelManager.invertoryItemsToggle>InventoryToggleDelegate", "BottomPanelManager.menuToggle>MenuToggleDelegate",
-			"homeScr.backScreenObj=", "notificationsScr.backScreenObj=", "inventoryScr.backScreenObj=", "menuScr.backScreenObj=" } },
+			"homeScr.backScreenObj=", "notificationsScr.backScreenObj=", "inventoryScr.backScreenObj=", "menuScr.backScreenObj=",
+			"BattleGroundScreenManager.opponentListToggle>OpponentListToggleDelegate", "BattleGroundScreenManager.battleLogToggle>BattleLogToggleDelegate",
+			"BattleScreenManager.backScreenObj=" } },
 	};
 
 	const int MaxSettleFrames = 600;
@@ -59,7 +70,7 @@ public class GameHost
 	static readonly Assembly GameAssembly = typeof(Utility).Assembly;
 	static readonly BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-	readonly DateTime m_started = DateTime.UtcNow;
+	DateTime m_started = DateTime.UtcNow;
 	List<MonoBehaviour> m_scene = new List<MonoBehaviour>();
 
 	public string SceneName { get; private set; }
@@ -81,6 +92,7 @@ public class GameHost
 	{
 		ResetGameStatics();
 		EngineLoop.ResetAll();
+		m_started = DateTime.UtcNow;
 		GameSparks.Core.GS.GameSparksAvailable = null;
 		GameSparks.Core.GS.GameSparksAuthenticated = null;
 		GameSparks.Core.GS.Reset();
@@ -117,9 +129,13 @@ public class GameHost
 		GameObject.FillPlaceholderComponent = c => FillFields(c, 0);
 		foreach (var e in entries)
 		{
-			var go = new GameObject(e.Name);
+			// "Parent/name=Type" puts the object under the scene's object Parent (listed before it).
+			string[] path = e.Name.Split('/');
+			var go = new GameObject(path[path.Length - 1]);
 			go.IsPlaceholder = true;
 			go.SetActive(false);
+			if (path.Length > 1)
+				go.transform.SetParent(m_scene.First(b => b.gameObject.name == path[0]).transform);
 			m_scene.Add((MonoBehaviour)go.AddComponent(e.Type));
 		}
 		foreach (var b in m_scene)
@@ -138,6 +154,11 @@ public class GameHost
 		int dot = parts[0].IndexOf('.');
 		MonoBehaviour owner = m_scene.First(b => b.gameObject.name == parts[0].Substring(0, dot));
 		FieldInfo field = owner.GetType().GetField(parts[0].Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		if (entry.Contains('=') && field.FieldType.IsEnum)
+		{
+			field.SetValue(owner, Enum.Parse(field.FieldType, parts[1]));
+			return;
+		}
 		if (entry.Contains('='))
 		{
 			MonoBehaviour target = m_scene.FirstOrDefault(b => b.gameObject.name == parts[1]);

@@ -73,6 +73,11 @@ public class CaptainAssignmentPanel : BasePanel
 	{
 		FillRequiredUnitDetails();
 		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captionInfo.CurrentAssignmentNumber);
+		timeToCompleteTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_time_limit_txt"), Utility.FormatTime(m_captionInfo.CurrentAssignmentInfo.TimeToComplete));
+		xpRewardVal.text = string.Format("#XP {0}", m_captionInfo.CurrentAssignmentInfo.XPReward);
+		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.CashReward, 2));
+		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.GoldReward, 2));
+		skillRewardVal.text = string.Format("#SKILL {0}", m_captionInfo.CurrentAssignmentInfo.SkillPointsReward);
 		rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
 		defeatedPanel.SetActive (false);
 		nextAssignmentTimerPanel.SetActive (false);

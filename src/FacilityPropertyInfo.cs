@@ -106,6 +106,7 @@ public class FacilityPropertyInfo: BasePropertyInfo
         // UTC ticks. The remaining-time math subtracts from UtcNow, so both must stay UTC.
         m_upgradeStartedTimeTicks = System.DateTime.UtcNow.Ticks;
         ServerPlayerPref.SetString(string.Format("UpgradeStartedTimeTickOf{0}", PropertyID), m_upgradeStartedTimeTicks.ToString());
+        ServerUpdates.SyncProfileJSONData();
         m_isUpgradeInProgress = true;
     }
 
@@ -123,6 +124,7 @@ public class FacilityPropertyInfo: BasePropertyInfo
         {
             m_upgradeStartedTimeTicks = remainingTime.Ticks;
             ServerPlayerPref.SetString(string.Format("UpgradeStartedTimeTickOf{0}", PropertyID), m_upgradeStartedTimeTicks.ToString());
+            ServerUpdates.SyncProfileJSONData();
         }
         else
         {

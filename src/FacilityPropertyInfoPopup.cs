@@ -453,6 +453,7 @@ public class FacilityPropertyInfoPopup : BasePopup
 			TopPanelManager.Instance.UpdateGoldPanel();
 			
 			m_propertyInfo.SkipTime(m_speedUpTime);
+			TopPanelManager.Instance.UpdatePopulation();
 			ShowActivatePanel();
 			
 			long remainingTime = m_propertyInfo.TimeRemainingToCompleteUpgrade;
@@ -517,6 +518,7 @@ public class FacilityPropertyInfoPopup : BasePopup
 			TopPanelManager.Instance.UpdateGoldPanel();
 			
 			m_propertyInfo.SkipTime(remainingTime);
+			TopPanelManager.Instance.UpdatePopulation();
 			ShowActivatePanel();
 			
 			if(m_propertyInfo.CurrentLevel == 1)

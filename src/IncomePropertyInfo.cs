@@ -130,6 +130,7 @@ public class IncomePropertyInfo : BasePropertyInfo
 
         m_totalOwnedQty += qty;
         ServerPlayerPref.SetInt(string.Format("TotalOwnedQtyOf{0}", PropertyID), m_totalOwnedQty);
+        ServerUpdates.SyncProfileJSONData();
 
         return m_ownedQty;
     }

@@ -179,10 +179,21 @@ public class InstantCompleteUpgradePopup : BasePopup
                 {
                     m_unitsScrMgr.UpdateListing();
 
-                    m_unitsScrMgr.unitDeployPopup.popupType = UnitDeployPopup.eUnitPopupType.UPGRADE;
-                    m_unitsScrMgr.unitDeployPopup.UnitInfoObj = m_unitInfoToUpgrade;
-                    m_unitsScrMgr.unitDeployPopup.UnitsScrMgrObj = m_unitsScrMgr;
-                    BaseUI.m_menuManager.ShowPopupInQueue(m_unitsScrMgr.unitDeployPopup);
+                    // A missile goes back to its own popup.
+                    if (m_unitInfoToUpgrade.UnitCommandType == eUnitCommandType.Missiles)
+                    {
+                        m_unitsScrMgr.missileDeployPopup.popupType = MissileDeployPopup.eUnitPopupType.UPGRADE;
+                        m_unitsScrMgr.missileDeployPopup.UnitInfoObj = m_unitInfoToUpgrade;
+                        m_unitsScrMgr.missileDeployPopup.UnitsScrMgrObj = m_unitsScrMgr;
+                        BaseUI.m_menuManager.ShowPopupInQueue(m_unitsScrMgr.missileDeployPopup);
+                    }
+                    else
+                    {
+                        m_unitsScrMgr.unitDeployPopup.popupType = UnitDeployPopup.eUnitPopupType.UPGRADE;
+                        m_unitsScrMgr.unitDeployPopup.UnitInfoObj = m_unitInfoToUpgrade;
+                        m_unitsScrMgr.unitDeployPopup.UnitsScrMgrObj = m_unitsScrMgr;
+                        BaseUI.m_menuManager.ShowPopupInQueue(m_unitsScrMgr.unitDeployPopup);
+                    }
                 }
             }
         }
@@ -223,6 +234,7 @@ public class InstantCompleteUpgradePopup : BasePopup
                 
                 TopPanelManager.Instance.UpdateGoldPanel();
                 m_upgradingFacilityInfo.SkipTime(m_upgradingFacilityInfo.TimeRemainingToCompleteUpgrade);
+                TopPanelManager.Instance.UpdatePopulation();
 
                 // Level 1 after the skip means this was the first construction, so the
                 // construct-completed notification is cancelled instead of the upgrade one. The id

@@ -71,6 +71,11 @@ public class NotificationSystem
 			Add(eNotificationType.SubMissionUnlocked, "submission_id", subMissionInfo.ID);
 	}
 
+	public void AddNotification(SpOpsInfo spOpsInfo)
+	{
+		Add(eNotificationType.SpOpsUnlocked, "spops_id", spOpsInfo.ID);
+	}
+
 	public void AddNotification(CaptainInfo captainInfo)
 	{
 		if (captainInfo != null)

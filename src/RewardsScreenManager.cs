@@ -25,11 +25,17 @@ public class RewardsScreenManager : BaseScreen
 	}
 
 	/// <summary>
-	/// The cards are filled on every showing, since the day to claim changes with the date.
+	/// The cards are filled on every showing, since the day to claim changes with the date. Invoke
+	/// defers it past the cards' own Awake (which hides their claim button on the first showing).
 	/// </summary>
 	public override void OnEnable()
 	{
 		base.OnEnable();
+		Invoke("FillDailyRewards", 0);
+	}
+
+	private void FillDailyRewards()
+	{
 		dailyRewardsPanel.FillDetails();
 	}
 

@@ -132,12 +132,10 @@ public class SpOpsAttackPanel : BasePanel
 
 	void AttackingTimeUpCallback()
 	{
-		if(m_spOpsInfo.IsAttackActive)
+		if(!m_spOpsInfo.IsAttackActive)
 		{
-			// Turning the object off and on again makes Unity call OnDisable and OnEnable, which
-			// rebuilds the panel after the time runs out.
-			m_spOpsScrMgr.spOpsAttackPanel.gameObject.SetActive(false);
-			m_spOpsScrMgr.spOpsAttackPanel.gameObject.SetActive(true);
+			// The time ran out: the screen shows the list again, with the progress the attack lost.
+			m_spOpsScrMgr.UpdateList();
 		}
 	}
 

@@ -21,6 +21,7 @@ public class SpOpsInfo
 	private int m_goldReward;
 	private long m_cashReward;
 	private int m_skillPointsReward;
+	private string m_unlockSectorId;
 	private List<RequiredUnitInfo> m_requiredUnitList = new List<RequiredUnitInfo>();
 
 	private float m_accompliedPercentage;
@@ -38,6 +39,7 @@ public class SpOpsInfo
 		m_goldReward = (int)data.GetInt("gold_reward");
 		m_cashReward = (long)data.GetLong("cash_reward");
 		m_skillPointsReward = (int)data.GetInt("skill_points_reward");
+		m_unlockSectorId = data.GetString("unlock_sector_id");
 		foreach(GSData unitData in data.GetGSDataList("required_units"))
 		{
 			m_requiredUnitList.Add(new RequiredUnitInfo(unitData));
@@ -66,6 +68,14 @@ public class SpOpsInfo
 	public string SpOpsImage
 	{
 		get { return m_spOpsImage; }
+	}
+
+	/// <summary>
+	/// The sector whose first completed phase unlocks the operation.
+	/// </summary>
+	public string UnlockSectorID
+	{
+		get { return m_unlockSectorId; }
 	}
 
 	public List<RequiredUnitInfo> RequiredUnitList

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 /// <summary>
 /// One engagement of a task, shown for a moment over the tasks screen: it spends the task's supply,
 /// pays its XP and a cash reward within its range, raises its progress, and queues the reward popup,
-/// then the task-completed and sector-completed popups when the engagement finished them.
+/// then the task-completed and sector-completed popups when the engagement finished them (the
+/// sector's first completed phase also unlocks the special operations that name it).
 /// </summary>
 public class TaskEngagementPanel : BasePanel
 {
@@ -89,6 +90,14 @@ public class TaskEngagementPanel : BasePanel
 		if (isPhaseCompleted)
 		{
 			m_tasksScrMgr.sectorCompletedPopup.SectorInfoObj = sector;
+			if (sector.CurrentPhase == 1)
+			{
+				foreach (SpOpsInfo spOpsInfo in SpOpsManager.Instance.SpOpsList.FindAll(x => x.UnlockSectorID == sector.ID))
+				{
+					NotificationSystem.Instance.AddNotification(spOpsInfo);
+					m_tasksScrMgr.sectorCompletedPopup.SpOpsUnlock = true;
+				}
+			}
 			BaseUI.m_menuManager.ShowPopupInQueue(m_tasksScrMgr.sectorCompletedPopup);
 		}
 

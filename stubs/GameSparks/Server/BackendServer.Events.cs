@@ -194,7 +194,7 @@ namespace GameSparks.Server
 		}
 
 		// Stores the battle as a log entry, the phase reached against a listed opponent (phase 0 is a revenge, not a
-		// list attack) and a new notification for a player defender.
+		// list attack) and, for a player defender, a new notification and the loss of the looted cash.
 		static Dictionary<string, object> UpdatePvPBattlePhase(GSData a, Account me)
 		{
 			string opponentId = a.GetString("opponentId");
@@ -211,7 +211,11 @@ namespace GameSparks.Server
 				me.Status[opponentId] = Map("opponentId", opponentId, "currentPhase", log["currentPhase"], "maxPhase", log["maxPhase"], "lastAttackTimeTick", log["battleTimeTick"]);
 			Account defender = s_accounts.Find(x => x.Id == opponentId);
 			if (defender != null)
+			{
 				defender.Profile["newNotifications"] = 1L;
+				// The cash the attacker looted (extraData "cashLooted") leaves the defender's balance.
+				defender.Profile["balanceCash"] = (new GSData(defender.Profile).GetLong("balanceCash") ?? 0) - (a.GetGSData("extraData").GetLong("cashLooted") ?? 0);
+			}
 			return null;
 		}
 
