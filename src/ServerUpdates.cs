@@ -28,39 +28,19 @@ public class ServerUpdates
 		{
 			request.SetEventAttribute("value", Convert.ToInt64(value));
 		}
-		request.SetDurable(true).Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-			}
-		});
+		SendDurable(request);
 	}
 
 	public static void UpdateFacilityProperty(string propertyId, int level)
 	{
-		new LogEventRequest().SetEventKey("UpdateFacilityProperty").SetEventAttribute("propertyId", propertyId)
-		.SetEventAttribute("currentLevel", level).SetDurable(true)
-		.Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-			}
-		});
+		SendDurable(new LogEventRequest().SetEventKey("UpdateFacilityProperty").SetEventAttribute("propertyId", propertyId)
+		.SetEventAttribute("currentLevel", level));
 	}
 
 	public static void UpdateIncomeProperty(string propertyId, int ownedQty)
 	{
-		new LogEventRequest().SetEventKey("UpdateIncomeProperty").SetEventAttribute("propertyId", propertyId)
-		.SetEventAttribute("ownedQty", ownedQty).SetDurable(true)
-		.Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-			}
-		});
+		SendDurable(new LogEventRequest().SetEventKey("UpdateIncomeProperty").SetEventAttribute("propertyId", propertyId)
+		.SetEventAttribute("ownedQty", ownedQty));
 	}
 
 	/// <summary>
@@ -68,14 +48,7 @@ public class ServerUpdates
 	/// </summary>
 	public static void UpdateHealingData(GSData healingData)
 	{
-		new LogEventRequest().SetEventKey("UpdateHealingData").SetEventAttribute("healingData", healingData).SetDurable(true)
-		.Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-			}
-		});
+		SendDurable(new LogEventRequest().SetEventKey("UpdateHealingData").SetEventAttribute("healingData", healingData));
 	}
 
 	/// <summary>
@@ -88,48 +61,17 @@ public class ServerUpdates
 
 	public static void GetNotifications(long lastRetrieveDT, Action<GSData> callback)
 	{
-		new LogEventRequest().SetEventKey("GetNotifications").SetEventAttribute("lastRetrieveDT", lastRetrieveDT)
-		.Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-				callback(null);
-			}
-			else
-			{
-				callback(obj.ScriptData);
-			}
-		});
+		Read(new LogEventRequest().SetEventKey("GetNotifications").SetEventAttribute("lastRetrieveDT", lastRetrieveDT), callback);
 	}
 
 	public static void RemoveOpponentFromOpponentList(string opponentId)
 	{
-		new LogEventRequest().SetEventKey("RemoveOpponentFromOpponentList").SetEventAttribute("opponentId", opponentId).SetDurable(true)
-		.Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-			}
-		});
+		SendDurable(new LogEventRequest().SetEventKey("RemoveOpponentFromOpponentList").SetEventAttribute("opponentId", opponentId));
 	}
 
 	public static void GetLeaderboard(string leaderboard, Action<GSData> callback)
 	{
-		new LogEventRequest().SetEventKey("GetLeaderboard").SetEventAttribute("leaderboard", leaderboard)
-		.Send((obj) =>
-		{
-			if (obj.HasErrors)
-			{
-				Debug.Log(obj.Errors.JSON);
-				callback(null);
-			}
-			else
-			{
-				callback(obj.ScriptData);
-			}
-		});
+		Read(new LogEventRequest().SetEventKey("GetLeaderboard").SetEventAttribute("leaderboard", leaderboard), callback);
 	}
 
 	/// <summary>
@@ -156,12 +98,34 @@ public class ServerUpdates
 
 	public static void SaveFBEmail(string email)
 	{
-		new LogEventRequest().SetEventKey("SaveFBEmail").SetEventAttribute("email", email).SetDurable(true)
-		.Send((obj) =>
+		SendDurable(new LogEventRequest().SetEventKey("SaveFBEmail").SetEventAttribute("email", email));
+	}
+
+	// A write: durable, and a failure is only logged.
+	static void SendDurable(LogEventRequest request)
+	{
+		request.SetDurable(true).Send((obj) =>
 		{
 			if (obj.HasErrors)
 			{
 				Debug.Log(obj.Errors.JSON);
+			}
+		});
+	}
+
+	// A read: the reply's script data, or null on failure.
+	static void Read(LogEventRequest request, Action<GSData> callback)
+	{
+		request.Send((obj) =>
+		{
+			if (obj.HasErrors)
+			{
+				Debug.Log(obj.Errors.JSON);
+				callback(null);
+			}
+			else
+			{
+				callback(obj.ScriptData);
 			}
 		});
 	}
