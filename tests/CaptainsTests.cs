@@ -360,7 +360,8 @@ public class CaptainsTests
 			// Offered while what remains plus one contract is within 30 s.
 			Assert.Contains("MercenaryPopup/costTxt: #GOLD 5", popup);
 			host.Do("tap MercenaryPopup.HireDelegate");
-			Assert.Equal(10 * i, Merc("merc_2").TimeRemaining);
+			// Read on the clock: the second may have turned since the hire.
+			Assert.InRange(Merc("merc_2").TimeRemaining, 10 * i - 1, 10 * i);
 		}
 		Assert.Equal(gold - 15, Gold);
 		string screen = host.Do("tap merc_2Panel.HireDelegate");
