@@ -49,11 +49,10 @@ public class AuthenticationSystem
         .SetEventAttribute("password", password)
         .SetEventAttribute("name", name)
         .Send((obj) => {
-            // Only errors carrying an ERROR key reach the caller; any other error reply is passed
-            // on as an empty string.
-            if (obj.HasErrors && obj.Errors.ContainsKey("ERROR"))
+            // An error reply without an ERROR key is passed on as its JSON.
+            if (obj.HasErrors)
             {
-                callback.Invoke(obj.Errors.GetString("ERROR"));
+                callback.Invoke(obj.Errors.ContainsKey("ERROR") ? obj.Errors.GetString("ERROR") : obj.Errors.JSON);
             }
             else
             {
@@ -122,10 +121,9 @@ public class AuthenticationSystem
                 {
                     callback.Invoke(obj.Errors.GetString("ERROR"));
                 }
-
-                if (obj.Errors.ContainsKey("DETAILS"))
+                else
                 {
-                    callback.Invoke(obj.Errors.GetString("DETAILS"));
+                    callback.Invoke(obj.Errors.ContainsKey("DETAILS") ? obj.Errors.GetString("DETAILS") : obj.Errors.JSON);
                 }
                 Debug.Log(obj.JSONData);
             }

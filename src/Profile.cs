@@ -216,11 +216,8 @@ public class Profile
                 }
             }
 
-            // Only the presence of the key counts. The flag is never set back to false here.
-            if(data.ContainsKey("shieldActive"))
-            {
-                m_isShieldActive = true;
-            }
+            // Only the presence of the key counts.
+            m_isShieldActive = data.ContainsKey("shieldActive");
 
             // Shield timing goes to a single shared ShieldManager. Loading it only for the own
             // profile keeps another player's data from overwriting it. Absent keys mean "None", 0

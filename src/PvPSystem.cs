@@ -125,8 +125,8 @@ public class PvPSystem
                             data.Add(unitData.UnitID, unitData);
                         }
                         MyProfile.Instance.UnitMgrObj.UpdateData(data);
-                        callback(true);
                     }
+                    callback(true);
                 }
             });
         }

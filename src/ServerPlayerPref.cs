@@ -223,5 +223,7 @@ public class ServerPlayerPref
                 });
         }
         m_scriptData = new GSData();
+        m_requestData = new GSRequestData();
+        m_dataQueueSize = 0;
     }
 }

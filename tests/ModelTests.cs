@@ -35,6 +35,17 @@ static class ModelPlay
 		Assert.Equal("Menu", host.SceneName);
 	}
 
+	// Signs out from the profile's register popup and in again as the same guest, without a restart.
+	public static void SignOutAndInAsGuest(GameHost host)
+	{
+		host.Do("tap SergeantReportingPopup.CloseDelegate");
+		host.Do("tap TopPanelManager.PlayerProfileDelegate");
+		host.Do("tap UserRegisterPopup.LoginBtnDelegate");
+		host.Do("tap LoginScreenManager.BackBtnDegelate");
+		host.Do("tap ChooseAccountScreenManager.GuestSignInDegelate");
+		Assert.Equal("Menu", host.SceneName);
+	}
+
 	public static void LogIn(GameHost host, string email, string password)
 	{
 		host.Do("set LoginScreenManager.emailIF " + email);
@@ -218,5 +229,33 @@ public class ModelTests
 		Assert.Equal(shielded, MyProfile.Instance.PlayerId);
 		Assert.Equal(eShieldType.EightHrs, ShieldManager.Instance.CurrentActiveShieldType);
 		Assert.InRange(ShieldManager.Instance.TimeRemaining, 8 * 3600 - 60, 8 * 3600);
+	}
+
+	[Fact]
+	public void AShieldTurnedOffIsGoneWhenTheProfileLoadsAgain()
+	{
+		var host = ModelPlay.SignInAsGuest();
+		ShieldManager.Instance.Activate(eShieldType.EightHrs);
+		host.Settle();
+		ModelPlay.SignInAgainAsGuest(host);
+		Assert.True(MyProfile.Instance.IsShieldActive);
+
+		ShieldManager.Instance.Deactivate();
+		host.Settle();
+		ModelPlay.SignOutAndInAsGuest(host);
+		Assert.False(MyProfile.Instance.IsShieldActive);
+	}
+
+	[Fact]
+	public void DeletingAllPrefsDropsTheUnsentOnesToo()
+	{
+		var host = ModelPlay.SignInAsGuest();
+		ServerPlayerPref.SetString("LastMissionVisitedID", "mission_1");
+		ServerPlayerPref.DeleteAllKeys();
+		ServerUpdates.SyncProfileJSONData();
+		host.Settle();
+
+		ModelPlay.SignInAgainAsGuest(host);
+		Assert.False(ServerPlayerPref.HasKey("LastMissionVisitedID"));
 	}
 }

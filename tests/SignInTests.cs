@@ -142,6 +142,22 @@ public class SignInTests
 	}
 
 	[Fact]
+	public void LinkingAnEmailWhileTheConnectionIsDownKeepsTheFormAndSaysWhy()
+	{
+		var host = Play.Guest();
+		host.Do("tap SergeantReportingPopup.CloseDelegate");
+		host.Do("tap TopPanelManager.PlayerProfileDelegate");
+		host.Do("set UserRegisterPopup.emailIF " + Email);
+		host.Do("set UserRegisterPopup.passwordIF secret1");
+		host.Do("set UserRegisterPopup.confirmPasswordIF secret1");
+		GameSparks.Core.GS.Disconnect();
+		string screen = host.Do("tap UserRegisterPopup.RegisterDelegate");
+		Assert.Contains("UserRegisterPopup/statusTxt: {\"error\":\"timeout\"}", screen);
+		Assert.Contains("UserRegisterPopup [RegisterDelegate]", screen);
+		Assert.DoesNotContain("InfoPopup [", screen);
+	}
+
+	[Fact]
 	public void BackKeyAsksToQuitAndNoReturns()
 	{
 		var host = new GameHost();
