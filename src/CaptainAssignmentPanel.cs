@@ -180,16 +180,19 @@ public class CaptainAssignmentPanel : BasePanel
 
 	private void FillRequiredUnitDetails()
 	{
-		// Requirement ctr fills units[ctr], so a list longer than the units array throws. Slots
-		// past the list's count keep their previous state.
+		// Requirement ctr fills units[ctr], so a list longer than the units array throws. Every
+		// slot is hidden first, so slots past the list's count stay hidden and the rest are filled
+		// afresh for the current assignment.
 		m_unitInfoList.Clear();
+		foreach (Transform unit in units)
+			unit.gameObject.SetActive(false);
 		for (int ctr=0; ctr<m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
 		{
 			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
 			// Appended in slot order. ShowUnitDeployPopup reads this list by the same slot index.
 			m_unitInfoList.Add(unitInfo);
-			// An active slot is taken as already filled, so only its colours are refreshed. Its
-			// text and image are set only when the slot is first activated.
+			// An active slot is taken as already filled, so only its colours are refreshed. As every
+			// slot is hidden above, each one is activated and gets its text and image below.
 			if(units[ctr].gameObject.activeSelf)
 			{
 				// Equal values count as met; only a shortfall turns red.

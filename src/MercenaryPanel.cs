@@ -148,6 +148,7 @@ public class MercenaryPanel : BasePanel
                 else
                 {
                     this.maxTimeObj.SetActive(false);
+                    this.extendBtnObj.SetActive(true);
                 }
             }
             else
@@ -236,6 +237,7 @@ public class MercenaryPanel : BasePanel
                 else
                 {
                     maxTimeObj.SetActive(false);
+                    extendBtnObj.SetActive(true);
                 }
             }
             else

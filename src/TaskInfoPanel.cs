@@ -106,11 +106,14 @@ public class TaskInfoPanel : BasePanel
 
     /// <summary>
     /// The units array needs at least as many slots as RequiredUnitList has entries, or indexing
-    /// throws. Each required unit must also exist in AllUnitList under its UnitID.
+    /// throws. Each required unit must also exist in AllUnitList under its UnitID. Every slot is
+    /// hidden first, so slots past the list stay hidden and the rest are filled afresh.
     /// </summary>
     private void FillRequiredUnitDetails()
     {
         m_unitInfoList.Clear();
+        foreach (Transform unit in units)
+            unit.gameObject.SetActive(false);
         for (int index = 0; index < m_taskInfo.RequiredUnitList.Count; index++)
         {
             // Fill the details
@@ -119,8 +122,8 @@ public class TaskInfoPanel : BasePanel
             // and with RequiredUnitList[N] in ShowUnitDeployPopup.
             m_unitInfoList.Add(tUI);
 
-            // A slot that is already visible only gets its colors refreshed. Its texts and image
-            // are written only the first time the slot is activated.
+            // A slot that is already visible only gets its colors refreshed. As every slot is
+            // hidden above, each one is activated and gets its texts and image below.
             if (units[index].gameObject.activeSelf)
             {
                 // Red marks a shortfall. A current level equal to the required level, or an owned

@@ -153,6 +153,23 @@ public class CaptainsTests
 	}
 
 	[Fact]
+	public void AnAssignmentCardShowsTheUnitsOfItsCurrentAssignment()
+	{
+		var host = Veteran();
+		Recruit(host, "captain_1");
+		string screen = host.Do("tap MenuManager.ShowScreen CaptainsAssignmentsScreenManager");
+		Assert.Contains("captain_1/units0/qty: 5", screen);
+		Assert.Null(host.Find("captain_1/units1"));
+		host.Do("tap captain_1.EngageBtnDelegate");
+		for (int i = 0; i < 3; i++)
+			host.Do("tap assignmentEngagementPanel.AttackBtnDelegate");
+		host.Do("tap AssignmentRewardPopup.CloseDelegate");
+		// Assignment 2 adds 4 tanks in the second slot, and that slot offers them.
+		Assert.Contains("captain_1/units1/qty: 4", host.Do("tap LevelUpPopup.CloseDelegate"));
+		Assert.Contains("UnitDeployPopup/nameTxt: Battle Tank", host.Do("tap captain_1.Unit2Delegate"));
+	}
+
+	[Fact]
 	public void AHiredMercenaryBoostsItsUnitsUntilTheContractRunsOut()
 	{
 		var host = Veteran();
@@ -382,6 +399,23 @@ public class CaptainsTests
 		Assert.True(Merc("merc_1").IsHired);
 		Assert.True(Gold < gold);
 		CashMoved(300, -300);
+	}
+
+	[Fact]
+	public void TheExtendButtonComesBackOnceAnotherContractFitsAgain()
+	{
+		var host = Veteran();
+		host.Do("tap MenuManager.ShowScreen LeadersScreenManager");
+		host.Do("tap merc_1Panel.HireDelegate");
+		// 4 s a contract, 30 s at most: after seven no eighth fits.
+		for (int i = 0; i < 7; i++)
+			host.Do("tap MercenaryPopup.HireDelegate");
+		host.Do("tap MercenaryPopup.CloseDelegate");
+		Assert.Null(host.Find("merc_1Panel/extendBtnObj"));
+		ModelPlay.WaitReal(host, Merc("merc_1").TimeRemaining - 26 + 0.2);
+		host.Do("tap MenuManager.ShowScreen homeScr");
+		host.Do("tap MenuManager.ShowScreen LeadersScreenManager");
+		Assert.NotNull(host.Find("merc_1Panel/extendBtnObj"));
 	}
 
 	[Fact]

@@ -132,6 +132,8 @@ public class MissionsTests
 	public void AUnitSlotOffersItsShortfallAndASlotPastTheListNothingAfterARefresh()
 	{
 		var host = OpenTasks();
+		Assert.Contains(Harbor + "task_2/units1/qty: 3", host.Screen());
+		Assert.Null(host.Find(Harbor + "task_1/units1"));
 		string screen = host.Do("tap " + Harbor + "task_2.Unit2Delegate");
 		Assert.Contains("UnitDeployPopup/nameTxt: Battle Tank", screen);
 		Assert.Contains("UnitDeployPopup/deployCountTxt: 1", screen);
