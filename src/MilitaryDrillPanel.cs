@@ -132,7 +132,7 @@ public class MilitaryDrillPanel : BasePanel
 		if (EnergyManager.Instance.AmmoObj.CurrentEnergyCount < this.m_militaryDrillInfo.AmmoRequired)
 		{
 			// No callback is registered with the ammo popup here.
-			if (EnergyManager.Instance.AmmoObj != null)
+			if (EnergyPanelManager.Instance.ammoRefillPopup != null)
 			{
 				BaseUI.m_menuManager.ShowPopupInQueue(EnergyPanelManager.Instance.ammoRefillPopup);
 			}

@@ -100,8 +100,10 @@ public class SpOpsAttackPanel : BasePanel
 	void FillRequiredUnitDetails()
 	{
 		// The list is rebuilt in the same order as RequiredUnitList, so index ctr matches the unit
-		// slot and the deploy button.
+		// slot and the deploy button. Every slot is hidden first, so slots past the list stay hidden.
 		m_unitInfoList.Clear();
+		foreach(Transform unit in units)
+			unit.gameObject.SetActive(false);
 		for(int ctr = 0; ctr < m_spOpsInfo.RequiredUnitList.Count; ctr++)
 		{
 			units[ctr].gameObject.SetActive(true);

@@ -42,6 +42,7 @@ public class SpOpsRewardPopup : BasePopup
         base.OnEnable();
         // Set on every enable. It is passed to LevelUpPopup and checked on close.
         m_spOpsCompleted = true;
+        m_isLevelUpCalled = false;
         spOpsNameTxt.text = m_spOpsInfo.SpOpsName;
         xpRewardTxt.text = string.Format("{0}", m_spOpsInfo.XPReward);
         goldRewardTxt.text = string.Format("{0}", m_spOpsInfo.GoldReward);
