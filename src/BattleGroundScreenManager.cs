@@ -111,8 +111,8 @@ public class BattleGroundScreenManager : BaseScreen
                 }
 
                 refreshRemainingTimeTxt.SetTime(PvPOpponentsManager.Instance.TimeRemaining, LangaugesTextManager.Instance.GetTextById("cust_refresh_available_time_txt"));
-                BaseUI.m_menuManager.HideConnectingStatus();
             }
+            BaseUI.m_menuManager.HideConnectingStatus();
         });
     }
 
@@ -198,8 +198,8 @@ public class BattleGroundScreenManager : BaseScreen
                 if (response != null) {
                     BattleLogManager.Instance.LoadData(response);
                     AddBattleLog();
-                    BaseUI.m_menuManager.HideConnectingStatus();
                 }
+                BaseUI.m_menuManager.HideConnectingStatus();
             });
         }
     }

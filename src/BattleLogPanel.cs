@@ -270,9 +270,8 @@ public class BattleLogPanel : BasePanel
 				m_battleGroundScrMgr.opponentInfoScrMgr.OpponentProfile = opponentProfile;
 				m_battleGroundScrMgr.opponentInfoScrMgr.backScreenObj = m_battleGroundScrMgr;
 				BaseUI.m_menuManager.ShowScreen(m_battleGroundScrMgr.opponentInfoScrMgr);
-				
-				BaseUI.m_menuManager.HideConnectingStatus();
 			}
+			BaseUI.m_menuManager.HideConnectingStatus();
 		});
 	}
 }

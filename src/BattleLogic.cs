@@ -298,8 +298,8 @@ public class BattleLogic
     private UnitGroup SelectAttackTarget(UnitGroup unitGroup)
     {
         // Walks the attacker's priority list and stops at the first listed type whose group on the
-        // other side has health above zero. The attacker's type must be a key in the priority
-        // table, or the lookup throws.
+        // other side has health above zero, or gives null when none has. The attacker's type must
+        // be a key in the priority table, or the lookup throws.
         UnitGroup attackTargetGroup = null;
 
         if(unitGroup.ObjectType == eProfileObjectType.PlayerProfile)
@@ -315,6 +315,7 @@ public class BattleLogic
                     break;
                 }
 
+                attackTargetGroup = null;
                 ctr++;
             }
         }
@@ -329,6 +330,7 @@ public class BattleLogic
                 {
                     break;
                 }
+                attackTargetGroup = null;
                 ctr++;
             }
         }

@@ -77,8 +77,8 @@ public class BattleResultMissilesDefensesPanel : BaseUI
         // children. Otherwise they move to the end.
         if (m_battleLogType == eBattleLogType.Attacker)
         {
-            attackerHeaderPanel.SetAsFirstSibling();
             attackerGridPanel.SetAsFirstSibling();
+            attackerHeaderPanel.SetAsFirstSibling();
         }
         else
         {

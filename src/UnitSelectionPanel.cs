@@ -47,11 +47,12 @@ public class UnitSelectionPanel : BasePanel
 	{
 		unitLevelTxt.text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_level_number"), m_unitInfo.CurrentLevel);
 		quantityTxt.text = string.Format (LangaugesTextManager.Instance.GetTextById ("cust_unit_owned_txt"), m_unitInfo.OwnedQty);
-		// Listeners come off first, so resetting the value and range does not reach the listener
-		// added in AddInSelectionList, which adds one back at the end. That method adds this
-		// unit's share on top of whatever the manager's totals already hold.
-		selectionSlider.onValueChanged.RemoveAllListeners();
+		// Resetting the value while the listener added in AddInSelectionList is still attached
+		// takes this unit's share back out of the manager's totals. The listeners then come off,
+		// so the range change does not reach them, and AddInSelectionList adds the share again
+		// and one listener back at the end.
 		selectionSlider.value = 0;
+		selectionSlider.onValueChanged.RemoveAllListeners();
 		selectionSlider.maxValue = m_unitInfo.OwnedQty;
 
 		AddInSelectionList();
