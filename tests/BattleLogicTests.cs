@@ -70,4 +70,18 @@ public class BattleLogicTests
 		List<float> steps = battle.OpponentRemainingHealthSteps;
 		Assert.All(steps.GetRange(0, steps.Count - 1), step => Assert.True(step > 0));
 	}
+
+	[Fact]
+	public void AGroupWithNoLivingTargetLeftStrikesNothing()
+	{
+		var host = ModelPlay.SignInAsGuest();
+		// A rocket is used up by its own strike on the bunker; the bot's infantry then finds no
+		// living unit on the player's side, and the battle ends with no hit on the player.
+		BattleLogic battle = StartBattle(host, "bot_1", ("rocket", 1));
+		int turns = 0;
+		while (battle.ProcessTurn())
+			Assert.True(++turns < 1000);
+		Assert.Single(battle.OpponentRemainingHealthSteps);
+		Assert.Empty(battle.PlayerRemainingHealthSteps);
+	}
 }

@@ -422,4 +422,53 @@ public class PvPTests
 			Assert.Equal(infantryHealth, infantry.CurrentTotalHealth);
 		while (bunker.CurrentTotalHealth > 0 && battle.ProcessTurn());
 	}
+
+	// Attacks a bot with one infantry and goes back to the battleground.
+	static string AttackWithOneInfantry(GameHost host, string bot)
+	{
+		host.Do("tap " + bot + ".AttackDelegate");
+		host.Do("set infantrySelectionPanel.selectionSlider 1");
+		host.Do("set tankSelectionPanel.selectionSlider 0");
+		return Fight(host);
+	}
+
+	[Fact]
+	public void OnceEveryListedOpponentIsAttackedTheEmptySearchEndsTheWait()
+	{
+		var host = Veteran();
+		RecruitCaptain(host);
+		// The list stays the same for ten minutes, so each bot, attacked in its only phase, leaves it.
+		GameConfigDataManager.Instance.ConfigDataList["pvp_refresh_time"] = 600;
+		Battleground(host);
+		foreach (string bot in new[] { "bot_1", "bot_2", "bot_3" })
+		{
+			AttackWithOneInfantry(host, bot);
+			Continue(host);
+		}
+		Assert.Empty(PvPOpponentsManager.Instance.OpponentProfileList);
+		Assert.Null(host.Find("connectingStatusPanel"));
+	}
+
+	[Fact]
+	public void AFailedBattleLogRequestEndsTheWait()
+	{
+		var host = Veteran();
+		Battleground(host);
+		GameSparks.Core.GS.Disconnect();
+		host.Do("set BattleGroundScreenManager.battleLogToggle true");
+		Assert.Null(host.Find("connectingStatusPanel"));
+	}
+
+	[Fact]
+	public void AfterAnAttackTheMissilesHeaderStandsAboveItsGrid()
+	{
+		var host = Veteran();
+		RecruitCaptain(host);
+		Battleground(host);
+		AttackWithOneInfantry(host, "bot_1");
+		host.Do("tap BattleResultScreenManager.MoreInfoDelegate");
+		const string Panel = Result + "missilesDefefsesPanalObj/";
+		Assert.Equal(0, host.Find(Panel + "attackerHeaderPanel").transform.GetSiblingIndex());
+		Assert.Equal(1, host.Find(Panel + "attackerGridPanel").transform.GetSiblingIndex());
+	}
 }
