@@ -357,7 +357,6 @@ public class OpponentInfoScreenManager : BaseScreen {
 					unitThumbnailObj.Find ("unit_img").GetComponent<Image> ().sprite = Sprite.Create (unitImg, new Rect (0, 0, unitImg.width, unitImg.height), new Vector2 (0.5f, 0.5f));
 				unitThumbnailObj.Find ("unit_level").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_level_number"), data.CurrentLevel);
 				unitThumbnailObj.Find ("owned_count").GetComponent<Text> ().text = string.Format ("~X {0}", Mathf.RoundToInt (data.OwnedQty*m_estimatedMultiplier));
-				unitThumbnailObj.Find ("owned_count").GetComponent<Text> ().text = string.Format ("X {0}", data.OwnedQty);
 
 				//Add to parent
 				unitThumbnailObj.SetParent (armyUnitsGrid, false);
@@ -365,7 +364,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_unitsList.Add (unitThumbnailObj);				
 			}
-			if (armyUnitsGrid.childCount > 0)
+			if (armyUnitList.Count > 0)
 				noArmyUnitsTxtObj.SetActive (false);
 			else
 				noArmyUnitsTxtObj.SetActive (true);
@@ -383,7 +382,6 @@ public class OpponentInfoScreenManager : BaseScreen {
 					unitThumbnailObj.Find ("unit_img").GetComponent<Image> ().sprite = Sprite.Create (unitImg, new Rect (0, 0, unitImg.width, unitImg.height), new Vector2 (0.5f, 0.5f));
 				unitThumbnailObj.Find ("unit_level").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_level_number"), data.CurrentLevel);
 				unitThumbnailObj.Find ("owned_count").GetComponent<Text> ().text = string.Format ("~X {0}", Mathf.RoundToInt (data.OwnedQty*m_estimatedMultiplier));
-				unitThumbnailObj.Find ("owned_count").GetComponent<Text> ().text = string.Format ("X {0}", data.OwnedQty);
 
 				//Add to parent
 				unitThumbnailObj.SetParent (navyUnitsGrid, false);
@@ -391,7 +389,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_unitsList.Add (unitThumbnailObj);				
 			}
-			if (navyUnitsGrid.childCount > 0)
+			if (navyUnitList.Count > 0)
 				noNavyUnitsTxtObj.SetActive (false);
 			else
 				noNavyUnitsTxtObj.SetActive (true);
@@ -409,7 +407,6 @@ public class OpponentInfoScreenManager : BaseScreen {
 					unitThumbnailObj.Find ("unit_img").GetComponent<Image> ().sprite = Sprite.Create (unitImg, new Rect (0, 0, unitImg.width, unitImg.height), new Vector2 (0.5f, 0.5f));
 				unitThumbnailObj.Find ("unit_level").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_level_number"), data.CurrentLevel);
 				unitThumbnailObj.Find ("owned_count").GetComponent<Text> ().text = string.Format ("~X {0}", Mathf.RoundToInt (data.OwnedQty*m_estimatedMultiplier));
-				unitThumbnailObj.Find ("owned_count").GetComponent<Text> ().text = string.Format ("X {0}", data.OwnedQty);
 
 				//Add to parent
 				unitThumbnailObj.SetParent (airforecUnitsGrid, false);
@@ -417,7 +414,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_unitsList.Add (unitThumbnailObj);				
 			}
-			if (airforecUnitsGrid.childCount > 0)
+			if (airforceUnitList.Count > 0)
 				noAirforceUnitsTxtObj.SetActive (false);
 			else
 				noAirforceUnitsTxtObj.SetActive (true);
@@ -468,7 +465,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_mercList.Add (mercenaryThumbnailObj);
 			}
-			if (mercenariesGrid.childCount > 0)
+			if (armyUnitList.Count > 0)
 				noMercTxtObj.SetActive (false);
 			else
 				noMercTxtObj.SetActive (true);
@@ -520,7 +517,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_defenseList.Add (defenseThumbnailObj);				
 			}
-			if (defenseGrid.childCount > 0)
+			if (defenseList.Count > 0)
 				noDefenseTxtObj.SetActive (false);
 			else
 				noDefenseTxtObj.SetActive (true);

@@ -178,8 +178,8 @@ public class OpponentPanel : BasePanel
                     m_opponentProfile = opponentProfile;
                     PvPOpponentsManager.Instance.OpponentProfileList[m_opponentProfile.PlayerId] = m_opponentProfile;
                     AttackOpponent();
-                    BaseUI.m_menuManager.HideConnectingStatus();
                 }
+                BaseUI.m_menuManager.HideConnectingStatus();
 
             });
         }
@@ -213,8 +213,8 @@ public class OpponentPanel : BasePanel
                         m_opponentProfile = opponentProfile;
                         PvPOpponentsManager.Instance.OpponentProfileList[m_opponentProfile.PlayerId] = m_opponentProfile;
                         AttackOpponent();
-                        BaseUI.m_menuManager.HideConnectingStatus();
                     }
+                    BaseUI.m_menuManager.HideConnectingStatus();
                     
                 });
             }
@@ -263,8 +263,8 @@ public class OpponentPanel : BasePanel
                         m_battleGroundScrMgr.opponentInfoScrMgr.backScreenObj = m_battleGroundScrMgr;
                         BaseUI.m_menuManager.ShowScreen(m_battleGroundScrMgr.opponentInfoScrMgr);
                     }
-                    BaseUI.m_menuManager.HideConnectingStatus();
                 }
+                BaseUI.m_menuManager.HideConnectingStatus();
                 
             });
             
@@ -277,7 +277,7 @@ public class OpponentPanel : BasePanel
         // Unlike AttackDelegate, this asks about the shield even when the opponent is a bot.
         if (ShieldManager.Instance.IsShieldActive)
         {
-            m_battleGroundScrMgr.shieldDeactivateConfirmPopup.AddListner(AttackOpponent);
+            m_battleGroundScrMgr.shieldDeactivateConfirmPopup.AddListner(AttackNowDelegate);
             BaseUI.m_menuManager.ShowPopupInQueue(m_battleGroundScrMgr.shieldDeactivateConfirmPopup);
         }
         else

@@ -57,16 +57,16 @@ public class RankingPanel : BasePanel
     {
         if (powerRankingToggle.isOn)
         {
-            // The old rows are destroyed before the request is sent, so the new rows from the
-            // callback never sit next to stale ones.
-            foreach (Transform child in powerRankingTransform)
-            {
-                Destroy(child.gameObject);
-            }
-        
             BaseUI.m_menuManager.ShowConnectingStatus();
             // The state id goes into the board name, so rankings are kept per state.
             ServerUpdates.GetLeaderboard("PowerRanking.stateId."+ MyProfile.Instance.StateId, (GSData obj1) => {
+                // The old rows are destroyed when a response arrives, so the new rows never sit
+                // next to stale ones, nor next to those of an earlier request still in flight.
+                foreach (Transform child in powerRankingTransform)
+                {
+                    Destroy(child.gameObject);
+                }
+
 				if (obj1 != null)
 				{
 					if (obj1.ContainsKey("selfRank"))
@@ -108,7 +108,7 @@ public class RankingPanel : BasePanel
                                 valTxt.text = string.Format("{0}", Utility.FormatNumber(item.GetInt("power").Value,1));
 
                                 
-                                playerLevelTxt.text = string.Format("{0}", item.GetInt("playerLevel").Value);
+                                playerLevelTxt.text = string.Format("{0}", item.GetInt("playerLevel"));
                                 playerNameTxt.text = string.Format("{0}", item.GetString("userName"));
                                 // worldPositionStays false lets the prefab take its local layout
                                 // under the list instead of keeping its world transform.
@@ -133,8 +133,8 @@ public class RankingPanel : BasePanel
                             }
 						}
 					}
-                    BaseUI.m_menuManager.HideConnectingStatus();
                 }
+                BaseUI.m_menuManager.HideConnectingStatus();
                 
             });
         }
@@ -147,13 +147,13 @@ public class RankingPanel : BasePanel
     {
         if (pvpWinsRankingToggle.isOn)
         {
-            foreach (Transform child in pvpWinsRankingTransform)
-            {
-                Destroy(child.gameObject);
-            }
-        
             BaseUI.m_menuManager.ShowConnectingStatus();
             ServerUpdates.GetLeaderboard("PvPWinsRanking.stateId."+ MyProfile.Instance.StateId, (GSData obj2) => {
+                foreach (Transform child in pvpWinsRankingTransform)
+                {
+                    Destroy(child.gameObject);
+                }
+
 				if (obj2 != null)
 				{
 					if (obj2.ContainsKey("selfRank"))
@@ -188,7 +188,7 @@ public class RankingPanel : BasePanel
                                 Text playerLevelTxt = rankingItem.Find("player_level_val").GetComponent<Text>();
                                 Text playerNameTxt = rankingItem.Find("player_name").GetComponent<Text>();
                                 Text valTxt = rankingItem.Find("val").GetComponent<Text>();
-                                playerLevelTxt.text = string.Format("{0}", item.GetInt("playerLevel").Value);
+                                playerLevelTxt.text = string.Format("{0}", item.GetInt("playerLevel"));
                                 playerNameTxt.text = string.Format("{0}", item.GetString("userName"));
                                 valTxt.text = string.Format("{0}", Utility.FormatNumber(item.GetInt("pvpWins").Value,1));
                                 rankingItem.SetParent(pvpWinsRankingTransform, false);
@@ -209,8 +209,8 @@ public class RankingPanel : BasePanel
                             }
 						}
 					}
-                    BaseUI.m_menuManager.HideConnectingStatus();
                 }
+                BaseUI.m_menuManager.HideConnectingStatus();
                 
             });
         }

@@ -338,6 +338,19 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void AFailedRankingsRequestTakesTheConnectingStatusDown()
+	{
+		var host = Veteran();
+		OpenProfile(host);
+		// The connection is lost: the leaderboard requests fail.
+		GameSparks.Core.GS.Disconnect();
+		host.Do("tap PlayerProfileScreenManager/rankingsToggle");
+		Assert.Null(host.Find("MenuManager/connectingStatusPanel"));
+		host.Do("tap rankingPanel/pvpWinsRankingToggle");
+		Assert.Null(host.Find("MenuManager/connectingStatusPanel"));
+	}
+
+	[Fact]
 	public void NotificationsListWhatHappenedAndOpenWhereTheyPoint()
 	{
 		var host = Veteran();

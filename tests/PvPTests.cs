@@ -105,6 +105,59 @@ public class PvPTests
 	}
 
 	[Fact]
+	public void InfoShowsTheOpponentsUnitCountsOnlyAsAnEstimate()
+	{
+		var host = Veteran();
+		// An intelligence centre at level 2 reveals the units.
+		MyProfile.Instance.PropertiesMgrObj.IntelligenceCenter.Upgrade();
+		MyProfile.Instance.PropertiesMgrObj.IntelligenceCenter.Upgrade();
+		Battleground(host);
+		string screen = host.Do("tap bot_1.InfoDelegate");
+		Assert.Contains("OpponentInfoScreenManager/armyUnitsGrid/infantry/owned_count: ~X ", screen);
+		Assert.DoesNotContain("infantry/owned_count: X 5", screen);
+	}
+
+	[Fact]
+	public void AFailedFetchOfAPlayersProfileTakesTheConnectingStatusDown()
+	{
+		var host = Veteran();
+		string firstName;
+		string first = SecondPlayer(host, out firstName);
+		Battleground(host);
+		// The player is unknown to the backend now: its profile fetch fails.
+		OpponentProfile opponent = PvPOpponentsManager.Instance.OpponentProfileList[first];
+		typeof(Profile).GetField("m_playerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(opponent, "gone");
+		Assert.DoesNotContain("OpponentInfoScreenManager [", host.Do("tap " + first + ".InfoDelegate"));
+		Assert.Null(host.Find("MenuManager/connectingStatusPanel"));
+		Assert.DoesNotContain("UnitSelectionScreenManager [", host.Do("tap " + first + ".AttackDelegate"));
+		Assert.Null(host.Find("MenuManager/connectingStatusPanel"));
+		opponent.LastAttackTimeTick = System.DateTime.UtcNow.Ticks;
+		host.Do("tap " + first + ".AttackNowDelegate");
+		Assert.DoesNotContain("UnitSelectionScreenManager [", host.Do("tap SkipTimePopup.SkipNowDelegate"));
+		Assert.Null(host.Find("MenuManager/connectingStatusPanel"));
+	}
+
+	[Fact]
+	public void AttackNowWithTheOwnShieldUpStillCostsTheSkip()
+	{
+		var host = Veteran();
+		RecruitCaptain(host);
+		UseShield(host);
+		Battleground(host);
+		OpponentProfile bot = PvPOpponentsManager.Instance.OpponentProfileList["bot_1"];
+		bot.LastAttackTimeTick = System.DateTime.UtcNow.Ticks;
+		host.Do("tap bot_1.AttackNowDelegate");
+		long gold = MyProfile.Instance.CurrencyBalance.BalanceGold;
+		int cost = Utility.TimeToGold(bot.TimeRemainingToAttack);
+		string screen = host.Do("tap ShieldDeactivateConfirmPopup.ContinueBtnDelegate");
+		Shows(screen, "SkipTimePopup/popupTitle: " + Text("attack_now_title"), "SkipTimePopup/costTxt: #GOLD " + cost);
+		Assert.DoesNotContain("UnitSelectionScreenManager [", screen);
+		Assert.Contains("UnitSelectionScreenManager [", host.Do("tap SkipTimePopup.SkipNowDelegate"));
+		Assert.Equal(gold - cost, MyProfile.Instance.CurrencyBalance.BalanceGold);
+		Assert.Equal(0, bot.TimeRemainingToAttack);
+	}
+
+	[Fact]
 	public void TheBattlegroundListsPlayersAndBotsAndARefreshInTheCooldownCostsGold()
 	{
 		var host = Veteran();
