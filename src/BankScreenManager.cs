@@ -143,8 +143,9 @@ public class BankScreenManager : BaseScreen {
             return;
 		}
 
-		// Convert.ToInt64 throws on text that is not a whole number or is outside the long range.
-		long depositAmt = Convert.ToInt64(depositAmountEntered.text);
+		// Text that is not a whole number or is outside the long range reads as 0.
+		long depositAmt;
+		long.TryParse(depositAmountEntered.text, out depositAmt);
 
         // Zero and negative amounts are ignored without a message.
         if (depositAmt <= 0) {
@@ -204,9 +205,10 @@ public class BankScreenManager : BaseScreen {
         // Unlike deposits, both balances are read before the transaction.
         long bankBalance = BankSystem.Instance.Balance;
         long playerBalance = MyProfile.Instance.CurrencyBalance.BalanceCash;
-        long withdrawAmt = Convert.ToInt64(withdrawAmountEntered.text);
-        // Zero does nothing. Any other value goes to Withdraw, and a false result is shown as not
-        // enough cash.
+        long withdrawAmt;
+        long.TryParse(withdrawAmountEntered.text, out withdrawAmt);
+        // Zero, or text that is not a whole number, does nothing. Any other value goes to
+        // Withdraw, and a false result is shown as not enough cash.
         if (withdrawAmt == 0) {
             return;
         }
@@ -231,15 +233,15 @@ public class BankScreenManager : BaseScreen {
     }
 
 	/// <summary>
-	/// Keeps m_depositAmt in step with typed text. An empty field counts as 0, and non-numeric text
-	/// makes Convert.ToInt64 throw.
+	/// Keeps m_depositAmt in step with typed text. An empty field, or text that is not a whole
+	/// number (a lone minus sign, a number too long), counts as 0.
 	/// </summary>
 	public void WithdrawalTextDelegate(){
         if (string.IsNullOrEmpty(withdrawAmountEntered.text))
         {
             m_depositAmt = 0;
         } else {
-            m_depositAmt = Convert.ToInt64(withdrawAmountEntered.text);
+            long.TryParse(withdrawAmountEntered.text, out m_depositAmt);
         }
         UpdateDetail();
         return;

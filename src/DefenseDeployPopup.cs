@@ -613,6 +613,7 @@ public class DefenseDeployPopup : BasePopup
         {
             // Cash
             long cost = m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount;
+            int soldCount = m_disbandUnitCount;
 
             MyProfile.Instance.CurrencyBalance.AddCash(cost);
             TopPanelManager.Instance.UpdateCashPanel();
@@ -653,7 +654,7 @@ public class DefenseDeployPopup : BasePopup
             List<Parameter> parameters = new List<Parameter>();
             parameters.Add(new Parameter("DefenseID", m_unitInfo.ID));
             parameters.Add(new Parameter("DefenseLevel", m_unitInfo.CurrentLevel));
-            parameters.Add(new Parameter("DefensesSold", m_disbandUnitCount));
+            parameters.Add(new Parameter("DefensesSold", soldCount));
             parameters.Add(new Parameter("CashEarned", cost));
             CustomAnalyticsEvent.LogEvent("DefenseDisband", parameters);
         }

@@ -155,7 +155,9 @@ public class DefenseInfoPanel : BasePanel
                         upgradingBar.maxValue = m_unitInfo.NextLevelObj.UpgradeTime;
                         upgradingBar.value = m_unitInfo.NextLevelObj.UpgradeTime - timeRemaining;
                         // Unity cannot start a coroutine on an inactive object. OnEnable calls
-                        // UpdateInfo again when the panel becomes active.
+                        // UpdateInfo again when the panel becomes active. A running bar loop is
+                        // stopped first, so only one refreshes the screen when the upgrade ends.
+                        StopAllCoroutines();
                         if (gameObject.activeInHierarchy)
                             StartCoroutine(UpdateUpgradeBar());
                     }

@@ -188,7 +188,8 @@ public class FacilityPropertyInfoPopup : BasePopup
 				}
 			}
 
-			// An empty id means there is no facility requirement.
+			// An empty id means there is no facility requirement; an id that matches no facility
+			// keeps the level locked.
 			if(!string.IsNullOrEmpty(m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID))
 			{
 				FacilityPropertyInfo facilityReqInfo = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => x.PropertyID == m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID);
@@ -197,8 +198,7 @@ public class FacilityPropertyInfoPopup : BasePopup
 				{
 					Debug.Log(string.Format("Unlock ID {0} of {1} is not correct", m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID, m_propertyInfo.PropertyName));
 				}
-
-				if(facilityReqInfo.CurrentLevel >= m_propertyInfo.NextLevelInfo.UnlockPropertyLevel)
+				else if(facilityReqInfo.CurrentLevel >= m_propertyInfo.NextLevelInfo.UnlockPropertyLevel)
 				{
 					facilityLevelUnlock = true;
 				}

@@ -326,6 +326,9 @@ public class HospitalScreenManager : BaseScreen {
 			// notification moves to the new remaining time plus one second.
 			if(timeLeft <= 0) {
 				MyProfile.Instance.StatsObj.UnitHealed += MyProfile.Instance.PropertiesMgrObj.HospitalObj.HealCompleted();
+				// The heal is over, so its countdown must not run HealingTimeUp later.
+				healingTimer.SetTime(0);
+				healingTimer.IsActive = false;
 				MyProfile.Instance.UnitMgrObj.UpdateUpkeep();
 				TopPanelManager.Instance.UpdatePower();
 				LocalNotification.CancelNotification(eLocalNotifcationType.UnitsHealed, 0);
@@ -364,6 +367,9 @@ public class HospitalScreenManager : BaseScreen {
 				i++;
 			}
 			MyProfile.Instance.StatsObj.UnitHealed += MyProfile.Instance.PropertiesMgrObj.HospitalObj.HealCompleted();
+			// The heal is over, so its countdown must not run HealingTimeUp later.
+			healingTimer.SetTime(0);
+			healingTimer.IsActive = false;
 			MyProfile.Instance.UnitMgrObj.UpdateUpkeep();
 			TopPanelManager.Instance.UpdatePower();
 			ShowActiveInfo();

@@ -107,14 +107,15 @@ public class IncomePropertyInfoPanel : BasePanel
         if (m_propertyInfo.OwnedQty == 0)
         {
             // The gating facility is the one whose PropertyID equals UnlockLevelOfPropertyID. The
-            // same lookup is done in GotoBtnDelegate.
+            // same lookup is done in GotoBtnDelegate. Without one (no or unknown id) nothing gates
+            // the purchase.
             FacilityPropertyInfo facilityPropertyInfo = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => x.PropertyID == m_propertyInfo.UnlockLevelOfPropertyID);
             if (facilityPropertyInfo == null)
             {
                 Debug.Log(string.Format("Unlock ID {0} of {1} is not correct",m_propertyInfo.UnlockLevelOfPropertyID,m_propertyInfo.PropertyName));
             }
 
-            if (facilityPropertyInfo.CurrentLevel >= m_propertyInfo.UnlockPropertyLevel)
+            if (facilityPropertyInfo == null || facilityPropertyInfo.CurrentLevel >= m_propertyInfo.UnlockPropertyLevel)
             {
                 ShowBuyPanel();
             }

@@ -136,7 +136,8 @@ public class IncomePropertyInfoPopup : BasePopup
 
     /// <summary>
     /// The lock panel appears only when none are owned and the unlocking facility is below the
-    /// required level. Once any are owned, buying stays open whatever the facility level.
+    /// required level; with no or an unknown unlock id nothing gates buying. Once any are owned,
+    /// buying stays open whatever the facility level.
     /// </summary>
     void ShowActivatePanel()
     {
@@ -147,7 +148,7 @@ public class IncomePropertyInfoPopup : BasePopup
             if (unlockLevel == null)
                 Debug.Log(string.Format("Unlock ID {0} of {1} is not correct", m_propertyInfo.UnlockLevelOfPropertyID, m_propertyInfo.PropertyName));
 
-            if (unlockLevel.CurrentLevel >= m_propertyInfo.UnlockPropertyLevel)
+            if (unlockLevel == null || unlockLevel.CurrentLevel >= m_propertyInfo.UnlockPropertyLevel)
             {
                 ShowBuyPanel();
             }
@@ -470,6 +471,7 @@ public class IncomePropertyInfoPopup : BasePopup
         }
 
         long soldPrice = m_propertyInfo.SellingCost * m_sellCount;
+        int soldCount = m_sellCount;
         MyProfile.Instance.CurrencyBalance.AddCash(soldPrice);
 
         TopPanelManager.Instance.UpdateCashPanel();
@@ -499,7 +501,7 @@ public class IncomePropertyInfoPopup : BasePopup
 
         List<Parameter> parameters = new List<Parameter>();
         parameters.Add(new Parameter("PropertyID", m_propertyInfo.PropertyID));
-        parameters.Add(new Parameter("PropertiesSold", m_sellCount));
+        parameters.Add(new Parameter("PropertiesSold", soldCount));
         parameters.Add(new Parameter("CashEarned", soldPrice));
         
         CustomAnalyticsEvent.LogEvent("PropertySold", parameters);

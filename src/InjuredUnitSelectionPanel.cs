@@ -54,10 +54,10 @@ public class InjuredUnitSelectionPanel : BasePanel
     {
         unitLevelTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_unitInfo.CurrentLevel);
         quantityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_injured_unit_txt"), m_unitInfo.InjuredQty);
-        selectionSlider.maxValue = m_unitInfo.InjuredQty;
-        // Listeners are removed before AddInSelectionList sets the slider value, so that
-        // assignment does not run SelectionValueChangeDelegate and count the units twice.
+        // Listeners are removed before the new maximum clamps the slider and AddInSelectionList
+        // sets its value, so neither runs SelectionValueChangeDelegate and counts the units twice.
         selectionSlider.onValueChanged.RemoveAllListeners();
+        selectionSlider.maxValue = m_unitInfo.InjuredQty;
         AddInSelectionList();
     }
 

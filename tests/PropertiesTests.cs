@@ -217,6 +217,26 @@ public class PropertiesTests
 		Assert.Equal(35000, Cash.BalanceCash);
 	}
 
+	// A level's unlock id that names no facility keeps it locked; an income property without one is free to buy.
+	[Fact]
+	public void UnlockIdsThatNameNoFacilityLeaveTheCardsAndPopupsWorking()
+	{
+		var host = Player();
+		Facility("intelligence_center").NextLevelInfo.UnlockLevelOfPropertyID = "nowhere";
+		MyProfile.Instance.PropertiesMgrObj.IncomePropertyInfoList.First(p => p.PropertyID == "shopping_mall").UnlockLevelOfPropertyID = null;
+		host.Do("tap MenuManager.ShowScreen PropertiesScreenManager");
+		host.Do("tap PropertiesScreenManager/facilityToggleBtn");
+		host.Do("tap PropertiesScreenManager/facilityPanel/intelligence_center.InfoBtnDelegate");
+		Assert.True(FacilityPopup.lockPanel.activeSelf);
+		Assert.False(FacilityPopup.detailPanel.activeSelf);
+		host.Do("tap FacilityPropertyInfoPopup.CloseDelegate");
+
+		string screen = host.Do("tap PropertiesScreenManager/incomeToggleBtn");
+		Assert.Contains("PropertiesScreenManager/incomePanel/shopping_mall/costTxt: #CASH " + Utility.FormatNumber(15000, 2), screen);
+		screen = host.Do("tap PropertiesScreenManager/incomePanel/shopping_mall.BuyBtnDelegate");
+		Assert.Contains("IncomePropertyInfoPopup/totalCostVal: #CASH " + Utility.FormatNumber(15000, 2), screen);
+	}
+
 	[Fact]
 	public void TheHospitalHealsTheInjuredForCashAndTime()
 	{
@@ -265,6 +285,32 @@ public class PropertiesTests
 		Assert.Contains("InfoPopup/infoTxt: " + Text("select_units_for_heal_msg"), screen);
 		Assert.False(MyProfile.Instance.PropertiesMgrObj.HospitalObj.IsHealingActive);
 		Assert.Equal(30000, Cash.BalanceCash);
+	}
+
+	// A heal finished with gold ends its countdown: the hospital does not complete it again later, and
+	// a selection fits the injured left even when fewer remain than were selected on the last visit.
+	[Fact]
+	public void AFinishedHealStaysFinishedAndTheSelectionFitsTheInjured()
+	{
+		var host = Player();
+		UnitInfo tank = MyProfile.Instance.UnitMgrObj.AllUnitList["tank"];
+		tank.InjuredQty = 10;
+		host.Do("tap MenuManager.ShowScreen HospitalScreenManager");
+		host.Do("tap HospitalScreenManager.HealBtnDelegate");
+		host.Do("tap HospitalScreenManager.InstantBtnDelegate");
+		Assert.Equal(5, tank.InjuredQty);
+		Assert.False(SceneObject<HospitalScreenManager>("HospitalScreenManager").healingTimer.IsActive);
+		host.Do("tap HospitalScreenManager/selectionPanel/tankSelectionPanel.MinusBtnDelegate");
+		host.Do("tap HospitalScreenManager/selectionPanel/tankSelectionPanel.MinusBtnDelegate");
+		string screen = host.Do("wait 1.5");
+		Assert.Contains("HospitalScreenManager/selectedValTxt: " + string.Format(Text("custom_selected_txt"), "#POPULATION", 9), screen);
+
+		// Two of the five tanks are left injured when the player comes back.
+		host.Do("tap MenuManager.BackScreenDelegate");
+		tank.InjuredQty = 2;
+		screen = host.Do("tap MenuManager.ShowScreen HospitalScreenManager");
+		Assert.Contains("HospitalScreenManager/selectedValTxt: " + string.Format(Text("custom_selected_txt"), "#POPULATION", 6), screen);
+		Assert.Contains("HospitalScreenManager/healCostTxt: #CASH " + Utility.FormatNumber(2 * 200, 1), screen);
 	}
 
 	[Fact]
