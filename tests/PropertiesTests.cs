@@ -226,6 +226,9 @@ public class PropertiesTests
 		MyProfile.Instance.PropertiesMgrObj.IncomePropertyInfoList.First(p => p.PropertyID == "shopping_mall").UnlockLevelOfPropertyID = null;
 		host.Do("tap MenuManager.ShowScreen PropertiesScreenManager");
 		host.Do("tap PropertiesScreenManager/facilityToggleBtn");
+		host.Do("tap PropertiesScreenManager/facilityPanel/hq.UpgradeBtnDelegate");
+		Assert.True(FacilityPopup.detailPanel.activeSelf);
+		host.Do("tap FacilityPropertyInfoPopup.CloseDelegate");
 		host.Do("tap PropertiesScreenManager/facilityPanel/intelligence_center.InfoBtnDelegate");
 		Assert.True(FacilityPopup.lockPanel.activeSelf);
 		Assert.False(FacilityPopup.detailPanel.activeSelf);
