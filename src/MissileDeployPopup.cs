@@ -564,6 +564,7 @@ public class MissileDeployPopup : BasePopup
                 case eCurrencyType.Cash:
                     // The payout is computed before owned is reduced, using the selected count.
                     long sellCost = m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount;
+                    int soldCount = m_disbandUnitCount;
                     MyProfile.Instance.CurrencyBalance.AddCash(sellCost);
                     TopPanelManager.Instance.UpdateCashPanel();
 
@@ -594,7 +595,7 @@ public class MissileDeployPopup : BasePopup
                     List<Parameter> parameters = new List<Parameter>();
                     parameters.Add(new Parameter("MissileID", m_unitInfo.ID));
                     parameters.Add(new Parameter("MissileLevel", m_unitInfo.CurrentLevel));
-                    parameters.Add(new Parameter("MissilesSold", m_disbandUnitCount));
+                    parameters.Add(new Parameter("MissilesSold", soldCount));
                     parameters.Add(new Parameter("CashEarned", sellCost));
                     CustomAnalyticsEvent.LogEvent("MissileDisband", parameters);
 

@@ -603,6 +603,7 @@ public class UnitDeployPopup : BasePopup
         if (m_unitInfo.OwnedQty > 0 && m_unitInfo.CurrentLevelObj.CostType == eCurrencyType.Cash)
         {
             long cost = m_unitInfo.CurrentLevelObj.SellCost * m_disbandUnitCount;
+            int soldCount = m_disbandUnitCount;
             MyProfile.Instance.CurrencyBalance.AddCash(cost);
             TopPanelManager.Instance.UpdateCashPanel();
             m_unitInfo.SubtrackOwned(m_disbandUnitCount);
@@ -627,7 +628,7 @@ public class UnitDeployPopup : BasePopup
             List<Parameter> parameters = new List<Parameter> ();
             parameters.Add (new Parameter ("UnitID", m_unitInfo.ID));
             parameters.Add (new Parameter ("UnitLevel", m_unitInfo.CurrentLevel));
-            parameters.Add (new Parameter ("UnitsSold", m_disbandUnitCount));
+            parameters.Add (new Parameter ("UnitsSold", soldCount));
             parameters.Add (new Parameter ("CashEarned", cost));
             CustomAnalyticsEvent.LogEvent ("UnitDisband", parameters);
         }
