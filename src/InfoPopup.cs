@@ -76,6 +76,8 @@ public class InfoPopup : BasePopup
 
     public void Show(string title, string info)
     {
+        m_callback = null;
+
         titleTxt.text = title;
         infoTxt.text = info;
 

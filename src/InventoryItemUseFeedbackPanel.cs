@@ -103,7 +103,8 @@ public class InventoryItemUseFeedbackPanel : BasePanel
         animController.SetTrigger("show");
 
         // Hides 1.5 s after showing and deactivates 0.1 s after the hide trigger, about 1.6 s in
-        // total.
+        // total. An earlier use's pending hide is dropped so it cannot cut this one short.
+        CancelInvoke();
         Invoke("Hide", 1.5f);
     }
 

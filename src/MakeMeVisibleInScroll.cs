@@ -11,6 +11,8 @@ public class MakeMeVisibleInScroll : MonoBehaviour
     Transform m_scrollT;
     RectTransform m_content;
     RectTransform m_myRect;
+    // The element whose scroll is running: a later snap stops it, so two never pull the content at once.
+    static MakeMeVisibleInScroll m_snapping;
 
     void Awake()
     {
@@ -54,6 +56,11 @@ public class MakeMeVisibleInScroll : MonoBehaviour
 
     public void SnapMe()
     {
+        // An element made this frame may be snapped before its Start has run.
+        if (m_content == null)
+        {
+            Start();
+        }
         // Layout is forced first so that positions of newly added content are current.
         Canvas.ForceUpdateCanvases();
         Vector2 pos = scrollRect.transform.InverseTransformPoint(m_content.transform.position) - scrollRect.transform.InverseTransformPoint(m_myRect.transform.position);
@@ -69,6 +76,11 @@ public class MakeMeVisibleInScroll : MonoBehaviour
         {
             pos.y = 0;
         }
+        if (m_snapping != null)
+        {
+            m_snapping.StopAllCoroutines();
+        }
+        m_snapping = this;
         StartCoroutine(ScrollToNewPos(pos));
     }
 }

@@ -85,13 +85,16 @@ public class MusicController : MonoBehaviour
 		{
 			m_musicVol = value;
 			// Zero fades the music out; any other value restarts the main background music, which
-			// returns early if it is already current.
+			// returns early if it is already current, so the playing track takes the new volume here.
 			if(m_musicVol == 0) 
 			{
 				Stop();
 			} 
 			else 
 			{
+				if(m_currentPlayingMusic != null)
+					m_currentPlayingMusic.volume = m_musicVol;
+
 				Play(eMusicType.MainBG);
 			}
 
@@ -185,8 +188,9 @@ public class MusicController : MonoBehaviour
 	IEnumerator FadeOutMusic() 
 	{
 		// Called after MusicVol is set to 0, so this runs until the volume hits 0 and the source
-		// is stopped.
-		while(m_currentPlayingMusic.volume > MusicVol) 
+		// is stopped. With no track playing (none started yet, or an earlier fade cleared it) there
+		// is nothing to fade.
+		while(m_currentPlayingMusic != null && m_currentPlayingMusic.volume > MusicVol) 
 		{
 			m_currentPlayingMusic.volume -= Time.deltaTime;
 			if(m_currentPlayingMusic.volume <= 0.0f) 

@@ -40,8 +40,8 @@ public class NumberChangeNotification : MonoBehaviour {
     }
 
     /// <summary>
-    /// Disabling stops the coroutine, so without this an interrupted animation would leave the tint
-    /// and the enlarged scale behind.
+    /// Disabling stops the coroutine, so without this an interrupted animation would leave the tint,
+    /// the enlarged scale and an intermediate number behind.
     /// </summary>
     void OnDisable()
     {
@@ -49,6 +49,11 @@ public class NumberChangeNotification : MonoBehaviour {
         {
             txtComp.color = m_originalColor;
             txtComp.transform.localScale = Vector3.one;
+            if (m_lastNumber != m_newNumber)
+            {
+                m_lastNumber = m_newNumber;
+                txtComp.text = string.Format(m_stringFormat, Utility.FormatNumber(m_lastNumber, 1));
+            }
         }
     }
 
@@ -75,11 +80,11 @@ public class NumberChangeNotification : MonoBehaviour {
     public void SetNewNumber(long newNum)
     {
         // Starts from the previous target, not the value on screen, so an interrupted animation
-        // restarts from that target.
-        m_lastNumber = m_newNumber;
-        StopAllCoroutines();
-        if (m_lastNumber != newNum)
+        // restarts from that target. The same target again leaves a running animation to finish.
+        if (m_newNumber != newNum)
         {
+            m_lastNumber = m_newNumber;
+            StopAllCoroutines();
             m_newNumber = newNum;
             m_diff = m_newNumber - m_lastNumber;
             if (gameObject.activeInHierarchy)

@@ -139,6 +139,19 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ASecondPacksNoticeStaysItsFullTime()
+	{
+		var host = Veteran();
+		Pack("cash_pack1").AddQuantity(2);
+		host.Do("set BottomPanelManager.invertoryItemsToggle true");
+		host.Do("tap cash_pack1.UseBtnDelegate");
+		host.Do("wait 1");
+		host.Do("tap cash_pack1.UseBtnDelegate");
+		// The first notice would have hidden by now.
+		Assert.Contains("inventoryScr/itemUseFeedbackPanel/itemNameTxt: Cash Crate", host.Do("wait 0.5"));
+	}
+
+	[Fact]
 	public void CashGoldXPSkillAndAmmoPacksEachGiveTheirOwnContent()
 	{
 		var host = Veteran();

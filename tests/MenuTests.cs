@@ -218,6 +218,23 @@ public class MenuTests
 		Assert.Equal(MusicController.MAX_MUSIC_VOL, PlayerPrefs.GetFloat("MusicVol", 0));
 		MusicController.Instance.MusicVol = 0.2f;
 		Assert.Equal(0.2f, PlayerPrefs.GetFloat("MusicVol", 0));
+		// The background music already playing takes the new volume.
+		host.Do("wait 0.1");
+		Assert.Equal(0.2f, MusicController.Instance.MusicSourceList.Find(x => x.MusicType == eMusicType.MainBG).MusicSource.volume);
+	}
+
+	[Fact]
+	public void APlainInfoPopupAnswersNoEarlierCaller()
+	{
+		var host = Veteran();
+		var answers = new System.Collections.Generic.List<InfoPopup.eInfoPopupCallback>();
+		InfoPopup.Instance.Show("Remove", "Remove the player?", InfoPopup.eInfoPopupType.YESNO, answer => answers.Add(answer));
+		host.Do("wait 0.1");
+		host.Do("tap InfoPopup.NoBtnDelegate");
+		InfoPopup.Instance.Show("First", "one");
+		host.Do("wait 0.1");
+		host.Do("tap InfoPopup.OkBtnDelegate");
+		Assert.Equal(new[] { InfoPopup.eInfoPopupCallback.NO }, answers);
 	}
 
 	[Fact]
