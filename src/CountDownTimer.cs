@@ -36,6 +36,7 @@ public class CountDownTimer : MonoBehaviour
         StopAllCoroutines();
         if (secs > 0)
         {
+            CancelInvoke("TimeUpCall");
             m_timeInSeconds = secs;
             // Coroutines cannot start on an inactive object. The timer is still marked active, but
             // nothing ticks until SetTime runs while visible.
@@ -57,6 +58,7 @@ public class CountDownTimer : MonoBehaviour
         StopAllCoroutines();
         if (secs > 0)
         {
+            CancelInvoke("TimeUpCall");
             m_timeInSeconds = secs;
             if (gameObject.activeInHierarchy)
                 StartCoroutine(UpdateCountDownTime());
@@ -74,6 +76,7 @@ public class CountDownTimer : MonoBehaviour
         StopAllCoroutines();
         if (secs > 0)
         {
+            CancelInvoke("TimeUpCall");
             m_timeInSeconds = secs;
             if (gameObject.activeInHierarchy)
                 StartCoroutine(UpdateCountDownTime(formatedText));
@@ -105,7 +108,7 @@ public class CountDownTimer : MonoBehaviour
         m_isActive = false;
         timerTxt.text = string.Empty;
         // This is invoked by method name, so renaming TimeUpCall stops the callback. A later
-        // SetTime stops the coroutines but not this pending Invoke.
+        // SetTime with time left cancels this pending Invoke along with the coroutines.
         Invoke("TimeUpCall", 0.2f);
     }
 

@@ -53,10 +53,14 @@ public class DailyRewardsPanel : BasePanel
 
     public override void UpdatePanel()
     {
-        // Only ever shows the text. Awake is the only place that hides it.
+        // Shown once today's reward is claimed, hidden while a reward waits to be collected.
         if(!DailyRewardSystem.Instance.IsRewardAvaibleToCollect)
         {
             todayRewardClaimedTxtObj.SetActive(true);
+        }
+        else
+        {
+            todayRewardClaimedTxtObj.SetActive(false);
         }
     }
 

@@ -150,7 +150,7 @@ public class InventoryItemPackPanel : BasePanel
                 case eInventoryItemType.SilverShield:
                     if (ShieldManager.Instance.IsShieldActive)
                     {
-                        ConfirmPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("eight_hrs_shield_title"), LangaugesTextManager.Instance.GetTextById("shield_replace_info_txt"), LangaugesTextManager.Instance.GetTextById("confirmation_txt"), ConfirmPopup.eConfirmPopupType.CONFIRM, (ConfirmPopup.eConfirmPopupCallback reVal) => {
+                        ConfirmPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("one_day_shield_txt"), LangaugesTextManager.Instance.GetTextById("shield_replace_info_txt"), LangaugesTextManager.Instance.GetTextById("confirmation_txt"), ConfirmPopup.eConfirmPopupType.CONFIRM, (ConfirmPopup.eConfirmPopupCallback reVal) => {
                             if (reVal == ConfirmPopup.eConfirmPopupCallback.YES)
                             {
                                 eShieldType currentActiveShieldType = ShieldManager.Instance.CurrentActiveShieldType;
@@ -172,7 +172,7 @@ public class InventoryItemPackPanel : BasePanel
                 case eInventoryItemType.GoldShield:
                     if (ShieldManager.Instance.IsShieldActive)
                     {
-                        ConfirmPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("eight_hrs_shield_title"), LangaugesTextManager.Instance.GetTextById("shield_replace_info_txt"), LangaugesTextManager.Instance.GetTextById("confirmation_txt"), ConfirmPopup.eConfirmPopupType.CONFIRM, (ConfirmPopup.eConfirmPopupCallback reVal) => {
+                        ConfirmPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("three_days_shield_txt"), LangaugesTextManager.Instance.GetTextById("shield_replace_info_txt"), LangaugesTextManager.Instance.GetTextById("confirmation_txt"), ConfirmPopup.eConfirmPopupType.CONFIRM, (ConfirmPopup.eConfirmPopupCallback reVal) => {
                             if (reVal == ConfirmPopup.eConfirmPopupCallback.YES)
                             {
                                 eShieldType currentActiveShieldType = ShieldManager.Instance.CurrentActiveShieldType;
@@ -195,7 +195,7 @@ public class InventoryItemPackPanel : BasePanel
                 case eInventoryItemType.PlatinumShield:
                     if (ShieldManager.Instance.IsShieldActive)
                     {
-                        ConfirmPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("eight_hrs_shield_title"), LangaugesTextManager.Instance.GetTextById("shield_replace_info_txt"), LangaugesTextManager.Instance.GetTextById("confirmation_txt"), ConfirmPopup.eConfirmPopupType.CONFIRM, (ConfirmPopup.eConfirmPopupCallback reVal) => {
+                        ConfirmPopup.Instance.Show(LangaugesTextManager.Instance.GetTextById("seven_days_shield_txt"), LangaugesTextManager.Instance.GetTextById("shield_replace_info_txt"), LangaugesTextManager.Instance.GetTextById("confirmation_txt"), ConfirmPopup.eConfirmPopupType.CONFIRM, (ConfirmPopup.eConfirmPopupCallback reVal) => {
                             if (reVal == ConfirmPopup.eConfirmPopupCallback.YES)
                             {
                                 eShieldType currentActiveShieldType = ShieldManager.Instance.CurrentActiveShieldType;
