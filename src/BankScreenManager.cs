@@ -41,7 +41,7 @@ public class BankScreenManager : BaseScreen {
     /// Holds the amount currently in the withdraw field, kept in step by WithdrawalTextDelegate and
     /// the quick-add buttons.
     /// </summary>
-    private long m_depositAmt;
+    private long m_withdrawAmt;
 
     private AudioSource m_scrAudioSource;
 
@@ -106,24 +106,24 @@ public class BankScreenManager : BaseScreen {
             depositAmountEntered.text = string.Format("{0}", BankSystem.Instance.GetSuggestedAmountBasedOnPlayerBalance(MyProfile.Instance.CurrencyBalance.BalanceCash));
         }
 
-        withdrawAmountEntered.text = string.Format("{0}", m_depositAmt);
+        withdrawAmountEntered.text = string.Format("{0}", m_withdrawAmt);
 
         // A quick-add button is disabled when adding its amount would take the withdraw total past
         // the bank balance. With balance 15000, total 0 and amounts 2000/10000/20000, only the
         // third is disabled.
-        if (m_depositAmt + m_prefix3Amt > BankSystem.Instance.Balance)
+        if (m_withdrawAmt + m_prefix3Amt > BankSystem.Instance.Balance)
         {
             prefix3Btn.interactable = false;
         } else {
             prefix3Btn.interactable = true;
         }
-        if (m_depositAmt + m_prefix2Amt > BankSystem.Instance.Balance)
+        if (m_withdrawAmt + m_prefix2Amt > BankSystem.Instance.Balance)
         {
             prefix2Btn.interactable = false;
         } else {
             prefix2Btn.interactable = true;
         }
-        if (m_depositAmt + m_prefix1Amt > BankSystem.Instance.Balance)
+        if (m_withdrawAmt + m_prefix1Amt > BankSystem.Instance.Balance)
         {
             prefix1Btn.interactable = false;
         } else {
@@ -222,7 +222,7 @@ public class BankScreenManager : BaseScreen {
         MyProfile.Instance.CurrencyBalance.AddCash(withdrawAmt);
         TopPanelManager.Instance.UpdateCashPanel();
 
-	    m_depositAmt=0;
+	    m_withdrawAmt=0;
         UpdateDetail();
 
         List<Parameter> eventValues = new List<Parameter>();
@@ -233,15 +233,15 @@ public class BankScreenManager : BaseScreen {
     }
 
 	/// <summary>
-	/// Keeps m_depositAmt in step with typed text. An empty field, or text that is not a whole
+	/// Keeps m_withdrawAmt in step with typed text. An empty field, or text that is not a whole
 	/// number (a lone minus sign, a number too long), counts as 0.
 	/// </summary>
 	public void WithdrawalTextDelegate(){
         if (string.IsNullOrEmpty(withdrawAmountEntered.text))
         {
-            m_depositAmt = 0;
+            m_withdrawAmt = 0;
         } else {
-            long.TryParse(withdrawAmountEntered.text, out m_depositAmt);
+            long.TryParse(withdrawAmountEntered.text, out m_withdrawAmt);
         }
         UpdateDetail();
         return;
@@ -253,21 +253,21 @@ public class BankScreenManager : BaseScreen {
     public void Prefix1PercBtnDelegate()
     {
         withdrawErrorMsgTxt.text = string.Empty;
-        m_depositAmt += m_prefix1Amt;
+        m_withdrawAmt += m_prefix1Amt;
         UpdateDetail();
     }
 
     public void Prefix2PercBtnDelegate()
     {
         withdrawErrorMsgTxt.text = string.Empty;
-        m_depositAmt += m_prefix2Amt;
+        m_withdrawAmt += m_prefix2Amt;
         UpdateDetail();
     }
 
     public void Prefix3PercBtnDelegate()
     {
         withdrawErrorMsgTxt.text = string.Empty;
-        m_depositAmt += m_prefix3Amt;
+        m_withdrawAmt += m_prefix3Amt;
         UpdateDetail();
     }
 }
