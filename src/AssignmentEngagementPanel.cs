@@ -82,11 +82,11 @@ public class AssignmentEngagementPanel : BasePanel
 		{
 			if(timeToCompleteTimer.IsActive)
 			{
-				long timePasssed = m_captionInfo.TimeRemaining;
+				long timeRemaining = m_captionInfo.TimeRemaining;
 
-				if(timePasssed > 0)
+				if(timeRemaining > 0)
 				{
-					timeToCompleteTimer.SetTime(timePasssed);
+					timeToCompleteTimer.SetTime(timeRemaining);
 				}
 				else
 				{
@@ -215,15 +215,15 @@ public class AssignmentEngagementPanel : BasePanel
 			// this assignment.
 			if(m_captionInfo.CurrentEngagementPercentage == 0.0f)
 			{
-				List<Parameter> list = new List<Parameter>();
-				list.Add(new Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captionInfo.CaptainID, m_captionInfo.CurrentAssignmentNumber)));
+				List<Parameter> eventValues = new List<Parameter>();
+				eventValues.Add(new Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captionInfo.CaptainID, m_captionInfo.CurrentAssignmentNumber)));
 				for(int i = 0; i < m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; i++)
 				{
-					list.Add(new Parameter(string.Format("ReqUnit{0}ID", i+1), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID));
-					list.Add(new Parameter(string.Format("ReqUnit{0}Quantity", i+1), (long)m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty));
+					eventValues.Add(new Parameter(string.Format("ReqUnit{0}ID", i+1), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID));
+					eventValues.Add(new Parameter(string.Format("ReqUnit{0}Quantity", i+1), (long)m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty));
 				}
 				
-				CustomAnalyticsEvent.LogEvent("CaptainAssignmentStarted", list);
+				CustomAnalyticsEvent.LogEvent("CaptainAssignmentStarted", eventValues);
 			}
 			
 			// Ammo is consumed for every engagement, before a completion moves on to the next
@@ -273,21 +273,21 @@ public class AssignmentEngagementPanel : BasePanel
 		}
 	}
 	
-	private void ShowUnitDeployPopup(int ctr)
+	private void ShowUnitDeployPopup(int unitIndex)
 	{
 		SoundController.Instance.PlayClip(eSoundType.Click);
-		if(m_unitInfoList.Count > ctr)
+		if(m_unitInfoList.Count > unitIndex)
 		{
 			// The deploy count is the shortfall, with a minimum of 1. Required 5 with 2 owned
 			// gives 3; with 7 owned it gives 1.
-			int unitCount = m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty - m_unitInfoList[ctr].OwnedQty;
+			int unitCount = m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[unitIndex].RequiredQty - m_unitInfoList[unitIndex].OwnedQty;
 			if(unitCount <=0)
 			{
 				unitCount = 1;
 			}
 			
 			m_CAScrMgr.moreUnitsPopup.unitDeployPopup.popupType = UnitDeployPopup.eUnitPopupType.DEPLOY;
-			m_CAScrMgr.moreUnitsPopup.unitDeployPopup.UnitInfoObj = m_unitInfoList[ctr];
+			m_CAScrMgr.moreUnitsPopup.unitDeployPopup.UnitInfoObj = m_unitInfoList[unitIndex];
 			m_CAScrMgr.moreUnitsPopup.unitDeployPopup.ParentPanelObj = this;
 			m_CAScrMgr.moreUnitsPopup.unitDeployPopup.UnitCount = unitCount;
 			m_CAScrMgr.moreUnitsPopup.unitDeployPopup.AddListner(null);
@@ -302,38 +302,32 @@ public class AssignmentEngagementPanel : BasePanel
 	/// </summary>
 	public void Unit1Delegate() 
 	{
-		int unitIndex = 0;
-		ShowUnitDeployPopup(unitIndex);
+		ShowUnitDeployPopup(0);
 	}
 
 	public void Unit2Delegate()
 	{
-		int unitIndex = 1;
-		ShowUnitDeployPopup(unitIndex);
+		ShowUnitDeployPopup(1);
 	}
 	
 	public void Unit3Delegate()
 	{
-		int unitIndex = 2;
-		ShowUnitDeployPopup(unitIndex);
+		ShowUnitDeployPopup(2);
 	}
 	
 	public void Unit4Delegate()
 	{
-		int unitIndex = 3;
-		ShowUnitDeployPopup(unitIndex);
+		ShowUnitDeployPopup(3);
 	}
 
 	public void Unit5Delegate()
 	{
-		int unitIndex = 4;
-		ShowUnitDeployPopup(unitIndex);
+		ShowUnitDeployPopup(4);
 	}
 
 	public void Unit6Delegate()
 	{
-		int unitIndex = 5;
-		ShowUnitDeployPopup(unitIndex);
+		ShowUnitDeployPopup(5);
 	}
 
 	private bool CheckAttackRequirements()
