@@ -75,9 +75,8 @@ public class AssignmentRewardPopup : BasePopup {
 		// "4Assignment2".
 		parameter.Add(new Firebase.Analytics.Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captionInfo.CaptainID, assignmentNumber)));
 		parameter.Add(new Firebase.Analytics.Parameter("XPReward", (long)m_captionInfo.LastAssignmentInfo.XPReward));
-		parameter.Add(new Firebase.Analytics.Parameter("GoldReward", (long)m_captionInfo.LastAssignmentInfo.GoldReward));
-		// Cash is passed without a long cast, unlike the other rewards, so it keeps its own
-		// numeric type.
+		// Gold and cash are already long, so they need no cast.
+		parameter.Add(new Firebase.Analytics.Parameter("GoldReward", m_captionInfo.LastAssignmentInfo.GoldReward));
 		parameter.Add(new Firebase.Analytics.Parameter("CashReward", m_captionInfo.LastAssignmentInfo.CashReward));
 		parameter.Add(new Firebase.Analytics.Parameter("SkillPointsReward", (long)m_captionInfo.LastAssignmentInfo.SkillPointsReward));
 		parameter.Add(new Firebase.Analytics.Parameter("AmmoRequired", (long)m_captionInfo.LastAssignmentInfo.TotalAmmoRequired));
