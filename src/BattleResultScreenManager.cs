@@ -107,20 +107,16 @@ public class BattleResultScreenManager : BaseScreen {
 		// Both profiles must be assigned before the screen is enabled, since neither is
 		// null-checked here. If an avatar fails to load, the image keeps whatever sprite it showed
 		// before.
-		Texture2D img = (Texture2D)Resources.Load ("images/avatars/"+m_playerProfile.AvatarImageName) as Texture2D;
-		if(img != null)
+		Texture2D playerAvatarTexture = (Texture2D)Resources.Load ("images/avatars/"+m_playerProfile.AvatarImageName);
+		if(playerAvatarTexture != null)
 		{
-			float width = img.width;
-			float heigth = img.height;
-			playerImg.sprite = Sprite.Create (img, new Rect (0, 0, width, heigth), new Vector2(0.5f,0.5f));
+			playerImg.sprite = Sprite.Create (playerAvatarTexture, new Rect (0, 0, playerAvatarTexture.width, playerAvatarTexture.height), new Vector2(0.5f,0.5f));
 		}
 
-		Texture2D img2 = (Texture2D)Resources.Load ("images/avatars/"+m_opponentProfile.AvatarImageName) as Texture2D;
-		if(img2 != null)
+		Texture2D opponentAvatarTexture = (Texture2D)Resources.Load ("images/avatars/"+m_opponentProfile.AvatarImageName);
+		if(opponentAvatarTexture != null)
 		{
-			float width2 = img2.width;
-			float heigth2 = img2.height;
-			opponentImg.sprite = Sprite.Create (img2, new Rect (0, 0, width2, heigth2), new Vector2(0.5f,0.5f));
+			opponentImg.sprite = Sprite.Create (opponentAvatarTexture, new Rect (0, 0, opponentAvatarTexture.width, opponentAvatarTexture.height), new Vector2(0.5f,0.5f));
 		}
 
 
@@ -179,60 +175,60 @@ public class BattleResultScreenManager : BaseScreen {
 			// Only missile types that were taken into battle (SelectedQty > 0) count, summed by
 			// their KillQty.
 			int missilesLost = 0; 
-			List<UnitInfo> missiles1 = m_playerProfile.UnitMgrObj.UnitList.FindAll (x =>x.SelectedQty>0 && x.UnitCommandType == eUnitCommandType.Missiles);
-			for (int i = 0; i < missiles1.Count; i++) {
-				missilesLost += missiles1[i].KillQty;
+			List<UnitInfo> missiles = m_playerProfile.UnitMgrObj.UnitList.FindAll (x =>x.SelectedQty>0 && x.UnitCommandType == eUnitCommandType.Missiles);
+			for (int i = 0; i < missiles.Count; i++) {
+				missilesLost += missiles[i].KillQty;
 			}
 			playerMissileDefenseLossesVal.text = string.Format ("{0}", missilesLost);
 
 
 			List<UnitInfo> defenses = m_opponentProfile.UnitMgrObj.UnitList.FindAll (x => x.SelectedQty > 0 && x.UnitCommandType == eUnitCommandType.Defense);
-			float prevHealth3 = 0;
-			float health3 = 0;
-			float healthStat3 = 0;
+			float totalPrevHealth = 0;
+			float totalHealth = 0;
+			float totalHealthStat = 0;
 			for (int i = 0; i < defenses.Count; i++) {
-				prevHealth3 += defenses [i].PreviousHealth;
-				health3 += defenses [i].CurrentHealth;
-				healthStat3 += defenses [i].CurrentLevelObj.HealthStat;
-				Debug.Log (defenses [i].Name + " " + prevHealth3 + " " + health3);
+				totalPrevHealth += defenses [i].PreviousHealth;
+				totalHealth += defenses [i].CurrentHealth;
+				totalHealthStat += defenses [i].CurrentLevelObj.HealthStat;
+				Debug.Log (defenses [i].Name + " " + totalPrevHealth + " " + totalHealth);
 			}
-			float opponentDamp = 0;
+			float defenseDamagePerc = 0;
 			// With no selected defences the sum is zero, so the guard shows 0.0% instead of
 			// dividing by zero. Damage is measured against the summed HealthStat, not against the
 			// previous health. For example, previous 800, current 500 and stat 1000 gives 30.0%.
-			if (healthStat3 > 0) {
-				float opponentDefDamp = (prevHealth3 - health3);
-				opponentDamp = (opponentDefDamp/healthStat3) * 100;
+			if (totalHealthStat > 0) {
+				float defenseDamage = (totalPrevHealth - totalHealth);
+				defenseDamagePerc = (defenseDamage/totalHealthStat) * 100;
 			}
-			opponentMissileDefenseLossesVal.text = string.Format ("{0:0.0}%", (opponentDamp));
+			opponentMissileDefenseLossesVal.text = string.Format ("{0:0.0}%", (defenseDamagePerc));
 		} else {
 			playerMissileDefenseLossesTxt.text = LangaugesTextManager.Instance.GetTextById ("defense_damages_txt");
 			opponentMissileDefenseLossesTxt.text = LangaugesTextManager.Instance.GetTextById ("missiles_losses_txt");
 			
 			
 			int missilesLost = 0; 
-			List<UnitInfo> missiles1 = m_opponentProfile.UnitMgrObj.UnitList.FindAll (x => x.SelectedQty > 0 && x.UnitCommandType == eUnitCommandType.Missiles);
-			for (int i = 0; i < missiles1.Count; i++) {
-				missilesLost += missiles1[i].KillQty;
+			List<UnitInfo> missiles = m_opponentProfile.UnitMgrObj.UnitList.FindAll (x => x.SelectedQty > 0 && x.UnitCommandType == eUnitCommandType.Missiles);
+			for (int i = 0; i < missiles.Count; i++) {
+				missilesLost += missiles[i].KillQty;
 			}
 			opponentMissileDefenseLossesVal.text = string.Format ("{0}", missilesLost);
 			
 			List<UnitInfo> defenses = m_playerProfile.UnitMgrObj.UnitList.FindAll (x => x.SelectedQty > 0 && x.UnitCommandType == eUnitCommandType.Defense);
-			float prevHealth3 = 0;
-			float health3 = 0;
-			float healthStat3 = 0;
+			float totalPrevHealth = 0;
+			float totalHealth = 0;
+			float totalHealthStat = 0;
 			for (int i = 0; i < defenses.Count; i++) {
-				prevHealth3 += defenses [i].PreviousHealth;
-				health3 += defenses [i].CurrentHealth;
-				healthStat3 += defenses [i].CurrentLevelObj.HealthStat;
-				Debug.Log (defenses [i].Name + " " + prevHealth3 + " " + health3);
+				totalPrevHealth += defenses [i].PreviousHealth;
+				totalHealth += defenses [i].CurrentHealth;
+				totalHealthStat += defenses [i].CurrentLevelObj.HealthStat;
+				Debug.Log (defenses [i].Name + " " + totalPrevHealth + " " + totalHealth);
 			}
-			float opponentDamp = 0;
-			if (healthStat3 > 0) {
-				float opponentDefDamp = (prevHealth3 - health3);
-				opponentDamp = (opponentDefDamp/healthStat3) * 100;
+			float defenseDamagePerc = 0;
+			if (totalHealthStat > 0) {
+				float defenseDamage = (totalPrevHealth - totalHealth);
+				defenseDamagePerc = (defenseDamage/totalHealthStat) * 100;
 			}
-			playerMissileDefenseLossesVal.text = string.Format ("{0:0.0}%", (opponentDamp));
+			playerMissileDefenseLossesVal.text = string.Format ("{0:0.0}%", (defenseDamagePerc));
 		}
 
 		// Each opening starts on the summary view with every detail panel hidden.
