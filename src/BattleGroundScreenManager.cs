@@ -100,7 +100,7 @@ public class BattleGroundScreenManager : BaseScreen
                 PvPOpponentsManager.Instance.RefreshTimeTicks = refreshTicks;
                 foreach (KeyValuePair<string, OpponentProfile> item in PvPOpponentsManager.Instance.OpponentProfileList)
                 {
-                    Transform opponentPanelObj = Instantiate(opponentPanelPrefab) as Transform;
+                    Transform opponentPanelObj = Instantiate(opponentPanelPrefab);
                     opponentPanelObj.name = item.Value.PlayerId;
                     opponentPanelObj.SetParent(opponentListPanel, false);
 
@@ -154,9 +154,9 @@ public class BattleGroundScreenManager : BaseScreen
                 // lost.
                 if (item.Result == "WON")
                 {
-                    battleLogPanelObj = Instantiate(wonBattleLogPanelPrefab) as Transform;
+                    battleLogPanelObj = Instantiate(wonBattleLogPanelPrefab);
                 } else {
-                    battleLogPanelObj = Instantiate(lostBattleLogPanelPrefab) as Transform;
+                    battleLogPanelObj = Instantiate(lostBattleLogPanelPrefab);
                 }
                 battleLogPanelObj.name = item.ID;
                 battleLogPanelObj.SetParent(battleLogListPanel, false);

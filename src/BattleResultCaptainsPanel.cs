@@ -73,50 +73,50 @@ public class BattleResultCaptainsPanel : BaseUI
     /// </summary>
     private void AddPlayerCaptains()
     {
-        List<CaptainInfo> fndCaptainList = m_playerCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Army && x.IsOwn == true);
-        foreach (CaptainInfo captainData in fndCaptainList) // Loop through List with read only
+        List<CaptainInfo> fndArmyCaptainList = m_playerCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Army && x.IsOwn == true);
+        foreach (CaptainInfo captainData in fndArmyCaptainList) // Loop through List with read only
         {
-            Transform newCaptainThumbnailPrefab = Instantiate(captainThumbnailPrefab) as Transform;
-            newCaptainThumbnailPrefab.name = captainData.CaptainID;
-            newCaptainThumbnailPrefab.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
+            Transform newCaptainThumbnail = Instantiate(captainThumbnailPrefab);
+            newCaptainThumbnail.name = captainData.CaptainID;
+            newCaptainThumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
             // If no texture exists at this path, the prefab keeps its default icon. The sprite
             // covers the whole texture with a centered pivot.
             Texture2D captainImg = Resources.Load("images/captains/listing/" + captainData.CaptainImageName) as Texture2D;
             if (captainImg != null)
             {
-                newCaptainThumbnailPrefab.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
+                newCaptainThumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
             }
             // Passing false keeps the prefab's local values, so the grid layout positions the
             // thumbnail instead of its world position being preserved.
-            newCaptainThumbnailPrefab.SetParent(playerCaptainsGrid, false);
+            newCaptainThumbnail.SetParent(playerCaptainsGrid, false);
         }
 
         List<CaptainInfo> fndNavyCaptainList = m_playerCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Navy && x.IsOwn == true);
         foreach (CaptainInfo captainData in fndNavyCaptainList) // Loop through List with read only
         {           
-            Transform newCaptainThumbnailPrefab = Instantiate(captainThumbnailPrefab) as Transform;
-            newCaptainThumbnailPrefab.name = captainData.CaptainID;
-            newCaptainThumbnailPrefab.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
+            Transform newCaptainThumbnail = Instantiate(captainThumbnailPrefab);
+            newCaptainThumbnail.name = captainData.CaptainID;
+            newCaptainThumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
             Texture2D captainImg = Resources.Load("images/captains/listing/" + captainData.CaptainImageName) as Texture2D;
             if (captainImg != null)
             {
-                newCaptainThumbnailPrefab.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
+                newCaptainThumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
             }
-            newCaptainThumbnailPrefab.SetParent(playerCaptainsGrid, false);
+            newCaptainThumbnail.SetParent(playerCaptainsGrid, false);
         }
 
         List<CaptainInfo> fndAirforceCaptainList = m_playerCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Airforce && x.IsOwn == true);
         foreach (CaptainInfo captainData in fndAirforceCaptainList) // Loop through List with read only
         {
-            Transform newCaptainThumbnailPrefab = Instantiate(captainThumbnailPrefab) as Transform;
-            newCaptainThumbnailPrefab.name = captainData.CaptainID;
-            newCaptainThumbnailPrefab.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
+            Transform newCaptainThumbnail = Instantiate(captainThumbnailPrefab);
+            newCaptainThumbnail.name = captainData.CaptainID;
+            newCaptainThumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
             Texture2D captainImg = Resources.Load("images/captains/listing/" + captainData.CaptainImageName) as Texture2D;
             if (captainImg != null)
             {
-                newCaptainThumbnailPrefab.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
+                newCaptainThumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
             }
-            newCaptainThumbnailPrefab.SetParent(playerCaptainsGrid, false);
+            newCaptainThumbnail.SetParent(playerCaptainsGrid, false);
         }
     }
 
@@ -137,46 +137,46 @@ public class BattleResultCaptainsPanel : BaseUI
         }            
 
         // Uses the same IsOwn filter and the same army, navy, airforce order as the player side.
-        List<CaptainInfo> fndCaptainList = m_opponentCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Army && x.IsOwn == true);
-        foreach (CaptainInfo captainData in fndCaptainList) // Loop through List with read only
+        List<CaptainInfo> fndArmyCaptainList = m_opponentCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Army && x.IsOwn == true);
+        foreach (CaptainInfo captainData in fndArmyCaptainList) // Loop through List with read only
         {
-            Transform newCaptainThumbnailPrefab = Instantiate(captainThumbnailPrefab) as Transform;
-            newCaptainThumbnailPrefab.name = captainData.CaptainID;
-            newCaptainThumbnailPrefab.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
+            Transform newCaptainThumbnail = Instantiate(captainThumbnailPrefab);
+            newCaptainThumbnail.name = captainData.CaptainID;
+            newCaptainThumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
             Texture2D captainImg = Resources.Load("images/captains/listing/" + captainData.CaptainImageName) as Texture2D;
             if (captainImg != null)
             {
-                newCaptainThumbnailPrefab.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
+                newCaptainThumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
             }
-            newCaptainThumbnailPrefab.SetParent(opponentCaptainsGrid, false);
+            newCaptainThumbnail.SetParent(opponentCaptainsGrid, false);
         }
 
         List<CaptainInfo> fndNavyCaptainList = m_opponentCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Navy && x.IsOwn == true);
         foreach (CaptainInfo captainData in fndNavyCaptainList) // Loop through List with read only
         {
-            Transform newCaptainThumbnailPrefab = Instantiate(captainThumbnailPrefab) as Transform;
-            newCaptainThumbnailPrefab.name = captainData.CaptainID;
-            newCaptainThumbnailPrefab.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
+            Transform newCaptainThumbnail = Instantiate(captainThumbnailPrefab);
+            newCaptainThumbnail.name = captainData.CaptainID;
+            newCaptainThumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
             Texture2D captainImg = Resources.Load("images/captains/listing/" + captainData.CaptainImageName) as Texture2D;
             if (captainImg != null)
             {
-                newCaptainThumbnailPrefab.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
+                newCaptainThumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
             }
-            newCaptainThumbnailPrefab.SetParent(opponentCaptainsGrid, false);
+            newCaptainThumbnail.SetParent(opponentCaptainsGrid, false);
         }
 
         List<CaptainInfo> fndAirforceCaptainList = m_opponentCaptainList.FindAll(x => x.CaptainCommandType == eUnitCommandType.Airforce && x.IsOwn == true);
         foreach (CaptainInfo captainData in fndAirforceCaptainList) // Loop through List with read only
         {
-            Transform newCaptainThumbnailPrefab = Instantiate(captainThumbnailPrefab) as Transform;
-            newCaptainThumbnailPrefab.name = captainData.CaptainID;
-            newCaptainThumbnailPrefab.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
+            Transform newCaptainThumbnail = Instantiate(captainThumbnailPrefab);
+            newCaptainThumbnail.name = captainData.CaptainID;
+            newCaptainThumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captainData.CurrentRank);
             Texture2D captainImg = Resources.Load("images/captains/listing/" + captainData.CaptainImageName) as Texture2D;
             if (captainImg != null)
             {
-                newCaptainThumbnailPrefab.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
+                newCaptainThumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(captainImg, new Rect(0, 0, captainImg.width, captainImg.height), new Vector2(0.5f, 0.5f));
             }
-            newCaptainThumbnailPrefab.SetParent(opponentCaptainsGrid, false);
+            newCaptainThumbnail.SetParent(opponentCaptainsGrid, false);
         }
     }
 

@@ -76,14 +76,14 @@ public class BattleResultMercenariesPanel : BaseUI
         List<MercenaryInfo> fndMercList = m_playerMercList.FindAll(x => x.IsHired == true);
         foreach (MercenaryInfo mercData in fndMercList) // Loop through List with read only
         {
-            Transform newMercThumbnailPrefab = Instantiate(mercThumbnailPrefab) as Transform;
-            newMercThumbnailPrefab.name = mercData.MercenaryID;
+            Transform newMercThumbnail = Instantiate(mercThumbnailPrefab);
+            newMercThumbnail.name = mercData.MercenaryID;
             Texture2D mercImg = Resources.Load("images/mercenaries/listing/" + mercData.ImageName) as Texture2D;
             if (mercImg != null)
             {
-                newMercThumbnailPrefab.Find("merc_img").GetComponent<Image>().sprite = Sprite.Create(mercImg, new Rect(0, 0, mercImg.width, mercImg.height), new Vector2(0.5f, 0.5f));
+                newMercThumbnail.Find("merc_img").GetComponent<Image>().sprite = Sprite.Create(mercImg, new Rect(0, 0, mercImg.width, mercImg.height), new Vector2(0.5f, 0.5f));
             }
-            newMercThumbnailPrefab.SetParent(playerMercGrid, false);
+            newMercThumbnail.SetParent(playerMercGrid, false);
         }
 
         // The "no mercenaries" note depends on the grid's child count, not on the filtered list.
@@ -116,14 +116,14 @@ public class BattleResultMercenariesPanel : BaseUI
         List<MercenaryInfo> fndMercList = m_opponentMercList.FindAll(x => x.IsHired == true);
         foreach (MercenaryInfo mercData in fndMercList) // Loop through List with read only
         {
-            Transform newMercThumbnailPrefab = Instantiate(mercThumbnailPrefab) as Transform;
-            newMercThumbnailPrefab.name = mercData.MercenaryID;
+            Transform newMercThumbnail = Instantiate(mercThumbnailPrefab);
+            newMercThumbnail.name = mercData.MercenaryID;
             Texture2D mercImg = Resources.Load("images/mercenaries/listing/" + mercData.ImageName) as Texture2D;
             if (mercImg != null)
             {
-                newMercThumbnailPrefab.Find("merc_img").GetComponent<Image>().sprite = Sprite.Create(mercImg, new Rect(0, 0, mercImg.width, mercImg.height), new Vector2(0.5f, 0.5f));
+                newMercThumbnail.Find("merc_img").GetComponent<Image>().sprite = Sprite.Create(mercImg, new Rect(0, 0, mercImg.width, mercImg.height), new Vector2(0.5f, 0.5f));
             }
-            newMercThumbnailPrefab.SetParent(opponentMercGrid, false);
+            newMercThumbnail.SetParent(opponentMercGrid, false);
         }
 
         if (opponentMercGrid.childCount > 0)
