@@ -120,12 +120,12 @@ public class BattleResultMissilesDefensesPanel : BaseUI
         else
             missileLockInfoTxt.gameObject.SetActive(false);
 
-        foreach (UnitInfo mInfo in m_missilesList)
+        foreach (UnitInfo missileInfo in m_missilesList)
         {
-            Transform p = Instantiate(resultMissilePanelPrefab);
-            BattleResultMissileInfoPanel missileInfoPanel = p.GetComponent<BattleResultMissileInfoPanel>();
-            missileInfoPanel.FillDetails(mInfo);
-            p.SetParent(missilesGrid, false);
+            Transform missileInfoPanelObj = Instantiate(resultMissilePanelPrefab);
+            BattleResultMissileInfoPanel missileInfoPanel = missileInfoPanelObj.GetComponent<BattleResultMissileInfoPanel>();
+            missileInfoPanel.FillDetails(missileInfo);
+            missileInfoPanelObj.SetParent(missilesGrid, false);
         }
         // The count of created rows, not the list, decides between the header and the "no
         // missiles" text. An empty list shows the text.
@@ -156,12 +156,12 @@ public class BattleResultMissilesDefensesPanel : BaseUI
         else
             defenseLockInfoTxt.gameObject.SetActive(false);
 
-        foreach (UnitInfo dfnInfo in m_defensesList)
+        foreach (UnitInfo defenseInfo in m_defensesList)
         {
-            Transform p = Instantiate(resultDefensePanelPrefab);
-            BattleResultDefenseInfoPanel defenseInfoPanel = p.GetComponent<BattleResultDefenseInfoPanel>();
-            defenseInfoPanel.FillDetails(dfnInfo);
-            p.SetParent(defensesGrid, false);
+            Transform defenseInfoPanelObj = Instantiate(resultDefensePanelPrefab);
+            BattleResultDefenseInfoPanel defenseInfoPanel = defenseInfoPanelObj.GetComponent<BattleResultDefenseInfoPanel>();
+            defenseInfoPanel.FillDetails(defenseInfo);
+            defenseInfoPanelObj.SetParent(defensesGrid, false);
         }
         if (defensesGrid.childCount > 0)
         {

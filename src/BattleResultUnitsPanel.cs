@@ -75,12 +75,12 @@ public class BattleResultUnitsPanel : BaseUI
         // Only units actually sent are listed (SelectedQty > 0). Missiles and defenses are left
         // out because the missiles/defenses panel shows them.
         List<UnitInfo> playerList = m_playerUnitList.FindAll(x => x.SelectedQty > 0 && x.UnitCommandType != eUnitCommandType.Missiles && x.UnitCommandType != eUnitCommandType.Defense);
-        foreach (UnitInfo pInfo in playerList)
+        foreach (UnitInfo unitInfo in playerList)
         {
-            Transform p = Instantiate(resultUnitPanelPrefab);
-            BattleResultUnitInfoPanel unitInfoPanel = p.GetComponent<BattleResultUnitInfoPanel>();
-            unitInfoPanel.FillDetails(pInfo);
-            p.SetParent(playerUnitListPanel, false);
+            Transform unitInfoPanelObj = Instantiate(resultUnitPanelPrefab);
+            BattleResultUnitInfoPanel unitInfoPanel = unitInfoPanelObj.GetComponent<BattleResultUnitInfoPanel>();
+            unitInfoPanel.FillDetails(unitInfo);
+            unitInfoPanelObj.SetParent(playerUnitListPanel, false);
         }
         // The empty text depends on the rows created, so an empty or fully filtered list shows it.
         if (playerUnitListPanel.childCount > 0)
@@ -112,12 +112,12 @@ public class BattleResultUnitsPanel : BaseUI
         }
 
         List<UnitInfo> opponentList = m_opponentUnitList.FindAll(x => x.SelectedQty > 0 && x.UnitCommandType != eUnitCommandType.Missiles && x.UnitCommandType != eUnitCommandType.Defense);
-        foreach (UnitInfo pInfo in opponentList)
+        foreach (UnitInfo unitInfo in opponentList)
         {
-            Transform p = Instantiate(resultUnitPanelPrefab);
-            BattleResultUnitInfoPanel unitInfoPanel = p.GetComponent<BattleResultUnitInfoPanel>();
-            unitInfoPanel.FillDetails(pInfo);
-            p.SetParent(opponentUnitListPanel, false);
+            Transform unitInfoPanelObj = Instantiate(resultUnitPanelPrefab);
+            BattleResultUnitInfoPanel unitInfoPanel = unitInfoPanelObj.GetComponent<BattleResultUnitInfoPanel>();
+            unitInfoPanel.FillDetails(unitInfo);
+            unitInfoPanelObj.SetParent(opponentUnitListPanel, false);
         }
         if (opponentUnitListPanel.childCount > 0)
         {
