@@ -108,80 +108,80 @@ public class AssetsPanel : BaseUI
 	{
 		// Defense is not one of the four branches built here; it is added in AddBase. Types with
 		// OwnedQty of zero get no thumbnail.
-		List<UnitInfo> objTempList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Army && x.OwnedQty > 0);
-		foreach (UnitInfo unitInfo in objTempList)
+		List<UnitInfo> ownedUnitList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Army && x.OwnedQty > 0);
+		foreach (UnitInfo unitInfo in ownedUnitList)
 		{
-			// t.Find returns null if the prefab lacks a child with this exact name, and the
+			// thumbnail.Find returns null if the prefab lacks a child with this exact name, and the
 			// GetComponent call then throws.
-			Transform t = Instantiate(unitThumbnailPrefab);
-			t.name = unitInfo.ID;
+			Transform thumbnail = Instantiate(unitThumbnailPrefab);
+			thumbnail.name = unitInfo.ID;
 		
-			var headTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
+			var thumbnailTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
 			// A missing image leaves the prefab's default sprite in place. A new sprite is created
 			// on every rebuild.
-			if (headTexture != null)
-		    	t.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			if (thumbnailTexture != null)
+		    	thumbnail.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 		    
 		    // The localized text is used as a format string with the level as {0}. A stray brace
 		    // in the translation makes string.Format throw.
-		    t.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
-			t.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
+		    thumbnail.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
+			thumbnail.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
 
 			// Passing false keeps the prefab's local layout values instead of preserving its world
 			// position under the grid.
-			t.SetParent(armyUnitsGrid, false);
-			m_unitsList.Add(t);
+			thumbnail.SetParent(armyUnitsGrid, false);
+			m_unitsList.Add(thumbnail);
 		}
 
-		objTempList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Navy && x.OwnedQty > 0);
-		foreach (UnitInfo unitInfo in objTempList)
+		ownedUnitList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Navy && x.OwnedQty > 0);
+		foreach (UnitInfo unitInfo in ownedUnitList)
 		{
-			Transform t = Instantiate(unitThumbnailPrefab);
-			t.name = unitInfo.ID;
+			Transform thumbnail = Instantiate(unitThumbnailPrefab);
+			thumbnail.name = unitInfo.ID;
 		
-			var headTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
-			if (headTexture != null)
-		    	t.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			var thumbnailTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
+			if (thumbnailTexture != null)
+		    	thumbnail.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 		    
-		    t.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
-			t.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
+		    thumbnail.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
+			thumbnail.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
 
-			t.SetParent(navyUnitsGrid, false);
-			m_unitsList.Add(t);
+			thumbnail.SetParent(navyUnitsGrid, false);
+			m_unitsList.Add(thumbnail);
 		}
 
-		objTempList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Airforce && x.OwnedQty > 0);
-		foreach (UnitInfo unitInfo in objTempList)
+		ownedUnitList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Airforce && x.OwnedQty > 0);
+		foreach (UnitInfo unitInfo in ownedUnitList)
 		{
-			Transform t = Instantiate(unitThumbnailPrefab);
-			t.name = unitInfo.ID;
+			Transform thumbnail = Instantiate(unitThumbnailPrefab);
+			thumbnail.name = unitInfo.ID;
 		
-			var headTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
-			if (headTexture != null)
-		    	t.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			var thumbnailTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
+			if (thumbnailTexture != null)
+		    	thumbnail.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 		    
-		    t.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
-			t.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
+		    thumbnail.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
+			thumbnail.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
 
-			t.SetParent(airforecUnitsGrid, false);
-			m_unitsList.Add(t);
+			thumbnail.SetParent(airforecUnitsGrid, false);
+			m_unitsList.Add(thumbnail);
 		}
 
-		objTempList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Missiles && x.OwnedQty > 0);
-		foreach (UnitInfo unitInfo in objTempList)
+		ownedUnitList = m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Missiles && x.OwnedQty > 0);
+		foreach (UnitInfo unitInfo in ownedUnitList)
 		{
-			Transform t = Instantiate(unitThumbnailPrefab);
-			t.name = unitInfo.ID;
+			Transform thumbnail = Instantiate(unitThumbnailPrefab);
+			thumbnail.name = unitInfo.ID;
 
-			var headTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
-			if (headTexture != null)
-		    	t.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			var thumbnailTexture = Resources.Load( "images/units/listing/"+unitInfo.ImageName ) as Texture2D;
+			if (thumbnailTexture != null)
+		    	thumbnail.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 		    
-		    t.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
-			t.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
+		    thumbnail.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
+			thumbnail.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
 			
-			t.SetParent(missilesGrid, false);
-			m_unitsList.Add(t);
+			thumbnail.SetParent(missilesGrid, false);
+			m_unitsList.Add(thumbnail);
 		}
 	}
 
@@ -200,53 +200,53 @@ public class AssetsPanel : BaseUI
 	{
 		// Facilities count as built once CurrentLevel is above zero, and their thumbnails show
 		// only the level. Income properties need OwnedQty above zero and show only the count.
-		List<FacilityPropertyInfo> objTempFacilityList	= m_profile.PropertiesMgrObj.FacilityPropertyInfoList.FindAll(x=> x.CurrentLevel > 0);
-		foreach (FacilityPropertyInfo prop in objTempFacilityList)
+		List<FacilityPropertyInfo> builtFacilityList	= m_profile.PropertiesMgrObj.FacilityPropertyInfoList.FindAll(x=> x.CurrentLevel > 0);
+		foreach (FacilityPropertyInfo prop in builtFacilityList)
 		{
-			Transform t = Instantiate(facilityThumbnailPrefab);
-			t.name = prop.PropertyID;
+			Transform thumbnail = Instantiate(facilityThumbnailPrefab);
+			thumbnail.name = prop.PropertyID;
 
-			var headTexture = Resources.Load( "images/properties/facility/listing/"+prop.PropertyImage ) as Texture2D;
-			if (headTexture != null)
-				t.Find("facility_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			var thumbnailTexture = Resources.Load( "images/properties/facility/listing/"+prop.PropertyImage ) as Texture2D;
+			if (thumbnailTexture != null)
+				thumbnail.Find("facility_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 
-			t.Find("level_val").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), prop.CurrentLevel);
-			t.SetParent(facilitiesGrid, false);
-			m_baseList.Add(t);
+			thumbnail.Find("level_val").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), prop.CurrentLevel);
+			thumbnail.SetParent(facilitiesGrid, false);
+			m_baseList.Add(thumbnail);
 		}
 		
-		List<IncomePropertyInfo> objTempList = m_profile.PropertiesMgrObj.IncomePropertyInfoList.FindAll(x=> x.OwnedQty > 0);
-		foreach (IncomePropertyInfo prop in objTempList)
+		List<IncomePropertyInfo> ownedPropertyList = m_profile.PropertiesMgrObj.IncomePropertyInfoList.FindAll(x=> x.OwnedQty > 0);
+		foreach (IncomePropertyInfo prop in ownedPropertyList)
 		{
-			Transform t = Instantiate(propertyThumbnailPrefab);
-			t.name = prop.PropertyID;
+			Transform thumbnail = Instantiate(propertyThumbnailPrefab);
+			thumbnail.name = prop.PropertyID;
 
-			var headTexture = Resources.Load( "images/properties/income/listing/"+prop.PropertyImage ) as Texture2D;
-			if (headTexture != null)
-				t.Find("property_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			var thumbnailTexture = Resources.Load( "images/properties/income/listing/"+prop.PropertyImage ) as Texture2D;
+			if (thumbnailTexture != null)
+				thumbnail.Find("property_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 			
-			t.Find("owned_qty_val").GetComponent<Text>().text = string.Format("{0}", prop.OwnedQty);
-			t.SetParent(propertiesGrid, false);
-			m_baseList.Add(t);
+			thumbnail.Find("owned_qty_val").GetComponent<Text>().text = string.Format("{0}", prop.OwnedQty);
+			thumbnail.SetParent(propertiesGrid, false);
+			m_baseList.Add(thumbnail);
 		}
 
 		// Defense units use the unit thumbnail prefab but load images from the properties folder.
 		// They are tracked in m_baseList, so RemoveBase clears them, not RemoveUnits.
-		List<UnitInfo> objTempUnitList	= m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Defense && x.OwnedQty > 0);
-		foreach (UnitInfo unitInfo in objTempUnitList)
+		List<UnitInfo> ownedDefenseList	= m_profile.UnitMgrObj.UnitList.FindAll(x=> x.UnitCommandType == eUnitCommandType.Defense && x.OwnedQty > 0);
+		foreach (UnitInfo unitInfo in ownedDefenseList)
 		{
-			Transform t = Instantiate(unitThumbnailPrefab);
-			t.name = unitInfo.ID;
+			Transform thumbnail = Instantiate(unitThumbnailPrefab);
+			thumbnail.name = unitInfo.ID;
 		
-			var headTexture = Resources.Load( "images/properties/defense/listing/"+unitInfo.ImageName ) as Texture2D;
-			if (headTexture != null)
-		    	t.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
+			var thumbnailTexture = Resources.Load( "images/properties/defense/listing/"+unitInfo.ImageName ) as Texture2D;
+			if (thumbnailTexture != null)
+		    	thumbnail.Find("unit_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
 		    
-		    t.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
-			t.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
+		    thumbnail.Find("unit_level").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), unitInfo.CurrentLevel);
+			thumbnail.Find("owned_count").GetComponent<Text>().text = string.Format("X {0}", unitInfo.OwnedQty);
 
-			t.SetParent(defenseGrid, false);
-			m_baseList.Add(t);
+			thumbnail.SetParent(defenseGrid, false);
+			m_baseList.Add(thumbnail);
 		}
 	}
 
@@ -264,19 +264,19 @@ public class AssetsPanel : BaseUI
 		//---------------------------------------------------------------------
 		// Captains
 		//---------------------------------------------------------------------	
-		List<CaptainInfo> objTempList = m_profile.CaptainsMgrObj.CaptainsList.FindAll(x=> x.IsOwn == true);
-		foreach (CaptainInfo captain in objTempList)
+		List<CaptainInfo> ownCaptainList = m_profile.CaptainsMgrObj.CaptainsList.FindAll(x=> x.IsOwn == true);
+		foreach (CaptainInfo captain in ownCaptainList)
 		{
-			Transform t = Instantiate(captainThumbnailPrefab);
-			t.name = captain.CaptainID;
+			Transform thumbnail = Instantiate(captainThumbnailPrefab);
+			thumbnail.name = captain.CaptainID;
 			
-			t.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captain.CurrentRank);
+			thumbnail.Find("captain_rank").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), captain.CurrentRank);
 			
-			var headTexture = Resources.Load( "images/captains/listing/"+captain.CaptainImageName ) as Texture2D;
-			if (headTexture != null)
-				t.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
-			t.SetParent(captainsGrid, false);
-			m_captainsList.Add(t);
+			var thumbnailTexture = Resources.Load( "images/captains/listing/"+captain.CaptainImageName ) as Texture2D;
+			if (thumbnailTexture != null)
+				thumbnail.Find("captain_icon").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
+			thumbnail.SetParent(captainsGrid, false);
+			m_captainsList.Add(thumbnail);
 		}
 	}
 
@@ -294,17 +294,17 @@ public class AssetsPanel : BaseUI
 		//---------------------------------------------------------------------
 		// Mercenaries
 		//---------------------------------------------------------------------	
-		List<MercenaryInfo> objTempList = m_profile.MercenariesMgrObj.MercenariesList.FindAll(x=> x.IsHired == true);
-		foreach (MercenaryInfo merc in objTempList)
+		List<MercenaryInfo> hiredMercList = m_profile.MercenariesMgrObj.MercenariesList.FindAll(x=> x.IsHired == true);
+		foreach (MercenaryInfo merc in hiredMercList)
 		{
-			Transform t = Instantiate(mercenaryThumbnailPrefab);
-			t.name = merc.MercenaryID;
+			Transform thumbnail = Instantiate(mercenaryThumbnailPrefab);
+			thumbnail.name = merc.MercenaryID;
 			
-			var headTexture = Resources.Load( "images/mercenaries/listing/"+merc.ImageName ) as Texture2D;
-			if (headTexture != null)
-				t.Find("merc_img").GetComponent<Image>().sprite = Sprite.Create(headTexture, new Rect(0, 0, headTexture.width, headTexture.height), new Vector2(.5f, .5f));
-			t.SetParent(mercenariesGrid, false);
-			m_mercList.Add(t);
+			var thumbnailTexture = Resources.Load( "images/mercenaries/listing/"+merc.ImageName ) as Texture2D;
+			if (thumbnailTexture != null)
+				thumbnail.Find("merc_img").GetComponent<Image>().sprite = Sprite.Create(thumbnailTexture, new Rect(0, 0, thumbnailTexture.width, thumbnailTexture.height), new Vector2(.5f, .5f));
+			thumbnail.SetParent(mercenariesGrid, false);
+			m_mercList.Add(thumbnail);
 		}
 	}	
 
