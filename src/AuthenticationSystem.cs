@@ -26,14 +26,14 @@ public class AuthenticationSystem
 		var name = string.Format("Guest{0}{1}{2}", UnityEngine.Random.Range(10, 99), UnityEngine.Random.Range(10, 99), UnityEngine.Random.Range(10, 99));
 		new DeviceAuthenticationRequest()
 		.SetDisplayName(name)
-		.Send((obj) => {
-			if (obj.HasErrors)
+		.Send((response) => {
+			if (response.HasErrors)
 			{
-				callback.Invoke(obj.Errors.JSON);
+				callback.Invoke(response.Errors.JSON);
 			}
 			else
 			{
-				m_userID = obj.UserId;
+				m_userID = response.UserId;
 				callback.Invoke(string.Empty);
 			}
 		});
@@ -48,11 +48,11 @@ public class AuthenticationSystem
         .SetEventAttribute("email", email)
         .SetEventAttribute("password", password)
         .SetEventAttribute("name", name)
-        .Send((obj) => {
+        .Send((response) => {
             // An error reply without an ERROR key is passed on as its JSON.
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                callback.Invoke(obj.Errors.ContainsKey("ERROR") ? obj.Errors.GetString("ERROR") : obj.Errors.JSON);
+                callback.Invoke(response.Errors.ContainsKey("ERROR") ? response.Errors.GetString("ERROR") : response.Errors.JSON);
             }
             else
             {
@@ -68,14 +68,14 @@ public class AuthenticationSystem
         .SetUserName(email)
         .SetDisplayName(name)
         .SetPassword(password)
-        .Send((obj) => {
-            if (obj.HasErrors)
+        .Send((response) => {
+            if (response.HasErrors)
             {
-                callback.Invoke(obj.Errors.JSON);
+                callback.Invoke(response.Errors.JSON);
             }
             else
             {
-                m_userID = obj.UserId;
+                m_userID = response.UserId;
                 callback.Invoke(string.Empty);
             }
         });
@@ -86,22 +86,22 @@ public class AuthenticationSystem
         new AuthenticationRequest()
         .SetUserName(email)
         .SetPassword(password)
-        .Send((obj) => {
-            if (obj.HasErrors)
+        .Send((response) => {
+            if (response.HasErrors)
             {
                 // Prefers the ERROR text and falls back to DETAILS.
-                if (obj.Errors.ContainsKey("ERROR"))
+                if (response.Errors.ContainsKey("ERROR"))
                 {
-                    callback.Invoke(obj.Errors.GetString("ERROR"));
+                    callback.Invoke(response.Errors.GetString("ERROR"));
                 }
                 else
                 {
-                    callback.Invoke(obj.Errors.GetString("DETAILS"));
+                    callback.Invoke(response.Errors.GetString("DETAILS"));
                 }
             }
             else
             {
-                m_userID = obj.UserId;
+                m_userID = response.UserId;
                 callback.Invoke(string.Empty);
             }
         });
@@ -114,22 +114,22 @@ public class AuthenticationSystem
         .SetSwitchIfPossible(true)
         .SetErrorOnSwitch(true)
         .SetSyncDisplayName(false)
-        .Send((obj) => {
-            if (obj.HasErrors)
+        .Send((response) => {
+            if (response.HasErrors)
             {
-                if (obj.Errors.ContainsKey("ERROR"))
+                if (response.Errors.ContainsKey("ERROR"))
                 {
-                    callback.Invoke(obj.Errors.GetString("ERROR"));
+                    callback.Invoke(response.Errors.GetString("ERROR"));
                 }
                 else
                 {
-                    callback.Invoke(obj.Errors.ContainsKey("DETAILS") ? obj.Errors.GetString("DETAILS") : obj.Errors.JSON);
+                    callback.Invoke(response.Errors.ContainsKey("DETAILS") ? response.Errors.GetString("DETAILS") : response.Errors.JSON);
                 }
-                Debug.Log(obj.JSONData);
+                Debug.Log(response.JSONData);
             }
             else
             {
-                m_userID = obj.UserId;
+                m_userID = response.UserId;
                 callback.Invoke(string.Empty);
             }
         });
@@ -146,10 +146,10 @@ public class AuthenticationSystem
        .SetUserName(string.Empty)
        .SetPassword(string.Empty)
        .SetScriptData(eventAttribute)
-       .Send((obj) => {
-            if (obj.HasErrors && obj.Errors.ContainsKey("ERROR"))
+       .Send((response) => {
+            if (response.HasErrors && response.Errors.ContainsKey("ERROR"))
             {
-                callback.Invoke(obj.Errors.GetString("ERROR"));
+                callback.Invoke(response.Errors.GetString("ERROR"));
             }
             else
             {
@@ -170,10 +170,10 @@ public class AuthenticationSystem
        .SetUserName(string.Empty)
        .SetPassword(string.Empty)
        .SetScriptData(eventAttribute)
-       .Send((obj) => {
-            if (obj.HasErrors && obj.Errors.ContainsKey("ERROR"))
+       .Send((response) => {
+            if (response.HasErrors && response.Errors.ContainsKey("ERROR"))
             {
-                callback.Invoke(obj.Errors.GetString("ERROR"));
+                callback.Invoke(response.Errors.GetString("ERROR"));
             }
             else
             {
@@ -185,21 +185,21 @@ public class AuthenticationSystem
 	#region User/Player Infromation
 	public static void UserDetails(Action<string> callback)
 	{
-		new AccountDetailsRequest().Send((obj) => {
-            if (obj.HasErrors)
+		new AccountDetailsRequest().Send((response) => {
+            if (response.HasErrors)
             {
-				Debug.Log(obj.Errors.JSON);
-                callback.Invoke(obj.Errors.JSON);
+				Debug.Log(response.Errors.JSON);
+                callback.Invoke(response.Errors.JSON);
             }
             else
             {
-                m_userID = obj.UserId;
-				ServerPlayerPref.ScriptData = obj.ScriptData;
+                m_userID = response.UserId;
+				ServerPlayerPref.ScriptData = response.ScriptData;
 				// Missing script data is replaced with an empty GSData, so readers of
 				// ServerPlayerPref.ScriptData get an object rather than null.
 				if(ServerPlayerPref.ScriptData == null)
 					ServerPlayerPref.ScriptData = new GSData();
-				MyProfile.Instance.LoadPlayerData(obj);
+				MyProfile.Instance.LoadPlayerData(response);
                 callback.Invoke(string.Empty);
             }
         });
@@ -214,12 +214,12 @@ public class AuthenticationSystem
 		new PushRegistrationRequest()
         .SetDeviceOS("FCM")
         .SetPushId(token)
-        .Send((obj) => {
-            if (obj.HasErrors)
+        .Send((response) => {
+            if (response.HasErrors)
             {
-                if (obj.Errors.ContainsKey("ERROR"))
+                if (response.Errors.ContainsKey("ERROR"))
                 {
-                    Debug.Log(obj.Errors.GetString("ERROR"));
+                    Debug.Log(response.Errors.GetString("ERROR"));
                 }
             }
         });
