@@ -145,10 +145,10 @@ public class BattleLogic
     /// Same as AddPlayerUnits, but with a Defense group and no artillery group, and every group
     /// counts toward the total.
     /// </summary>
-    public void AddOpponentUnits(List<UnitInfo> allPlayerUnits)
+    public void AddOpponentUnits(List<UnitInfo> allOpponentUnits)
     {
         //Add Armored Vehicle type unit group
-        List<UnitInfo> armoredVehicleType = allPlayerUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.ArmoredVehicle);
+        List<UnitInfo> armoredVehicleType = allOpponentUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.ArmoredVehicle);
         if(armoredVehicleType.Count > 0)
         {
             UnitGroup unitGroup = new UnitGroup(eProfileObjectType.OpponentProfile, eUnitType.ArmoredVehicle, armoredVehicleType, m_unitSpeedValueList);
@@ -158,7 +158,7 @@ public class BattleLogic
         }
 
         //Add Defense type unit group
-        List<UnitInfo> defenseType = allPlayerUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.Defense);
+        List<UnitInfo> defenseType = allOpponentUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.Defense);
         if(defenseType.Count > 0)
         {
             UnitGroup unitGroup = new UnitGroup(eProfileObjectType.OpponentProfile, eUnitType.Defense, defenseType, m_unitSpeedValueList);
@@ -168,7 +168,7 @@ public class BattleLogic
         }
 
         //Add Infantry type unit group
-        List<UnitInfo> infantryType = allPlayerUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.Infantry);
+        List<UnitInfo> infantryType = allOpponentUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.Infantry);
         if(infantryType.Count > 0)
         {
             UnitGroup unitGroup = new UnitGroup(eProfileObjectType.OpponentProfile, eUnitType.Infantry, infantryType, m_unitSpeedValueList);
@@ -178,7 +178,7 @@ public class BattleLogic
         }
 
         //Add Tactical type unit group
-        List<UnitInfo> tacticalType = allPlayerUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.Tactical);
+        List<UnitInfo> tacticalType = allOpponentUnits.FindAll(x => x.SelectedQty > 0 && x.UnitType == eUnitType.Tactical);
         if(tacticalType.Count > 0)
         {
             UnitGroup unitGroup = new UnitGroup(eProfileObjectType.OpponentProfile, eUnitType.Tactical, tacticalType, m_unitSpeedValueList);
@@ -228,8 +228,7 @@ public class BattleLogic
             }
 
             Debug.Log(turnedUnitGroup.ObjectType.ToString() + "'s "+turnedUnitGroup.UnitGroupType.ToString() + " attack on " + attackTarget.ObjectType.ToString() + "'s " + attackTarget.UnitGroupType.ToString());
-            float totalDamage = turnedUnitGroup.TotalDamage;
-            attackTarget.ReduceHealth(totalDamage);
+            attackTarget.ReduceHealth(turnedUnitGroup.TotalDamage);
 
             // Also refreshes the side's current-health field that the properties read.
             float totalHealth = GetCurrentTotalHealth(attackTarget.ObjectType);
