@@ -280,7 +280,7 @@ public class BattleScreenManager : BaseScreen
 
 			if(playerCtr <= battleLogic.PlayerRemainingHealthSteps.Count)
 			{
-				perc = Convert.ToSingle(battleLogic.PlayerRemainingHealthSteps[playerCtr-1] / m_playerMaxHealth);
+				perc = battleLogic.PlayerRemainingHealthSteps[playerCtr-1] / m_playerMaxHealth;
 				playerHealthBar.SetNewSliderPos(perc);
 				newR = playerHealthBar.sliderComp.maxValue - perc;
 				newR = Mathf.Clamp((newR / playerHealthBar.sliderComp.maxValue) * 2, 0f, 1f);
@@ -295,7 +295,7 @@ public class BattleScreenManager : BaseScreen
 			
 			if(opponentCtr <= battleLogic.OpponentRemainingHealthSteps.Count)
 			{
-				perc = Convert.ToSingle(battleLogic.OpponentRemainingHealthSteps[opponentCtr-1] / m_opponentMaxHealth);
+				perc = battleLogic.OpponentRemainingHealthSteps[opponentCtr-1] / m_opponentMaxHealth;
 				opponentHealthBar.SetNewSliderPos(perc);
 				newR = opponentHealthBar.sliderComp.maxValue - perc;
 				newR = Mathf.Clamp((newR / opponentHealthBar.sliderComp.maxValue) * 2, 0f, 1f);
