@@ -341,38 +341,32 @@ public class CaptainAssignmentPanel : BasePanel
 	/// </summary>
 	public void Unit1Delegate()
 	{
-		int ctr = 0;
-		ShowUnitDeployPopup (ctr);
+		ShowUnitDeployPopup (0);
 	}
 
 	public void Unit2Delegate()
 	{
-		int ctr = 1;
-		ShowUnitDeployPopup (ctr);
+		ShowUnitDeployPopup (1);
 	}
 
 	public void Unit3Delegate()
 	{
-		int ctr = 2;
-		ShowUnitDeployPopup (ctr);
+		ShowUnitDeployPopup (2);
 	}
 
 	public void Unit4Delegate()
 	{
-		int ctr = 3;
-		ShowUnitDeployPopup (ctr);
+		ShowUnitDeployPopup (3);
 	}
 
 	public void Unit5Delegate()
 	{
-		int ctr = 4;
-		ShowUnitDeployPopup (ctr);
+		ShowUnitDeployPopup (4);
 	}
 
 	public void Unit6Delegate()
 	{
-		int ctr = 5;
-		ShowUnitDeployPopup (ctr);
+		ShowUnitDeployPopup (5);
 	}
 
 	/// <summary>
