@@ -13,7 +13,7 @@ public class CaptainsAssignmentsScreenManager : BaseScreen
 	public MoreUnitsPopup moreUnitsPopup;
 	public AssignmentRewardPopup assignmentRewardPopup;
 	private Dictionary<string, CaptainAssignmentPanel> m_capAssignmentPanelList = new Dictionary<string, CaptainAssignmentPanel>();
-	private string m_scrollToCaptionId;
+	private string m_scrollToCaptainId;
 	private AudioSource m_scrAudioSource;
 
 	public CaptainsAssignmentsScreenManager()
@@ -52,7 +52,7 @@ public class CaptainsAssignmentsScreenManager : BaseScreen
 
 	void OnDisable()
 	{
-		m_scrollToCaptionId = string.Empty;
+		m_scrollToCaptainId = string.Empty;
 		if(SoundController.Instance != null)
 		{
 			SoundController.Instance.FadeOutSFX(m_scrAudioSource);
@@ -110,9 +110,9 @@ public class CaptainsAssignmentsScreenManager : BaseScreen
 
 	private void ScrollToItem()
 	{
-		if(string.IsNullOrEmpty(m_scrollToCaptionId) == false)
+		if(string.IsNullOrEmpty(m_scrollToCaptainId) == false)
 		{
-			MakeMeVisibleInScroll mmVisibleInScroll = m_capAssignmentPanelList[m_scrollToCaptionId].GetComponent<MakeMeVisibleInScroll>();
+			MakeMeVisibleInScroll mmVisibleInScroll = m_capAssignmentPanelList[m_scrollToCaptainId].GetComponent<MakeMeVisibleInScroll>();
 			if(mmVisibleInScroll != null && mmVisibleInScroll.gameObject.activeInHierarchy == true)
 			{
 				mmVisibleInScroll.SnapMe();
@@ -124,11 +124,11 @@ public class CaptainsAssignmentsScreenManager : BaseScreen
 	{
 		get
 		{
-			return m_scrollToCaptionId;
+			return m_scrollToCaptainId;
 		}
 		set
 		{
-			m_scrollToCaptionId = value;
+			m_scrollToCaptainId = value;
 		}
 	}
 }
