@@ -68,7 +68,7 @@ public class CaptainsListingPanel : BasePanel
 		// OrderBy is stable, so captains sharing an unlock level keep their list order. The order
 		// only applies to panels created now; existing panels are refreshed in place and not
 		// reordered.
-		List<CaptainInfo> capList = MyProfile.Instance.CaptainsMgrObj.CaptainsList.OrderBy(x => x.UnlockPlayerLevel).ToList() as List<CaptainInfo>;
+		List<CaptainInfo> capList = MyProfile.Instance.CaptainsMgrObj.CaptainsList.OrderBy(x => x.UnlockPlayerLevel).ToList();
 
 		for (int ctr=0; ctr<capList.Count; ctr++) 
 		{
@@ -80,13 +80,13 @@ public class CaptainsListingPanel : BasePanel
 				}
 				else
 				{
-					Transform panel = Instantiate(premiumCaptainPanelPrefab) as Transform;
+					Transform panel = Instantiate(premiumCaptainPanelPrefab);
 					panel.name = capList[ctr].CaptainID;
 					// Passing false keeps the prefab's local layout under the list.
 					panel.SetParent(listingPanel,false);
-					PremiumCaptainPanel p_panel = panel.GetComponent<PremiumCaptainPanel>();
-					p_panel.FillDetails(capList[ctr], this);
-					m_premiumCaptainsPanelList.Add(capList[ctr].CaptainID, p_panel);
+					PremiumCaptainPanel premiumCaptainPanel = panel.GetComponent<PremiumCaptainPanel>();
+					premiumCaptainPanel.FillDetails(capList[ctr], this);
+					m_premiumCaptainsPanelList.Add(capList[ctr].CaptainID, premiumCaptainPanel);
 				}
 			}
 			else
@@ -97,12 +97,12 @@ public class CaptainsListingPanel : BasePanel
 				}
 				else
 				{
-					Transform panel = Instantiate(captainPanelPrefab) as Transform;
+					Transform panel = Instantiate(captainPanelPrefab);
 					panel.name = capList[ctr].CaptainID;
 					panel.SetParent(listingPanel,false);
-					CaptainPanel c_panel = panel.GetComponent<CaptainPanel>();
-					c_panel.FillDetails(capList[ctr], this);
-					m_captainsPanelList.Add(capList[ctr].CaptainID, c_panel);
+					CaptainPanel captainPanel = panel.GetComponent<CaptainPanel>();
+					captainPanel.FillDetails(capList[ctr], this);
+					m_captainsPanelList.Add(capList[ctr].CaptainID, captainPanel);
 				}
 			}
 		}
@@ -118,20 +118,20 @@ public class CaptainsListingPanel : BasePanel
 			// Premium panels are checked first. An ID found in neither dictionary does nothing.
 			if(m_premiumCaptainsPanelList.ContainsKey(m_scrollToCaptainId))
 			{
-				MakeMeVisibleInScroll mmFunc = m_premiumCaptainsPanelList[m_scrollToCaptainId].GetComponent<MakeMeVisibleInScroll>();
-				if(mmFunc != null)
+				MakeMeVisibleInScroll mmVisibleInScroll = m_premiumCaptainsPanelList[m_scrollToCaptainId].GetComponent<MakeMeVisibleInScroll>();
+				if(mmVisibleInScroll != null)
 				{
-					mmFunc.SnapMe();
+					mmVisibleInScroll.SnapMe();
 				}
 				return;
 			}
 
 			if(m_captainsPanelList.ContainsKey(m_scrollToCaptainId))
 			{
-				MakeMeVisibleInScroll mmFunc = m_captainsPanelList[m_scrollToCaptainId].GetComponent<MakeMeVisibleInScroll>();
-				if(mmFunc != null)
+				MakeMeVisibleInScroll mmVisibleInScroll = m_captainsPanelList[m_scrollToCaptainId].GetComponent<MakeMeVisibleInScroll>();
+				if(mmVisibleInScroll != null)
 				{
-					mmFunc.SnapMe();
+					mmVisibleInScroll.SnapMe();
 				}
 				return;
 			}
