@@ -35,7 +35,7 @@ public class ChooseAccountScreenManager : SplashUI
     {
         backUIObj = m_splashManager.currentUI;
         m_splashManager.currentUI = this;
-        m_userAuthenticatedCallback = (System.Action)authenticatedCallback;
+        m_userAuthenticatedCallback = authenticatedCallback;
         gameObject.SetActive(true);
     }
 
@@ -45,7 +45,7 @@ public class ChooseAccountScreenManager : SplashUI
     /// </summary>
     public void AddListner(System.Action authenticatedCallback)
     {
-        m_userAuthenticatedCallback = (System.Action)authenticatedCallback;
+        m_userAuthenticatedCallback = authenticatedCallback;
     }
 
     public void EmailSignInDelegate()
