@@ -29,58 +29,58 @@ public class ConfigManager
         switch (configNumber)
         {
             case 1:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C1").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C1").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
 
-                        Debug.Log("LoadGameConfig data size C1 " + obj.JSONString.Length);
-                        LangaugesTextManager.Instance.LoadData(obj.PropertySet.GetGSData("Languages"));
-                        GameConfigDataManager.Instance.LoadData(obj.PropertySet.GetGSData("GeneralGameConfig"));
-                        PowerCalculationMatrix.Instance.LoadData(obj.PropertySet.GetGSData("PowerCalculationMatrix"));
+                        Debug.Log("LoadGameConfig data size C1 " + response.JSONString.Length);
+                        LangaugesTextManager.Instance.LoadData(response.PropertySet.GetGSData("Languages"));
+                        GameConfigDataManager.Instance.LoadData(response.PropertySet.GetGSData("GeneralGameConfig"));
+                        PowerCalculationMatrix.Instance.LoadData(response.PropertySet.GetGSData("PowerCalculationMatrix"));
                         FTUEConfigManager.Instance.Init();
                         BankSystem.Instance.Init();
                         PlayerLevelManager.Instance.Init();
-                        PlayerLevelManager.Instance.LoadLevelData(obj.PropertySet.GetGSData("PlayerLevelData"));
+                        PlayerLevelManager.Instance.LoadLevelData(response.PropertySet.GetGSData("PlayerLevelData"));
 
                         callback(string.Empty);
                     }
                 });
                 break;
             case 2:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C2").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C2").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
-                        Debug.Log("LoadGameConfig data size C2 " + obj.JSONString.Length);
-                        MissionSystemManager.Instance.LoadData(obj.PropertySet.GetGSData("Missions"));
+                        Debug.Log("LoadGameConfig data size C2 " + response.JSONString.Length);
+                        MissionSystemManager.Instance.LoadData(response.PropertySet.GetGSData("Missions"));
 
                         callback(string.Empty);
                     }
                 });
                 break;
             case 3:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C3").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C3").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
-                        Debug.Log("LoadGameConfig data size C3 " + obj.JSONString.Length);
-                        SpOpsManager.Instance.LoadData(obj.PropertySet.GetGSData("SpOps"));
+                        Debug.Log("LoadGameConfig data size C3 " + response.JSONString.Length);
+                        SpOpsManager.Instance.LoadData(response.PropertySet.GetGSData("SpOps"));
 
                         callback(string.Empty);
                     }
@@ -88,17 +88,17 @@ public class ConfigManager
                 break;
 
             case 4:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C4").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C4").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
-                        Debug.Log("LoadGameConfig data size C4 " + obj.JSONString.Length);
-                        propertiesData = obj.PropertySet;
+                        Debug.Log("LoadGameConfig data size C4 " + response.JSONString.Length);
+                        propertiesData = response.PropertySet;
 
                         callback(string.Empty);
                     }
@@ -106,19 +106,19 @@ public class ConfigManager
                 break;
 
             case 5:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C5").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C5").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
-                        Debug.Log("LoadGameConfig data size C5 " + obj.JSONString.Length);
+                        Debug.Log("LoadGameConfig data size C5 " + response.JSONString.Length);
                         // Adds to the set stored by batch 4. Running batch 5 again without first
                         // rerunning batch 4 adds "Captains" a second time.
-                        propertiesData.BaseData.Add("Captains", obj.PropertySet.GetGSData("Captains"));
+                        propertiesData.BaseData.Add("Captains", response.PropertySet.GetGSData("Captains"));
 
                         callback(string.Empty);
                     }
@@ -126,17 +126,17 @@ public class ConfigManager
                 break;
 
             case 6:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C6").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C6").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
-                        Debug.Log("LoadGameConfig data size C6 " + obj.JSONString.Length);
-                        propertiesData.BaseData.Add("Units", obj.PropertySet.GetGSData("Units"));
+                        Debug.Log("LoadGameConfig data size C6 " + response.JSONString.Length);
+                        propertiesData.BaseData.Add("Units", response.PropertySet.GetGSData("Units"));
                         // Uses player data held by PvPSystem rather than this batch's response, so
                         // it must be loaded before batches 6 and 7.
                         var profileData = PvPSystem.playerData.GetGSData("profile");
@@ -162,21 +162,21 @@ public class ConfigManager
                 break;
 
             case 7:
-                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C7").Send((obj) =>
+                new GetPropertySetRequest().SetPropertySetShortCode("GLOBAL_C7").Send((response) =>
                 {
-                    if (obj.HasErrors)
+                    if (response.HasErrors)
                     {
-                        Debug.Log(obj.Errors.JSON);
-                        callback(obj.Errors.JSON);
+                        Debug.Log(response.Errors.JSON);
+                        callback(response.Errors.JSON);
                     }
                     else
                     {
-                        Debug.Log("LoadGameConfig data size C7 " + obj.JSONString.Length);
+                        Debug.Log("LoadGameConfig data size C7 " + response.JSONString.Length);
                         MyProfile.Instance.PropertiesMgrObj.HospitalObj.LoadData(PvPSystem.playerData.GetGSData("healing_data"));
-                        ShopManager.Instance.LoadData(obj.PropertySet.GetGSData("ShopConfig"));
-                        BattleLogic.LoadBattleLogicData(obj.PropertySet.GetGSData("BattleLogicConfig"));
+                        ShopManager.Instance.LoadData(response.PropertySet.GetGSData("ShopConfig"));
+                        BattleLogic.LoadBattleLogicData(response.PropertySet.GetGSData("BattleLogicConfig"));
                         // This manager's Init ran in batch 1, but its data only arrives here.
-                        FTUEConfigManager.Instance.LoadData(obj.PropertySet.GetGSData("FTUEConfig"));
+                        FTUEConfigManager.Instance.LoadData(response.PropertySet.GetGSData("FTUEConfig"));
 
                         // The list may be null here, so it is cleared only when it exists.
                         if (PvPOpponentsManager.Instance.OpponentProfileList != null)
@@ -187,11 +187,11 @@ public class ConfigManager
                         BattleLogManager.Instance.Init();
                         // Inventory and daily rewards read the same "InventoryDailyRewardData"
                         // entry.
-                        InventorySystem.Instance.LoadData(obj.PropertySet.GetGSData("InventoryDailyRewardData"));
+                        InventorySystem.Instance.LoadData(response.PropertySet.GetGSData("InventoryDailyRewardData"));
                         // Init runs before LoadData here, the same order as PlayerLevelManager in
                         // batch 1.
                         DailyRewardSystem.Instance.Init();
-                        DailyRewardSystem.Instance.LoadData(obj.PropertySet.GetGSData("InventoryDailyRewardData"));
+                        DailyRewardSystem.Instance.LoadData(response.PropertySet.GetGSData("InventoryDailyRewardData"));
                         callback(string.Empty);
                     }
                 });
