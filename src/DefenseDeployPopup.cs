@@ -117,10 +117,10 @@ public class DefenseDeployPopup : BasePopup
         {
             if (upgradingTimer.IsActive == true)
             {
-                long t = m_unitInfo.TimeRemainingToCompleteUpgrade;
-                if (t > 0)
+                long timeRemaining = m_unitInfo.TimeRemainingToCompleteUpgrade;
+                if (timeRemaining > 0)
                 {
-                    upgradingTimer.SetTime(t);
+                    upgradingTimer.SetTime(timeRemaining);
                 }
                 else
                 {
@@ -319,10 +319,10 @@ public class DefenseDeployPopup : BasePopup
         upgradePanel.SetActive(false);
         upgradeLockPanel.SetActive(false);
 
-        long t = m_unitInfo.TimeRemainingToCompleteUpgrade;
+        long timeRemaining = m_unitInfo.TimeRemainingToCompleteUpgrade;
         // A positive remaining time means an upgrade is running. In that case the progress view
         // replaces the upgrade button.
-        if (t > 0)
+        if (timeRemaining > 0)
         {
             progressPanel.SetActive(true);
 
@@ -336,7 +336,7 @@ public class DefenseDeployPopup : BasePopup
 
             if (gameObject.activeInHierarchy == true)   // Start coroutine can be called only is MonoBehavior is active in Heirarchy.
             {
-                upgradingTimer.SetTime(t); 
+                upgradingTimer.SetTime(timeRemaining); 
                 StartCoroutine(UpdateBuildBarAndInstantCost());
             }
         }
@@ -768,10 +768,10 @@ public class DefenseDeployPopup : BasePopup
             else
             {
                 // Shortfall shown to the player, which is the upgrade cost minus the current cash.
-                long cost = m_unitInfo.NextLevelObj.UpgradeCost - MyProfile.Instance.CurrencyBalance.BalanceCash;
+                long diffCash = m_unitInfo.NextLevelObj.UpgradeCost - MyProfile.Instance.CurrencyBalance.BalanceCash;
 
                 NotEnoughResourcePopup.Instance.ResourceType = NotEnoughResourcePopup.eResourceType.Cash;
-                NotEnoughResourcePopup.Instance.Quantity = cost;
+                NotEnoughResourcePopup.Instance.Quantity = diffCash;
                 NotEnoughResourcePopup.Instance.AddListner(UpgradeUsingCash);
                 BaseUI.m_menuManager.ShowPopupInQueue(NotEnoughResourcePopup.Instance);
                 base.CloseDelegate();
@@ -868,15 +868,15 @@ public class DefenseDeployPopup : BasePopup
 
         // The price covers the whole remaining time at the moment of the click, and exactly that
         // time is skipped.
-        long t = m_unitInfo.TimeRemainingToCompleteUpgrade;
-        int cost = Utility.TimeToGold(t);
+        long timeRemaining = m_unitInfo.TimeRemainingToCompleteUpgrade;
+        int cost = Utility.TimeToGold(timeRemaining);
 
         if (MyProfile.Instance.CurrencyBalance.BalanceGold >= cost)
         {
             MyProfile.Instance.CurrencyBalance.SubtrackGold(cost);
             TopPanelManager.Instance.UpdateGoldPanel();
 
-            m_unitInfo.SkipTime(t);
+            m_unitInfo.SkipTime(timeRemaining);
 
             MyProfile.Instance.UnitMgrObj.UpdateUpkeep();
             TopPanelManager.Instance.UpdatePower();
