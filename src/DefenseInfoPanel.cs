@@ -68,9 +68,9 @@ public class DefenseInfoPanel : BasePanel
     /// <summary>
     /// Name, image and cost are set once here. UpdateInfo covers the state that changes over time.
     /// </summary>
-    public void FillDetails(UnitInfo ui, PropertiesScreenManager scrMgr)
+    public void FillDetails(UnitInfo unitInfo, PropertiesScreenManager scrMgr)
     {
-        m_unitInfo = ui;
+        m_unitInfo = unitInfo;
         m_propertiesScrMgr = scrMgr;
 
         nameTxt.text = m_unitInfo.Name;
