@@ -117,12 +117,12 @@ public class FacilityPropertyInfo: BasePropertyInfo
     /// </summary>
     public void SkipTime(long time)
     {
-        var remainingTime = (new System.DateTime(m_upgradeStartedTimeTicks)).AddSeconds(time * -1);
-        var diff = System.DateTime.UtcNow.Subtract(remainingTime);
+        var newStartTime = (new System.DateTime(m_upgradeStartedTimeTicks)).AddSeconds(time * -1);
+        var diff = System.DateTime.UtcNow.Subtract(newStartTime);
         long timeLeft = NextLevelInfo.Time - (long)diff.TotalSeconds;
         if (timeLeft > 0)
         {
-            m_upgradeStartedTimeTicks = remainingTime.Ticks;
+            m_upgradeStartedTimeTicks = newStartTime.Ticks;
             ServerPlayerPref.SetString(string.Format("UpgradeStartedTimeTickOf{0}", PropertyID), m_upgradeStartedTimeTicks.ToString());
             ServerUpdates.SyncProfileJSONData();
         }
@@ -141,8 +141,7 @@ public class FacilityPropertyInfo: BasePropertyInfo
             if (m_upgradeStartedTimeTicks > 0)
             {
                 var diff = System.DateTime.UtcNow.Subtract(new System.DateTime(m_upgradeStartedTimeTicks));
-                long timeLeft = NextLevelInfo.Time - (long)diff.TotalSeconds;
-                return timeLeft;
+                return NextLevelInfo.Time - (long)diff.TotalSeconds;
             }
             else
             {
