@@ -100,17 +100,17 @@ public class FacilityPropertyInfoPanel : BasePanel {
 		ShowActivatePanel ();
 	}
 
-	public void FillDetails(FacilityPropertyInfo pi, PropertiesScreenManager scrMgr, FacilityPropertyInfoPopup infoPopup){
+	public void FillDetails(FacilityPropertyInfo propertyInfo, PropertiesScreenManager scrMgr, FacilityPropertyInfoPopup infoPopup){
 
-		m_propertyInfo = pi;
+		m_propertyInfo = propertyInfo;
 		m_propertiesScrMgr = scrMgr;
 		m_infoPopup = infoPopup;
 		
 		nameTxt.text = m_propertyInfo.PropertyName;
         
-		Texture2D t1 = Resources.Load("images/properties/facility/listing/" + m_propertyInfo.PropertyImage) as Texture2D;
-		if (t1 != null) {
-			propertyImg.sprite = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0.5f,0.5f));
+		Texture2D texture = Resources.Load("images/properties/facility/listing/" + m_propertyInfo.PropertyImage) as Texture2D;
+		if (texture != null) {
+			propertyImg.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
 		}
         
         propertyDescTxt.text = LangaugesTextManager.Instance.GetTextById(
@@ -154,7 +154,7 @@ public class FacilityPropertyInfoPanel : BasePanel {
 
 			bool isEligible = false;
 			bool isUnlock = false;
-			string unlockTxt = string.Empty;
+			string lockString = string.Empty;
 
 			// The first unlock rule is the player's level.
 			if(PlayerLevelManager.Instance.CurrentPlayerLevel >= m_propertyInfo.NextLevelInfo.UnlockPlayerLevel){
@@ -166,17 +166,17 @@ public class FacilityPropertyInfoPanel : BasePanel {
 			// text.
 			if(!string.IsNullOrEmpty(m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID)){
 				
-				FacilityPropertyInfo fpi = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => 
+				FacilityPropertyInfo facilityReqInfo = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => 
 					x.PropertyID == m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID);
-				if(fpi == null){
+				if(facilityReqInfo == null){
 					Debug.Log ("Unlock ID " + m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID + " of " + 
 						m_propertyInfo.PropertyName + " is not correct");
 				}
-				else if(fpi.CurrentLevel >= m_propertyInfo.NextLevelInfo.UnlockPropertyLevel){
+				else if(facilityReqInfo.CurrentLevel >= m_propertyInfo.NextLevelInfo.UnlockPropertyLevel){
 					isUnlock = true;
 				}else{
-					unlockTxt = string.Format(LangaugesTextManager.Instance.GetTextById("cust_property_construct_requirement_txt"), 
-						fpi.PropertyName, m_propertyInfo.NextLevelInfo.UnlockPropertyLevel);
+					lockString = string.Format(LangaugesTextManager.Instance.GetTextById("cust_property_construct_requirement_txt"), 
+						facilityReqInfo.PropertyName, m_propertyInfo.NextLevelInfo.UnlockPropertyLevel);
 				}
 			}else{
 				isUnlock = true;			
@@ -188,7 +188,7 @@ public class FacilityPropertyInfoPanel : BasePanel {
 
 			}else{
 				//show unlock panel
-				ShowLockPanel(unlockTxt);			
+				ShowLockPanel(lockString);			
 			}
 		}
 
@@ -302,11 +302,11 @@ public class FacilityPropertyInfoPanel : BasePanel {
 			BaseUI.m_menuManager.ShowScreen(BaseUI.m_menuManager.missionScr);
 		
 		}else{
-			FacilityPropertyInfo fpi = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => 
+			FacilityPropertyInfo facilityReqInfo = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => 
 				x.PropertyID == m_propertyInfo.NextLevelInfo.UnlockLevelOfPropertyID);
 
-			if(fpi != null){
-				m_propertiesScrMgr.facilityPropertyInfoPopup.FacilityPropertyInfoObj = fpi;
+			if(facilityReqInfo != null){
+				m_propertiesScrMgr.facilityPropertyInfoPopup.FacilityPropertyInfoObj = facilityReqInfo;
 				m_propertiesScrMgr.facilityPropertyInfoPopup.PropertiesScrMgr = m_propertiesScrMgr;
 				BaseUI.m_menuManager.ShowPopupInQueue(m_propertiesScrMgr.facilityPropertyInfoPopup);
 
