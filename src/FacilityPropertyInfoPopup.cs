@@ -371,14 +371,14 @@ public class FacilityPropertyInfoPopup : BasePopup
 	{
 		SoundController.Instance.PlayClip(eSoundType.Click);
 		
-		FacilityPropertyInfo anyFacilityprogress = MyProfile.Instance.PropertiesMgrObj.AnyFacilityUpgrading;
-		if(anyFacilityprogress != null)
+		FacilityPropertyInfo upgradingFacility = MyProfile.Instance.PropertiesMgrObj.AnyFacilityUpgrading;
+		if(upgradingFacility != null)
 		{
 			instantUpgradePopup.InstantUpgradeType = InstantCompleteUpgradePopup.eInstantUpgradeType.Facility;
-			instantUpgradePopup.UpgradingFacilityPropertyInfo = anyFacilityprogress;
+			instantUpgradePopup.UpgradingFacilityPropertyInfo = upgradingFacility;
 			instantUpgradePopup.FacilityPropertyInfoToUpgrade = m_propertyInfo;
 			instantUpgradePopup.PropertiesScrMgrObj = m_propertiesScrMgr;
-			instantUpgradePopup.infoTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_upgrade_in_progress_info_txt"), anyFacilityprogress.PropertyName);
+			instantUpgradePopup.infoTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_upgrade_in_progress_info_txt"), upgradingFacility.PropertyName);
 			BaseUI.m_menuManager.ShowPopupInQueue(instantUpgradePopup);
 			base.CloseDelegate();
 		}
@@ -392,14 +392,14 @@ public class FacilityPropertyInfoPopup : BasePopup
 	{
 		SoundController.Instance.PlayClip(eSoundType.Click);
 		
-		FacilityPropertyInfo anyFacilityprogress = MyProfile.Instance.PropertiesMgrObj.AnyFacilityUpgrading;
-		if(anyFacilityprogress != null)
+		FacilityPropertyInfo upgradingFacility = MyProfile.Instance.PropertiesMgrObj.AnyFacilityUpgrading;
+		if(upgradingFacility != null)
 		{
 			instantUpgradePopup.InstantUpgradeType = InstantCompleteUpgradePopup.eInstantUpgradeType.Facility;
-			instantUpgradePopup.UpgradingFacilityPropertyInfo = anyFacilityprogress;
+			instantUpgradePopup.UpgradingFacilityPropertyInfo = upgradingFacility;
 			instantUpgradePopup.FacilityPropertyInfoToUpgrade = m_propertyInfo;
 			instantUpgradePopup.PropertiesScrMgrObj = m_propertiesScrMgr;
-			instantUpgradePopup.infoTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_upgrade_in_progress_info_txt"), anyFacilityprogress.PropertyName);
+			instantUpgradePopup.infoTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_upgrade_in_progress_info_txt"), upgradingFacility.PropertyName);
 			BaseUI.m_menuManager.ShowPopupInQueue(instantUpgradePopup);
 			base.CloseDelegate();
 		}
