@@ -36,7 +36,7 @@ public class ForgottenPasswordScreenManager : SplashUI
     {
         backUIObj = m_splashManager.currentUI;
         m_splashManager.currentUI = this;
-        m_userAuthenticatedCallback = (System.Action)authenticatedCallback;
+        m_userAuthenticatedCallback = authenticatedCallback;
         gameObject.SetActive(true);
     }
 
