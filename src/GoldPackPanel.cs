@@ -61,15 +61,15 @@ public class GoldPackPanel : BasePanel {
 	{
 	}
 	
-	public void FillDetails(GoldPackInfo gpi){
+	public void FillDetails(GoldPackInfo goldPackInfo){
 		
-		m_goldPackInfo = gpi;
+		m_goldPackInfo = goldPackInfo;
 
 		nameTxt.text = m_goldPackInfo.Name;
 		
-		Texture2D t1 = Resources.Load("images/gold_packs/" + m_goldPackInfo.ImageName) as Texture2D;
-		if (t1 != null) {
-			packImg.sprite = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0.5f,0.5f));
+		Texture2D texture = Resources.Load("images/gold_packs/" + m_goldPackInfo.ImageName) as Texture2D;
+		if (texture != null) {
+			packImg.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f,0.5f));
 		}
 
         goldQuantityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_get_quantity"), "#GOLD", m_goldPackInfo.Quantity);
