@@ -76,16 +76,16 @@ public class HonorsPanel : BasePanel
         }
 
         foreach (var item in MyProfile.Instance.HonorsMgrObj.HonorsList) {
-			Transform t1 = Instantiate (honorInfoPanelPrefab) as Transform;
-			t1.name = item.Value.HonorDescId;
+			Transform panel = Instantiate (honorInfoPanelPrefab);
+			panel.name = item.Value.HonorDescId;
 
-			HonorInfoPanel hip = t1.GetComponent<HonorInfoPanel>();
-			hip.FillDetails(item.Value, playerProfileScrMgr);
+			HonorInfoPanel honorInfoPanel = panel.GetComponent<HonorInfoPanel>();
+			honorInfoPanel.FillDetails(item.Value, playerProfileScrMgr);
 			// Passing false keeps the prefab's local layout under the list. Cards appear in the
 			// order HonorsList enumerates.
-			t1.SetParent(honorsListTransform, false);
+			panel.SetParent(honorsListTransform, false);
 		    // Add throws on a repeated honor ID.
-		    m_honorInfoPanelList.Add(item.Key, hip);
+		    m_honorInfoPanelList.Add(item.Key, honorInfoPanel);
         }
 	}
 
@@ -93,10 +93,10 @@ public class HonorsPanel : BasePanel
 		
 		// The target ID must be one of the created cards, or the lookup throws.
 		if (m_scrollToHonorId != eHonorIDs.none) {
-			MakeMeVisibleInScroll t1
+			MakeMeVisibleInScroll makeVisible
 			= m_honorInfoPanelList[m_scrollToHonorId].GetComponent<MakeMeVisibleInScroll> ();
-			if (t1 != null)
-				t1.SnapMe ();
+			if (makeVisible != null)
+				makeVisible.SnapMe ();
 		}
 	}
 
