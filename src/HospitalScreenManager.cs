@@ -67,9 +67,9 @@ public class HospitalScreenManager : BaseScreen {
 		// ran out in the background, the timer is switched off before the heal is completed here.
 		if(!pause) {//Resume
 			if(healingTimer.IsActive) {
-				long t = MyProfile.Instance.PropertiesMgrObj.HospitalObj.TimeRemaining;
-				if(t > 0) {
-					healingTimer.SetTime(t);
+				long timeRemaining = MyProfile.Instance.PropertiesMgrObj.HospitalObj.TimeRemaining;
+				if(timeRemaining > 0) {
+					healingTimer.SetTime(timeRemaining);
 				} else {
 					healingTimer.IsActive = false;
 					HealingTimeUp();
@@ -127,16 +127,16 @@ public class HospitalScreenManager : BaseScreen {
 		if(listOfInjuredUnits.Count > 0) {//We have injuerd units
 			noUnitsInjuredObj.SetActive(false);
 			selectedUnitsPanelObj.SetActive(true);
-			foreach(UnitInfo u in listOfInjuredUnits) {
-				if(m_unitSelectionPanelList.ContainsKey(u.ID)) {//Selection panel excist.
-					m_unitSelectionPanelList[u.ID].UpdatePanel();
+			foreach(UnitInfo unitInfo in listOfInjuredUnits) {
+				if(m_unitSelectionPanelList.ContainsKey(unitInfo.ID)) {//Selection panel excist.
+					m_unitSelectionPanelList[unitInfo.ID].UpdatePanel();
 				} else {//Create selection panel.
 					Transform panel = Instantiate(injuredUnitSelectionPanelPrefab);
-					panel.name = u.ID + "SelectionPanel";
+					panel.name = unitInfo.ID + "SelectionPanel";
 					panel.SetParent(selectionPanel, false);
 					InjuredUnitSelectionPanel panelScript = panel.GetComponent<InjuredUnitSelectionPanel>();
-					panelScript.FillDetails(u, this);
-					m_unitSelectionPanelList.Add(u.ID, panelScript);
+					panelScript.FillDetails(unitInfo, this);
+					m_unitSelectionPanelList.Add(unitInfo.ID, panelScript);
 				}
 			}
 			healPanel.SetActive(true);
@@ -167,12 +167,12 @@ public class HospitalScreenManager : BaseScreen {
 			}
 			m_selectedUnitPanelList.Clear();
 		}
-		List<UnitInfo> listOfInjuredUnits = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.HealingQty > 0);
-		if(listOfInjuredUnits.Count > 0) {//We have injuerd units
-			foreach(UnitInfo u in listOfInjuredUnits) {
-				UpdateSelectedUnitGrid(u, u.HealingQty);
+		List<UnitInfo> listOfHealingUnits = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.HealingQty > 0);
+		if(listOfHealingUnits.Count > 0) {//We have injuerd units
+			foreach(UnitInfo unitInfo in listOfHealingUnits) {
+				UpdateSelectedUnitGrid(unitInfo, unitInfo.HealingQty);
 				// The count is in population, not units: 3 units of size 5 add 15.
-				m_selectedUnitsCount += u.HealingQty * u.UnitSize;
+				m_selectedUnitsCount += unitInfo.HealingQty * unitInfo.UnitSize;
 			}
 			selectedValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_selected_txt"), "#POPULATION", m_selectedUnitsCount);
 			speedUpCostTxt.text = string.Format("#GOLD {0}", Utility.TimeToGold(m_speedUpTime));
