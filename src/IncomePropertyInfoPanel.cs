@@ -69,9 +69,9 @@ public class IncomePropertyInfoPanel : BasePanel
     }
 
     //Call to fill panel with data
-    public void FillDetails(IncomePropertyInfo pi, PropertiesScreenManager scrMgr, IncomePropertyInfoPopup infoPopup)
+    public void FillDetails(IncomePropertyInfo propertyInfo, PropertiesScreenManager scrMgr, IncomePropertyInfoPopup infoPopup)
     {
-        m_propertyInfo = pi;
+        m_propertyInfo = propertyInfo;
         m_propertiesScrMgr = scrMgr;
         m_infoPopup = infoPopup;
 
