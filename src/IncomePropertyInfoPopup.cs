@@ -124,13 +124,13 @@ public class IncomePropertyInfoPopup : BasePopup
     /// </summary>
     void CalcTotalCost(int qtyToBuy)
     {
-        long tmpCost = GetCurrentCost();
+        long unitCost = GetCurrentCost();
         m_totalCost = 0;
 
         for (int i = 0; i < qtyToBuy; i++)
         {
-            m_totalCost += tmpCost;
-            tmpCost += System.Convert.ToInt64((tmpCost * m_propertyInfo.InflationPercentage) / 100.0f);
+            m_totalCost += unitCost;
+            unitCost += System.Convert.ToInt64((unitCost * m_propertyInfo.InflationPercentage) / 100.0f);
         }
     }
 
@@ -144,17 +144,17 @@ public class IncomePropertyInfoPopup : BasePopup
         if (m_propertyInfo.OwnedQty == 0)
         {
             //From unlockable Id to Facility name and with that check if user can buy or not.
-            FacilityPropertyInfo unlockLevel = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => x.PropertyID == m_propertyInfo.UnlockLevelOfPropertyID);
-            if (unlockLevel == null)
+            FacilityPropertyInfo unlockFacility = MyProfile.Instance.PropertiesMgrObj.FacilityPropertyInfoList.Find(x => x.PropertyID == m_propertyInfo.UnlockLevelOfPropertyID);
+            if (unlockFacility == null)
                 Debug.Log(string.Format("Unlock ID {0} of {1} is not correct", m_propertyInfo.UnlockLevelOfPropertyID, m_propertyInfo.PropertyName));
 
-            if (unlockLevel == null || unlockLevel.CurrentLevel >= m_propertyInfo.UnlockPropertyLevel)
+            if (unlockFacility == null || unlockFacility.CurrentLevel >= m_propertyInfo.UnlockPropertyLevel)
             {
                 ShowBuyPanel();
             }
             else
             {
-                unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_property_buy_requirement_txt"), unlockLevel.PropertyName, m_propertyInfo.UnlockPropertyLevel);
+                unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_property_buy_requirement_txt"), unlockFacility.PropertyName, m_propertyInfo.UnlockPropertyLevel);
                 ShowLockPanel();
             }
         }
