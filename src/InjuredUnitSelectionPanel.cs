@@ -62,9 +62,9 @@ public class InjuredUnitSelectionPanel : BasePanel
     }
 
     //Call to fill panel with data
-    public void FillDetails(UnitInfo ui, HospitalScreenManager scrMgr)
+    public void FillDetails(UnitInfo unitInfo, HospitalScreenManager scrMgr)
     {
-        m_unitInfo = ui;
+        m_unitInfo = unitInfo;
         m_hospitalScrMgr = scrMgr;
 
         nameTxt.text = m_unitInfo.Name;
@@ -113,7 +113,7 @@ public class InjuredUnitSelectionPanel : BasePanel
 
 
         // Added last so the value assignments above do not reach the handler.
-        selectionSlider.onValueChanged.AddListener((float a)=> {
+        selectionSlider.onValueChanged.AddListener((float value)=> {
             SelectionValueChangeDelegate();
         });
     }
