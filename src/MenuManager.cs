@@ -451,7 +451,7 @@ public class MenuManager : MonoBehaviour
 			yield return new WaitForSeconds(1.0f);
 
 			m_timer++;
-			if(m_timer >= 20) 
+			if(m_timer >= Utility.CONNECTION_TIMEOUT) 
 			{
 				//after 20 seconds, consider it a connection issue and disconnect gamesparks
 				GameSparks.Core.GS.Disconnect();
@@ -480,7 +480,7 @@ public class MenuManager : MonoBehaviour
 			yield return new WaitForSeconds(1.0f);
 
 			m_timer++;
-			if(m_timer >= 20) 
+			if(m_timer >= Utility.CONNECTION_TIMEOUT) 
 			{
 				GameSparks.Core.GS.Disconnect();
 
@@ -511,7 +511,7 @@ public class MenuManager : MonoBehaviour
 			yield return new WaitForSeconds(1.0f);
 
 			m_timer++;
-			if(m_timer >= 20) 
+			if(m_timer >= Utility.CONNECTION_TIMEOUT) 
 			{
 				GameSparks.Core.GS.Disconnect();
 
