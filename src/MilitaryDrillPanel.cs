@@ -95,7 +95,7 @@ public class MilitaryDrillPanel : BasePanel
 			this.engageBar.value = m_militaryDrillInfo.CurrentEngagementPercentage;
 			this.currentInfluencingTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_current_stats_influence_with_drill"), this.m_militaryDrillInfo.CurrentInfluencePercentage);
 			// Conducting is disabled only when engagement is exactly 100.
-			if (this.m_militaryDrillInfo.CurrentEngagementPercentage == 100f)
+			if (this.m_militaryDrillInfo.CurrentEngagementPercentage == PERCENTAGE)
 			{
 				this.conductBtn.interactable = false;
 			}
@@ -140,7 +140,7 @@ public class MilitaryDrillPanel : BasePanel
 		}
 
 		// The cap is checked again so that a tap at full engagement spends nothing.
-		if (this.m_militaryDrillInfo.CurrentEngagementPercentage < 100f)
+		if (this.m_militaryDrillInfo.CurrentEngagementPercentage < PERCENTAGE)
 		{
 			EnergyPanelManager.Instance.ConsumeSupply(this.m_militaryDrillInfo.SupplyRequired);
 			EnergyPanelManager.Instance.ConsumeAmmo(this.m_militaryDrillInfo.AmmoRequired);
@@ -156,10 +156,9 @@ public class MilitaryDrillPanel : BasePanel
             //Analytics
             List<Parameter> analyticsParams = new List<Parameter>();
             analyticsParams.Add(new Parameter("MilitaryDrillType", this.m_militaryDrillInfo.DrillType.ToString()));
-            // The casts select Firebase Parameter's long and double constructors.
-            analyticsParams.Add(new Parameter("SupplyRequired", (long)this.m_militaryDrillInfo.SupplyRequired));
-            analyticsParams.Add(new Parameter("AmmoRequired", (long)this.m_militaryDrillInfo.AmmoRequired));
-            analyticsParams.Add(new Parameter("EngagementPercentage", (double)this.m_militaryDrillInfo.EngagementPercentage));
+            analyticsParams.Add(new Parameter("SupplyRequired", this.m_militaryDrillInfo.SupplyRequired));
+            analyticsParams.Add(new Parameter("AmmoRequired", this.m_militaryDrillInfo.AmmoRequired));
+            analyticsParams.Add(new Parameter("EngagementPercentage", this.m_militaryDrillInfo.EngagementPercentage));
             CustomAnalyticsEvent.LogEvent("MilitaryDrillConducted", analyticsParams);
         }
 	}
