@@ -37,7 +37,7 @@ public class LoginScreenManager : SplashUI
     {
         backUIObj = m_splashManager.currentUI;
         m_splashManager.currentUI = this;
-        m_userAuthenticatedCallback = (System.Action)authenticatedCallback;
+        m_userAuthenticatedCallback = authenticatedCallback;
         gameObject.SetActive(true);
     }
 
