@@ -113,8 +113,8 @@ public class LevelUpPopup : BasePopup
         SubMissionInfo subMissionInfo = MissionSystemManager.Instance.GetUnlockSubMissionOnThisLevel(PlayerLevelManager.Instance.CurrentPlayerLevel);
         NotificationSystem.Instance.AddNotification(subMissionInfo);
 
-        List<MercenaryInfo> mercenaryInfo = MyProfile.Instance.MercenariesMgrObj.GetUnlockMercenariesOnThisLevel(PlayerLevelManager.Instance.CurrentPlayerLevel);
-        NotificationSystem.Instance.AddNotification(mercenaryInfo);
+        List<MercenaryInfo> unlockMercenaryInfoList = MyProfile.Instance.MercenariesMgrObj.GetUnlockMercenariesOnThisLevel(PlayerLevelManager.Instance.CurrentPlayerLevel);
+        NotificationSystem.Instance.AddNotification(unlockMercenaryInfoList);
 
         CaptainInfo captainInfo = MyProfile.Instance.CaptainsMgrObj.GetCaptainUnlockOnThisLevel(PlayerLevelManager.Instance.CurrentPlayerLevel);
         NotificationSystem.Instance.AddNotification(captainInfo);
@@ -132,18 +132,18 @@ public class LevelUpPopup : BasePopup
 
 
         // Refills from a level-up are free, so both refill events log 0 gold.
-        List<Parameter> eventParameters1 = new List<Parameter>();
-        eventParameters1.Add(new Parameter("Source", "LevelUp"));
-        eventParameters1.Add(new Parameter("GoldSpent", 0));
-        eventParameters1.Add(new Parameter("SuppliesEarned", suppliesEarned));
-        CustomAnalyticsEvent.LogEvent("RefillSupplies", eventParameters1);
+        List<Parameter> refillSuppliesParameters = new List<Parameter>();
+        refillSuppliesParameters.Add(new Parameter("Source", "LevelUp"));
+        refillSuppliesParameters.Add(new Parameter("GoldSpent", 0));
+        refillSuppliesParameters.Add(new Parameter("SuppliesEarned", suppliesEarned));
+        CustomAnalyticsEvent.LogEvent("RefillSupplies", refillSuppliesParameters);
 
 
-        List<Parameter> eventParameters2 = new List<Parameter>();
-        eventParameters2.Add(new Parameter("Source", "LevelUp"));
-        eventParameters2.Add(new Parameter("GoldSpent", 0));
-        eventParameters2.Add(new Parameter("AmmoEarned", ammoEarned));
-        CustomAnalyticsEvent.LogEvent("RefillAmmo", eventParameters2);
+        List<Parameter> refillAmmoParameters = new List<Parameter>();
+        refillAmmoParameters.Add(new Parameter("Source", "LevelUp"));
+        refillAmmoParameters.Add(new Parameter("GoldSpent", 0));
+        refillAmmoParameters.Add(new Parameter("AmmoEarned", ammoEarned));
+        CustomAnalyticsEvent.LogEvent("RefillAmmo", refillAmmoParameters);
     }
 
     void OnDisable()
