@@ -136,9 +136,9 @@ public class MercenaryPanel : BasePanel
                 // Example: 3000 remaining plus a 1000 contract gives 4000, which is over a 3600
                 // cap, so the extend button, cost and inflation texts are hidden and the max-time
                 // marker is shown. Landing exactly on the cap still allows extending.
-                long time = m_mercenaryInfo.TimeRemaining + m_mercenaryInfo.ContractTime;
+                long remainingAfterExtension = m_mercenaryInfo.TimeRemaining + m_mercenaryInfo.ContractTime;
 
-                if (time > maxContractTime)
+                if (remainingAfterExtension > maxContractTime)
                 {
                     maxTimeObj.SetActive(true);
                     extendBtnObj.SetActive(false);
@@ -226,8 +226,8 @@ public class MercenaryPanel : BasePanel
                 this.contractRemaining.AddListner(this.ContractEnd);
                 this.contractRemaining.SetTime(this.m_mercenaryInfo.TimeRemaining, LangaugesTextManager.Instance.GetTextById("cust_time_remaining"));
 
-                long time = m_mercenaryInfo.TimeRemaining + m_mercenaryInfo.ContractTime;
-                if (time > maxContractTime)
+                long remainingAfterExtension = m_mercenaryInfo.TimeRemaining + m_mercenaryInfo.ContractTime;
+                if (remainingAfterExtension > maxContractTime)
                 {
                     maxTimeObj.SetActive(true);
                     extendBtnObj.SetActive(false);

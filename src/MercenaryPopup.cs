@@ -62,10 +62,10 @@ public class MercenaryPopup : BasePopup
     {
         if (!pause && contractRemaining.IsActive)
         {
-            long time = m_mercenaryInfo.TimeRemaining;
-            if (time > 0)
+            long timeLeft = m_mercenaryInfo.TimeRemaining;
+            if (timeLeft > 0)
             {
-                contractRemaining.SetTime(time, LangaugesTextManager.Instance.GetTextById("cust_time_remaining"));
+                contractRemaining.SetTime(timeLeft, LangaugesTextManager.Instance.GetTextById("cust_time_remaining"));
             }
             else
             {
@@ -147,8 +147,8 @@ public class MercenaryPopup : BasePopup
                 // only while the sum stays within the maximum. For example, 3 h left plus a 2 h
                 // contract against a 4 h maximum gives 5 h, so extending is hidden. A sum equal to
                 // the maximum is still allowed.
-                var remainingTime = m_mercenaryInfo.TimeRemaining + m_mercenaryInfo.ContractTime;
-                if (remainingTime > maxContractTime)
+                var remainingAfterExtension = m_mercenaryInfo.TimeRemaining + m_mercenaryInfo.ContractTime;
+                if (remainingAfterExtension > maxContractTime)
                 {
                     maxTimeObj.SetActive(true);
                     extendBtnObj.SetActive(false);
