@@ -124,9 +124,9 @@ public class MissileDeployPopup : BasePopup
         upkeepVal.SetNumber(m_unitInfo.CurrentLevelObj.Upkeep, "#CASH {0}");
         unitTypeVal.text = m_unitInfo.UnitType.ToString();
 
-        List<eUnitType> advantageList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].StrongVsList;
+        List<eUnitType> strongVsList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].StrongVsList;
         StringBuilder strongVsListStr = new StringBuilder();
-        foreach (eUnitType unit in advantageList)
+        foreach (eUnitType unit in strongVsList)
         {
             if (strongVsListStr.Length > 0)
             {
@@ -135,9 +135,9 @@ public class MissileDeployPopup : BasePopup
             strongVsListStr.Append(unit.ToString());
         }
 
-        List<eUnitType> weakOversList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].WeekVsList;
+        List<eUnitType> weakVsList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].WeekVsList;
         StringBuilder weakVsListStr = new StringBuilder();
-        foreach (eUnitType unit in weakOversList)
+        foreach (eUnitType unit in weakVsList)
         {
             if (weakVsListStr.Length > 0)
             {
@@ -644,14 +644,14 @@ public class MissileDeployPopup : BasePopup
 
         // While any unit is upgrading, a new upgrade is not started; the instant-complete popup
         // for the running one is shown instead.
-        UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AnyUnitUpgrading;
-        if (unitInfo != null)
+        UnitInfo upgradingUnitInfo = MyProfile.Instance.UnitMgrObj.AnyUnitUpgrading;
+        if (upgradingUnitInfo != null)
         {
             instantUpgradePopup.InstantUpgradeType = InstantCompleteUpgradePopup.eInstantUpgradeType.Unit;
-            instantUpgradePopup.UpgradingUnitInfo = unitInfo;
+            instantUpgradePopup.UpgradingUnitInfo = upgradingUnitInfo;
             instantUpgradePopup.UnitInfoToUpgrade = m_unitInfo;
             instantUpgradePopup.UnitsScrMgrObj = m_unitsScrMgr;
-            instantUpgradePopup.infoTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_upgrade_in_progress_info_txt"), unitInfo.Name);
+            instantUpgradePopup.infoTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_upgrade_in_progress_info_txt"), upgradingUnitInfo.Name);
             BaseUI.m_menuManager.ShowPopupInQueue(instantUpgradePopup);
             base.CloseDelegate();
         }
