@@ -48,11 +48,11 @@ public class MissionsScreenManager : BaseScreen {
 
 		// This pass only unlocks and refreshes entries that are now reachable. It never locks one
 		// again.
-		foreach(MissionInfo smi in MissionSystemManager.Instance.MissionList) {
-			if(PlayerLevelManager.Instance.CurrentPlayerLevel >= smi.UnlockPlayerLvl) {
+		foreach(MissionInfo missionInfo in MissionSystemManager.Instance.MissionList) {
+			if(PlayerLevelManager.Instance.CurrentPlayerLevel >= missionInfo.UnlockPlayerLvl) {
 
 				// Throws if a mission ID was not present when AddMissions ran.
-				Transform missTrans = m_missionTransList[smi.ID];
+				Transform missTrans = m_missionTransList[missionInfo.ID];
 				missTrans.Find("unlock_txt").GetComponent<Text>().text = "";
 
 				missTrans.GetComponent<Button>().interactable = true;
@@ -61,19 +61,19 @@ public class MissionsScreenManager : BaseScreen {
 
 				// 3 of 8 tasks gives "37.5". With zero tasks the float division yields NaN instead
 				// of throwing.
-				missTrans.Find("completed_perc_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}",((float)smi.NoOfCompletedTasks / smi.NoOfTasks) * 100));
+				missTrans.Find("completed_perc_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}",((float)missionInfo.NoOfCompletedTasks / missionInfo.NoOfTasks) * 100));
 
 			}
 
-			foreach(SubMissionInfo subMInfo in smi.SubMissionList) {
-				if(PlayerLevelManager.Instance.CurrentPlayerLevel >= subMInfo.UnlockPlayerLvl) {
-					Transform subMissTrans = m_subMissionTransList[subMInfo.ID];
+			foreach(SubMissionInfo subMissionInfo in missionInfo.SubMissionList) {
+				if(PlayerLevelManager.Instance.CurrentPlayerLevel >= subMissionInfo.UnlockPlayerLvl) {
+					Transform subMissTrans = m_subMissionTransList[subMissionInfo.ID];
 					subMissTrans.Find("unlock_txt").GetComponent<Text>().text = "";
 					subMissTrans.GetComponent<Button>().interactable = true;
 
 					//completed
 
-					if(subMInfo.IsCompleted) {
+					if(subMissionInfo.IsCompleted) {
 						subMissTrans.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_completed_txt");
 					}
 					else {
@@ -87,58 +87,58 @@ public class MissionsScreenManager : BaseScreen {
 
 	private void AddMissions()
 	{
-		foreach(MissionInfo smi in MissionSystemManager.Instance.MissionList) {
+		foreach(MissionInfo missionInfo in MissionSystemManager.Instance.MissionList) {
 			GameObject newMissionGO;
 			newMissionGO = Instantiate(missionPrefab).gameObject;
-			newMissionGO.name = smi.ID;
-            newMissionGO.transform.Find("mission_name").GetComponent<Text>().text = smi.Name;
-			Texture2D tex2D = Resources.Load("images/missions/" + smi.ImageName) as Texture2D;
+			newMissionGO.name = missionInfo.ID;
+            newMissionGO.transform.Find("mission_name").GetComponent<Text>().text = missionInfo.Name;
+			Texture2D tex2D = Resources.Load("images/missions/" + missionInfo.ImageName) as Texture2D;
 			if (tex2D != null) {
 				newMissionGO.GetComponent<Image>().sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
 			}
 
 			newMissionGO.transform.SetParent(missionContents, false);
-			Button subActivityButton = newMissionGO.GetComponent<Button>();
-			if(PlayerLevelManager.Instance.CurrentPlayerLevel < smi.UnlockPlayerLvl) {
-				newMissionGO.transform.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"),  smi.UnlockPlayerLvl);
-				subActivityButton.interactable = false;
+			Button missionButton = newMissionGO.GetComponent<Button>();
+			if(PlayerLevelManager.Instance.CurrentPlayerLevel < missionInfo.UnlockPlayerLvl) {
+				newMissionGO.transform.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"),  missionInfo.UnlockPlayerLvl);
+				missionButton.interactable = false;
 
 			}
 			else {
 				newMissionGO.GetComponent<Image>().material = null;
-				newMissionGO.transform.Find("completed_perc_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}",((float)smi.NoOfCompletedTasks / smi.NoOfTasks) * 100));
+				newMissionGO.transform.Find("completed_perc_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_completed_perc_txt"), string.Format("{0:0.0}",((float)missionInfo.NoOfCompletedTasks / missionInfo.NoOfTasks) * 100));
 			}
 
 			// Duplicate mission IDs make Add throw.
-			m_missionTransList.Add(smi.ID, newMissionGO.transform);
+			m_missionTransList.Add(missionInfo.ID, newMissionGO.transform);
 
-			Transform subMissionContainerGO = Instantiate(subMissionContainerPrefab);
-			subMissionContainerGO.name = "container-"+smi.ID;
+			Transform subMissionContainer = Instantiate(subMissionContainerPrefab);
+			subMissionContainer.name = "container-"+missionInfo.ID;
 			// Parenting the container right after its mission button keeps the alternating child
 			// order the fallbacks depend on.
-			subMissionContainerGO.SetParent(missionContents, false);
+			subMissionContainer.SetParent(missionContents, false);
 
-			subActivityButton.onClick.AddListener(() =>
+			missionButton.onClick.AddListener(() =>
 			{
                 SoundController.Instance.PlayClip(eSoundType.Click);
-				AccordionElement elem = subMissionContainerGO.GetComponent<AccordionElement>();
+				AccordionElement elem = subMissionContainer.GetComponent<AccordionElement>();
 				elem.isOn = true;
 				// Only one accordion group stays open at a time.
 				if(lastAccElement != null && lastAccElement != elem) {
 					lastAccElement.isOn = false;
 				}
 				lastAccElement = elem;
-				ServerPlayerPref.SetString("LastMissionVisitedID", smi.ID);
+				ServerPlayerPref.SetString("LastMissionVisitedID", missionInfo.ID);
 			});
 
 			// TO add sub mission (under mission)
-			AddSubMissions(smi, subMissionContainerGO);
+			AddSubMissions(missionInfo, subMissionContainer);
 
 			// A saved mission ID that matches no mission leaves lastAccElement null, so the
 			// fallback below applies.
 			if(ServerPlayerPref.HasKey("LastMissionVisitedID")) {
-				if(smi.ID == ServerPlayerPref.GetString("LastMissionVisitedID", "")) {
-					lastAccElement = subMissionContainerGO.GetComponent<AccordionElement>();
+				if(missionInfo.ID == ServerPlayerPref.GetString("LastMissionVisitedID", "")) {
+					lastAccElement = subMissionContainer.GetComponent<AccordionElement>();
 				}
 			}
 		}
@@ -160,45 +160,45 @@ public class MissionsScreenManager : BaseScreen {
 		}
 		lastSubMissionActiveGO.SetActive(true);
 	}
-	private void AddSubMissions(MissionInfo mission, Transform srContainer)
+	private void AddSubMissions(MissionInfo mission, Transform subMissionContainer)
 	{
-		foreach(SubMissionInfo smi in mission.SubMissionList) {
-			Transform subMissionGO;
-			subMissionGO = Instantiate(subMissionPrefab);
-			subMissionGO.name = smi.ID;
-            subMissionGO.Find("name").GetComponent<Text>().text = smi.Name;
-			subMissionGO.SetParent(srContainer, false);
-			Button subActivityButton = subMissionGO.GetComponent<Button>();
-			if(PlayerLevelManager.Instance.CurrentPlayerLevel < smi.UnlockPlayerLvl) {
-				subMissionGO.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), smi.UnlockPlayerLvl);
-				subActivityButton.interactable = false;
+		foreach(SubMissionInfo subMissionInfo in mission.SubMissionList) {
+			Transform subMissionTrans;
+			subMissionTrans = Instantiate(subMissionPrefab);
+			subMissionTrans.name = subMissionInfo.ID;
+            subMissionTrans.Find("name").GetComponent<Text>().text = subMissionInfo.Name;
+			subMissionTrans.SetParent(subMissionContainer, false);
+			Button subMissionButton = subMissionTrans.GetComponent<Button>();
+			if(PlayerLevelManager.Instance.CurrentPlayerLevel < subMissionInfo.UnlockPlayerLvl) {
+				subMissionTrans.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), subMissionInfo.UnlockPlayerLvl);
+				subMissionButton.interactable = false;
 			}
 			else {
 				//completed
-				if(smi.IsCompleted) {
-					subMissionGO.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_completed_txt");
+				if(subMissionInfo.IsCompleted) {
+					subMissionTrans.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_completed_txt");
 				}
 				else {
-					subMissionGO.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_inprogress_txt");
+					subMissionTrans.Find("unlock_txt").GetComponent<Text>().text = LangaugesTextManager.Instance.GetTextById("sub_mission_inprogress_txt");
 				}
 			}
 
-            m_subMissionTransList.Add(smi.ID, subMissionGO.transform);
-            subActivityButton.onClick.AddListener(() =>
+            m_subMissionTransList.Add(subMissionInfo.ID, subMissionTrans.transform);
+            subMissionButton.onClick.AddListener(() =>
 			{
                 SoundController.Instance.PlayClip(eSoundType.Click);
                 // This screen is hidden before the task screen is shown.
                 gameObject.SetActive(false);
                 tasksScrMgr.ScreenTitle = mission.Name;
-                tasksScrMgr.ScreenSubTitle = smi.Name;
+                tasksScrMgr.ScreenSubTitle = subMissionInfo.Name;
 				Texture2D tex2D = Resources.Load("images/missions/" + mission.ImageName) as Texture2D;
 				if (tex2D != null) {
 					tasksScrMgr.missionImg.sprite = Sprite.Create(tex2D, new Rect(0, 0, tex2D.width, tex2D.height), new Vector2(0.5f, 0.5f));
 				}
 
-                tasksScrMgr.SubMissionInfoObj = smi;
+                tasksScrMgr.SubMissionInfoObj = subMissionInfo;
                 
-				GameObject currentGO = subMissionGO.Find("active").gameObject;
+				GameObject currentGO = subMissionTrans.Find("active").gameObject;
 				currentGO.SetActive(true);
 
 				// Only one sub-mission's "active" marker is visible at a time.
@@ -208,7 +208,7 @@ public class MissionsScreenManager : BaseScreen {
 				lastSubMissionActiveGO = currentGO;
 
 				//last selection
-				ServerPlayerPref.SetString("LastSubMissionVisitedID", smi.ID);
+				ServerPlayerPref.SetString("LastSubMissionVisitedID", subMissionInfo.ID);
 
                 tasksScrMgr.backScreenObj = this;
                 BaseUI.m_menuManager.ShowScreen(tasksScrMgr);
@@ -224,8 +224,8 @@ public class MissionsScreenManager : BaseScreen {
 			// The last matching sub-mission across all missions becomes the marker shown when
 			// AddMissions finishes.
 			if(ServerPlayerPref.HasKey("LastSubMissionVisitedID")) {
-				if(smi.ID == ServerPlayerPref.GetString("LastSubMissionVisitedID", "")) {
-					lastSubMissionActiveGO = subMissionGO.Find("active").gameObject;
+				if(subMissionInfo.ID == ServerPlayerPref.GetString("LastSubMissionVisitedID", "")) {
+					lastSubMissionActiveGO = subMissionTrans.Find("active").gameObject;
 				}
 			}
 		}
