@@ -97,10 +97,10 @@ public class NotificationsScreenManager : BaseScreen
             {
                 // These locals are declared inside the loop body, so each click listener below
                 // captures its own row's texts and timer and recolours only that row.
-                Transform notificationPrefab = null;
+                Transform notificationRow = null;
                 Text titleObj = null;
                 Text detailObj = null;
-                CountUpTimer timerTxt = null;
+                CountUpTimer timer = null;
                 
                 Int64 time = 0;
                 
@@ -109,21 +109,21 @@ public class NotificationsScreenManager : BaseScreen
                     case eNotificationType.MissionUnlocked:
                         {
                             MissionInfo missionInfo = MissionSystemManager.Instance.GetMission(itemInfo.Data["mission_id"]);
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("mission_unlocked_txt");
                             detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_mission_unlocked_detail_txt"), missionInfo.Name);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
                             // With worldPositionStays false, the row keeps the prefab's local
                             // layout values under the list instead of being shifted to preserve
                             // its world position.
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             // Rows already marked read start grey. Unread rows keep the prefab's
                             // colours until tapped.
@@ -131,17 +131,17 @@ public class NotificationsScreenManager : BaseScreen
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 // The read flag changes only in memory; nothing in this handler
                                 // sends it to the server.
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 missionScrMgr.backScreenObj = this;
                                 BaseUI.m_menuManager.ShowScreen(missionScrMgr);
@@ -152,32 +152,32 @@ public class NotificationsScreenManager : BaseScreen
                     case eNotificationType.SubMissionUnlocked:
                         {
                             SubMissionInfo subMissionInfo = MissionSystemManager.Instance.GetSubMission(itemInfo.Data["submission_id"]);
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("submission_unlocked_txt");
                             detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_submission_unlocked_detail_txt"), subMissionInfo.Name);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 missionScrMgr.backScreenObj = this;
                                 BaseUI.m_menuManager.ShowScreen(missionScrMgr);
@@ -188,10 +188,10 @@ public class NotificationsScreenManager : BaseScreen
                     case eNotificationType.UnitUnlocked:
                         {
                             UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[itemInfo.Data["unit_id"]];
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             // Defense units share the unit list but use their own text keys. On
                             // tap they open the properties screen's defense tab instead of the
@@ -207,24 +207,24 @@ public class NotificationsScreenManager : BaseScreen
                                 detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_unlocked_detail_txt"), unitInfo.Name);
                             }
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
 
                                 switch (unitInfo.UnitCommandType)
@@ -257,10 +257,10 @@ public class NotificationsScreenManager : BaseScreen
                             UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[itemInfo.Data["unit_id"]];
                             // Upgrades use their own prefab, whose child names differ from the
                             // unlock panel's.
-                            notificationPrefab = Instantiate(upgradePanelPrefab);
-                            titleObj = notificationPrefab.Find("upgrade_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("upgrade_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(upgradePanelPrefab);
+                            titleObj = notificationRow.Find("upgrade_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("upgrade_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             if (unitInfo.UnitCommandType == eUnitCommandType.Defense)
                             {
@@ -275,24 +275,24 @@ public class NotificationsScreenManager : BaseScreen
                                 detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_unit_upgrade_completed_detail_txt"), unitInfo.Name, itemInfo.Data["level"]);
                             }
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 if (unitInfo.UnitCommandType == eUnitCommandType.Defense)
                                 {
@@ -319,35 +319,35 @@ public class NotificationsScreenManager : BaseScreen
                             // Find returns null when no loaded ops has this spops_id, and the next
                             // line dereferences the result, so the ID must exist in SpOpsList.
                             SpOpsInfo spOpsInfo = SpOpsManager.Instance.SpOpsList.Find(x => x.ID == itemInfo.Data["spops_id"]);
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
+                            notificationRow = Instantiate(unlockPanelPrefab);
                             // The row is named after the ops ID, so it can be located by that name
                             // in the hierarchy.
-                            notificationPrefab.name = spOpsInfo.ID;
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow.name = spOpsInfo.ID;
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("sp_ops_unlocked_txt");
                             detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_sp_ops_unlocked_detail_txt"), spOpsInfo.SpOpsName);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 spOpsScrMgr.backScreenObj = this;
                                 BaseUI.m_menuManager.ShowScreen(spOpsScrMgr);
@@ -370,37 +370,37 @@ public class NotificationsScreenManager : BaseScreen
                         {
                             // The same holds for the captain and mercenary lookups: the ID in Data
                             // must match an entry in the loaded list.
-                            CaptainInfo assignment_ci = MyProfile.Instance.CaptainsMgrObj.CaptainsList.Find(x => x.CaptainID == itemInfo.Data["captain_id"]);
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            notificationPrefab.name = assignment_ci.CaptainID;
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            CaptainInfo captainInfo = MyProfile.Instance.CaptainsMgrObj.CaptainsList.Find(x => x.CaptainID == itemInfo.Data["captain_id"]);
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            notificationRow.name = captainInfo.CaptainID;
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("assignment_unlocked_txt");
-                            detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_assignment_unlocked_detail_txt"), assignment_ci.CaptainName);
+                            detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_assignment_unlocked_detail_txt"), captainInfo.CaptainName);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 capAssignmentsScrMgr.backScreenObj = this;
-                                capAssignmentsScrMgr.ScrollToCaptainId = assignment_ci.CaptainID;
+                                capAssignmentsScrMgr.ScrollToCaptainId = captainInfo.CaptainID;
                                 BaseUI.m_menuManager.ShowScreen(capAssignmentsScrMgr);
 
                                 if (!FTUEConfigManager.Instance.IsFTUECompleted)
@@ -415,36 +415,36 @@ public class NotificationsScreenManager : BaseScreen
 
                     case eNotificationType.CaptainUnlocked:
                         {
-                            CaptainInfo ci = MyProfile.Instance.CaptainsMgrObj.CaptainsList.Find(x => x.CaptainID == itemInfo.Data["captain_id"]);
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            CaptainInfo captainInfo = MyProfile.Instance.CaptainsMgrObj.CaptainsList.Find(x => x.CaptainID == itemInfo.Data["captain_id"]);
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("captain_unlocked_txt");
-                            detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_captain_unlocked_detail_txt"), ci.CaptainName);
+                            detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_captain_unlocked_detail_txt"), captainInfo.CaptainName);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 leadersScrMgr.backScreenObj = this;
-                                leadersScrMgr.captainsListingPanel.ScrollToCaptainId = ci.CaptainID;
+                                leadersScrMgr.captainsListingPanel.ScrollToCaptainId = captainInfo.CaptainID;
                                 BaseUI.m_menuManager.ShowScreen(leadersScrMgr);
                                 leadersScrMgr.captainsToggle.isOn = true;
                             });
@@ -455,32 +455,32 @@ public class NotificationsScreenManager : BaseScreen
                     case eNotificationType.MercenaryUnlocked:
                         {
                             MercenaryInfo merc = MyProfile.Instance.MercenariesMgrObj.MercenariesList.Find(x => x.MercenaryID == itemInfo.Data["mercenary_id"]);
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("merc_unlocked_txt");
                             detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_merc_unlocked_detail_txt"), merc.MercenaryName);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 leadersScrMgr.backScreenObj = this;
                                 leadersScrMgr.mercenariesListingPanel.ScrollToMercId = merc.MercenaryID;
@@ -494,7 +494,7 @@ public class NotificationsScreenManager : BaseScreen
 
                     case eNotificationType.Attack:
                         {
-                            notificationPrefab = Instantiate(attackPanelPrefab);
+                            notificationRow = Instantiate(attackPanelPrefab);
                             // The opponent name is wrapped in a rich-text colour tag, giving
                             // "<color=lightblue>" + name + "</color>".
                             String startTag = string.Format("<color={0}>", "lightblue");
@@ -521,27 +521,27 @@ public class NotificationsScreenManager : BaseScreen
 
                             // Attack rows have no detail text, so detailObj stays null and only
                             // the title and timer are greyed.
-                            titleObj = notificationPrefab.Find("attack_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            titleObj = notificationRow.Find("attack_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = notiLogBuilder.ToString();
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 battleGroundScrMgr.backScreenObj = this;
                                 BaseUI.m_menuManager.ShowScreen(battleGroundScrMgr);
@@ -557,34 +557,34 @@ public class NotificationsScreenManager : BaseScreen
                             // captured by the listener to scroll the honors panel.
                             eHonorIDs honorID = (eHonorIDs)Enum.Parse(typeof(eHonorIDs), itemInfo.Data["honor_id"]);
                             HonorInfo honorInfo = MyProfile.Instance.HonorsMgrObj.HonorsList[honorID];
-                            notificationPrefab = Instantiate(unlockPanelPrefab);
-                            titleObj = notificationPrefab.Find("unlock_noti_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("unlock_noti_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(unlockPanelPrefab);
+                            titleObj = notificationRow.Find("unlock_noti_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("unlock_noti_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("honor_achieved_txt");
                             // The level shown is LevelAchieved plus one, so a LevelAchieved of 2
                             // reads as level 3.
                             detailObj.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_honor_achieved_detail_txt"), LangaugesTextManager.Instance.GetTextById(honorInfo.HonorNameId), honorInfo.LevelAchieved + 1);
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 profileScrMgr.backScreenObj = this;
                                 profileScrMgr.PlayerProfileSectionObj = PlayerProfileScreenManager.ePlayerProfileSection.Honors;
@@ -597,28 +597,28 @@ public class NotificationsScreenManager : BaseScreen
 
                     case eNotificationType.ShieldActivated:
                         {
-                            notificationPrefab = Instantiate(shieldActivatedPanelPrefab);
-                            titleObj = notificationPrefab.Find("shield_activated_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate(shieldActivatedPanelPrefab);
+                            titleObj = notificationRow.Find("shield_activated_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("auto_shield_activated_txt");
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 // The home screen is opened without setting a backScreenObj,
                                 // unlike the other rows.
@@ -631,32 +631,32 @@ public class NotificationsScreenManager : BaseScreen
 
                     case eNotificationType.DailyRewardAvailable:
                         {
-                            notificationPrefab = Instantiate<Transform>(dailyRewardPanelPrefab);
-                            titleObj = notificationPrefab.Find("daily_reward_title_txt").GetComponent<Text>();
-                            detailObj = notificationPrefab.Find("daily_reward_detail_txt").GetComponent<Text>();
-                            timerTxt = notificationPrefab.Find("notification_time_txt").GetComponent<CountUpTimer>();
+                            notificationRow = Instantiate<Transform>(dailyRewardPanelPrefab);
+                            titleObj = notificationRow.Find("daily_reward_title_txt").GetComponent<Text>();
+                            detailObj = notificationRow.Find("daily_reward_detail_txt").GetComponent<Text>();
+                            timer = notificationRow.Find("notification_time_txt").GetComponent<CountUpTimer>();
 
                             titleObj.text = LangaugesTextManager.Instance.GetTextById("daily_reward_available_txt");
                             detailObj.text = LangaugesTextManager.Instance.GetTextById("daily_reward_available_detail_txt");
                             time = (Int64)(DateTime.UtcNow.Subtract(new DateTime(itemInfo.TimeTick))).TotalSeconds;
-                            timerTxt.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
+                            timer.SetTime(time, LangaugesTextManager.Instance.GetTextById("custom_log_time_txt"));
 
 
-                            notificationPrefab.SetParent(notificationList, false);
+                            notificationRow.SetParent(notificationList, false);
 
                             if (itemInfo.IsReaded)
                             {
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
                             }
 
-                            notificationPrefab.GetComponent<Button>().onClick.AddListener(() =>
+                            notificationRow.GetComponent<Button>().onClick.AddListener(() =>
                             {
                                 itemInfo.IsReaded = true;
                                 titleObj.color = readedNotiColor;
                                 detailObj.color = readedNotiColor;
-                                timerTxt.timerTxt.color = readedNotiColor;
+                                timer.timerTxt.color = readedNotiColor;
 
                                 rewardsScr.backScreenObj = this;
                                 BaseUI.m_menuManager.ShowScreen(rewardsScr);
@@ -665,15 +665,15 @@ public class NotificationsScreenManager : BaseScreen
                         }
                         break;
                 }
-                // Only the cases above set notificationPrefab, so every NotificationType that
+                // Only the cases above set notificationRow, so every NotificationType that
                 // reaches this method needs its own case; any other type leaves it null and this
                 // call throws.
-                notificationPrefab.SetSiblingIndex(notiSiblingIdx);
+                notificationRow.SetSiblingIndex(notiSiblingIdx);
                 // A row is registered as soon as it is built. An ID that appears twice in the list
                 // therefore builds one row, and the later occurrence takes the ContainsKey branch
                 // and only refreshes the timer. The ContainsKey check also keeps Add from throwing
                 // on an existing key.
-                m_notifictaionTransList.Add(itemInfo.ID, notificationPrefab);
+                m_notifictaionTransList.Add(itemInfo.ID, notificationRow);
 
             }
             
