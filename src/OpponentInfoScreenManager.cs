@@ -258,9 +258,9 @@ public class OpponentInfoScreenManager : BaseScreen {
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
 
 				// When the image resource is missing, the thumbnail keeps the prefab's own sprite.
-				Texture2D captainSprite = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
-				if (captainSprite != null)
-					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainSprite, new Rect (0, 0, captainSprite.width, captainSprite.height), new Vector2 (0.5f, 0.5f));
+				Texture2D captainImg = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
+				if (captainImg != null)
+					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainImg, new Rect (0, 0, captainImg.width, captainImg.height), new Vector2 (0.5f, 0.5f));
 
 				//Add to parent
 				captainThumbnailObj.SetParent (armyCommandingList, false);
@@ -279,9 +279,9 @@ public class OpponentInfoScreenManager : BaseScreen {
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
 
-				Texture2D captainSprite = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
-				if (captainSprite != null)
-					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainSprite, new Rect (0, 0, captainSprite.width, captainSprite.height), new Vector2 (0.5f, 0.5f));
+				Texture2D captainImg = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
+				if (captainImg != null)
+					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainImg, new Rect (0, 0, captainImg.width, captainImg.height), new Vector2 (0.5f, 0.5f));
 
 				//Add to parent
 				captainThumbnailObj.SetParent (navyCommandingList, false);
@@ -301,9 +301,9 @@ public class OpponentInfoScreenManager : BaseScreen {
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
 
-				Texture2D captainSprite = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
-				if (captainSprite != null)
-					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainSprite, new Rect (0, 0, captainSprite.width, captainSprite.height), new Vector2 (0.5f, 0.5f));
+				Texture2D captainImg = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
+				if (captainImg != null)
+					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainImg, new Rect (0, 0, captainImg.width, captainImg.height), new Vector2 (0.5f, 0.5f));
 
 				//Add to parent
 				captainThumbnailObj.SetParent (airforecCommandingList, false);
@@ -447,11 +447,11 @@ public class OpponentInfoScreenManager : BaseScreen {
 		if ((int)MyProfile.Instance.PropertiesMgrObj.IntelligenceCenter.MaxUnlockFeatures >= (int)OpponentProfile.eIntelligenceFeatures.Mercenaries) {
 			mercLockInfoTxt.gameObject.SetActive (false);
 			// Only hired mercenaries are listed, whatever their command type.
-			List<MercenaryInfo> armyUnitList = m_opponentProfile.MercenariesMgrObj.MercenariesList.FindAll (
+			List<MercenaryInfo> hiredMercList = m_opponentProfile.MercenariesMgrObj.MercenariesList.FindAll (
 				delegate(MercenaryInfo x) {
 					return x.IsHired;
 				});
-			foreach (MercenaryInfo data in armyUnitList) {
+			foreach (MercenaryInfo data in hiredMercList) {
 				Transform mercenaryThumbnailObj = Instantiate (mercenaryThumbnailPrefab) as Transform;
 				mercenaryThumbnailObj.name = data.MercenaryID;
 
@@ -465,7 +465,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_mercList.Add (mercenaryThumbnailObj);
 			}
-			if (armyUnitList.Count > 0)
+			if (hiredMercList.Count > 0)
 				noMercTxtObj.SetActive (false);
 			else
 				noMercTxtObj.SetActive (true);
