@@ -14,16 +14,16 @@ public class PvPSystem
         if (GS.Available && GS.Authenticated)
         {
             new LogEventRequest().SetEventKey("GetPvPProfile").SetEventAttribute("playerID", playerId)
-            .Send((obj) =>
+            .Send((response) =>
             {
-                if (obj.HasErrors)
+                if (response.HasErrors)
                 {
-                    Debug.Log(obj.Errors.JSON);
-                    callback(obj.Errors.JSON);
+                    Debug.Log(response.Errors.JSON);
+                    callback(response.Errors.JSON);
                 }
                 else
                 {
-                    playerData = obj.ScriptData;
+                    playerData = response.ScriptData;
                     callback(string.Empty);
                 }
             });
@@ -36,17 +36,17 @@ public class PvPSystem
         if (GS.Available && GS.Authenticated)
         {
             new LogEventRequest().SetEventKey("GetPvPProfile").SetEventAttribute("playerID", playerId)
-            .Send((obj) =>
+            .Send((response) =>
             {
-                if (obj.HasErrors)
+                if (response.HasErrors)
                 {
-                    Debug.Log(obj.Errors.JSON);
+                    Debug.Log(response.Errors.JSON);
                     callback(profile);
                 }
                 else
                 {
                     profile = new OpponentProfile();
-                    GSData profileData = obj.ScriptData.GetGSData("profile");
+                    GSData profileData = response.ScriptData.GetGSData("profile");
                     profile.LoadData(profileData);
                     if (profile.IsBot)
                     {
@@ -64,16 +64,16 @@ public class PvPSystem
         if (GS.Available && GS.Authenticated)
         {
             new LogEventRequest().SetEventKey("GetProfileUpdate")
-            .Send((obj) =>
+            .Send((response) =>
             {
-                if (obj.HasErrors)
+                if (response.HasErrors)
                 {
-                    Debug.Log(obj.Errors.JSON);
+                    Debug.Log(response.Errors.JSON);
                     callback(false);
                 }
                 else
                 {
-                    GSData profileData = obj.ScriptData.GetGSData("profileUpdate");
+                    GSData profileData = response.ScriptData.GetGSData("profileUpdate");
 
                     //Update cash
                     if (profileData.ContainsKey("balanceCash"))
@@ -118,10 +118,10 @@ public class PvPSystem
                     if (profileData.ContainsKey("units"))
                     {
                         Dictionary<string, UnitData> data = new Dictionary<string, UnitData>();
-                        List<GSData> productionDataList = profileData.GetGSDataList("units");
-                        foreach (GSData tempData in productionDataList)
+                        List<GSData> unitDataList = profileData.GetGSDataList("units");
+                        foreach (GSData unitDataObj in unitDataList)
                         {
-                            UnitData unitData = new UnitData(tempData);
+                            UnitData unitData = new UnitData(unitDataObj);
                             data.Add(unitData.UnitID, unitData);
                         }
                         MyProfile.Instance.UnitMgrObj.UpdateData(data);
@@ -136,11 +136,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdatePower").SetEventAttribute("playerID", playerId)
         .SetEventAttribute("power", power).SetEventAttribute("stateId", MyProfile.Instance.StateId).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -149,11 +149,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdatePvPWinsRank").SetEventAttribute("pvpWins", pvpWins)
         .SetEventAttribute("stateId", MyProfile.Instance.StateId).SetEventAttribute("playerLevel", playerLevel).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -163,11 +163,11 @@ public class PvPSystem
         new LogEventRequest().SetEventKey("UpdateUnit").SetEventAttribute("playerID", playerId)
         .SetEventAttribute("unitId", unitId).SetEventAttribute("ownedQty", qty).SetEventAttribute("injuredQty", injuredQty)
         .SetEventAttribute("health", health).SetEventAttribute("damageTimeTicks", damageTimeTicks).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -176,11 +176,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdateUnitUpgradeTime")
         .SetEventAttribute("unitId", unitId).SetEventAttribute("upgradeTime", upgradeTime).SetEventAttribute("level", level).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -189,11 +189,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdateCaptain")
         .SetEventAttribute("captainId", captainId).SetEventAttribute("isOwn", 1).SetEventAttribute("rank", rank).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -202,11 +202,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdateMercenary")
         .SetEventAttribute("mercenaryId", mercenaryId).SetEventAttribute("expireTime", expireTime).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -215,11 +215,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdateShield").SetEventAttribute("playerID", playerId)
         .SetEventAttribute("shieldType", shieldType).SetEventAttribute("activeShieldTime", activeShieldTime).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -227,11 +227,11 @@ public class PvPSystem
     public static void DeactivateShield()
     {
         new LogEventRequest().SetEventKey("DeactivateShield").SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -254,11 +254,11 @@ public class PvPSystem
         {
             new LogEventRequest().SetEventKey(eventKey).SetEventAttribute("playerLevel", playerLevel)
             .SetEventAttribute("timeTicks", System.DateTime.UtcNow.AddSeconds(timeIntervallSec).Ticks).SetEventAttribute("refreshCall", refreshCall)
-            .Send((obj) =>
+            .Send((response) =>
             {
-                if (obj.HasErrors)
+                if (response.HasErrors)
                 {
-                    Debug.Log(obj.Errors.JSON);
+                    Debug.Log(response.Errors.JSON);
                     callback(profiles, 0);
                 }
                 else
@@ -267,9 +267,9 @@ public class PvPSystem
                     {
                         ServerPlayerPref.SetInt("FindFTUEOpponentCalled", 1);
                     }
-                    long refreshTime = obj.ScriptData.GetLong("refreshTimeTicks").Value;
-                    List<GSData> profileDataList = obj.ScriptData.GetGSDataList("opponents");
-                    List<GSData> statusDataList = obj.ScriptData.GetGSDataList("opponentsStatus");
+                    long refreshTime = response.ScriptData.GetLong("refreshTimeTicks").Value;
+                    List<GSData> profileDataList = response.ScriptData.GetGSDataList("opponents");
+                    List<GSData> statusDataList = response.ScriptData.GetGSDataList("opponentsStatus");
                     foreach (GSData data in profileDataList)
                     {
                         OpponentProfile profile = new OpponentProfile();
@@ -309,11 +309,11 @@ public class PvPSystem
         .SetEventAttribute("maxPhase", maxPhase).SetEventAttribute("winnerId", winnerId)
         .SetEventAttribute("attackerUnits", attackerUnits).SetEventAttribute("defenderUnits", defenderUnits)
         .SetEventAttribute("extraData", extraData).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -322,11 +322,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("ResetAttackTimeTick")
         .SetEventAttribute("opponentId", opponentId).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
@@ -334,16 +334,16 @@ public class PvPSystem
     public static void GetBattleLog(long lastRetrieveDT, Action<GSData> callabck)
     {
         new LogEventRequest().SetEventKey("GetBattleLog").SetEventAttribute("lastRetrieveDT", lastRetrieveDT)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
                 callabck(null);
             }
             else
             {
-                callabck(obj.ScriptData);
+                callabck(response.ScriptData);
             }
         });
     }
@@ -352,11 +352,11 @@ public class PvPSystem
     {
         new LogEventRequest().SetEventKey("UpdateBattleLog")
         .SetEventAttribute("battleLogID", battleLogID).SetDurable(true)
-        .Send((obj) =>
+        .Send((response) =>
         {
-            if (obj.HasErrors)
+            if (response.HasErrors)
             {
-                Debug.Log(obj.Errors.JSON);
+                Debug.Log(response.Errors.JSON);
             }
         });
     }
