@@ -173,17 +173,16 @@ public class Profile
                 List<GSData> captainDataList = data.GetGSDataList("captains");
                 foreach (var captainDataObj in captainDataList)
                 {
-                    CaptainData captainData = new CaptainData((GSData)captainDataObj);
+                    CaptainData captainData = new CaptainData(captainDataObj);
                     m_captainDataList.Add(captainData.CaptainID, captainData);
                 }
             }
 
             if (data.ContainsKey("mercenaries"))
             {
-                var mercenariesData = (List<string>)data.GetStringList("mercenaries");
                 // The list object is replaced rather than filled, so the Clear above only matters
                 // when the key is absent.
-                m_merceranriesDataList = (List<string>)mercenariesData;
+                m_merceranriesDataList = data.GetStringList("mercenaries");
             }
 
             if (data.ContainsKey("units"))
@@ -191,7 +190,7 @@ public class Profile
                 List<GSData> unitDataList = data.GetGSDataList("units");
                 foreach (var unitDataObj in unitDataList)
                 {
-                    UnitData unitData = new UnitData((GSData)unitDataObj);
+                    UnitData unitData = new UnitData(unitDataObj);
                     m_unitDataList.Add(unitData.UnitID, unitData);
                 }
             }
@@ -201,7 +200,7 @@ public class Profile
                 List<GSData> honorDataList = data.GetGSDataList("honors");
                 foreach (var honorDataObj in honorDataList)
                 {
-                    HonorData honorData = new HonorData((GSData)honorDataObj);
+                    HonorData honorData = new HonorData(honorDataObj);
                     m_honorDataList.Add(honorData.HonorId, honorData);
                 }
             }
@@ -211,7 +210,7 @@ public class Profile
                 List<GSData> militaryDrillList = data.GetGSDataList("militaryDrills");
                 foreach (var militaryDrillObj in militaryDrillList)
                 {
-                    MilitaryDrillData militaryDrillData = new MilitaryDrillData((GSData)militaryDrillObj);
+                    MilitaryDrillData militaryDrillData = new MilitaryDrillData(militaryDrillObj);
                     m_militaryDrillDataList.Add(militaryDrillData.MilitaryDrillType, militaryDrillData);
                 }
             }
