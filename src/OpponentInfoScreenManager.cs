@@ -251,7 +251,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.CaptainCommandType == eUnitCommandType.Army && x.IsOwn == true;
 				});
 			foreach (CaptainInfo data in armyCaptainsList) {
-				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab) as Transform;
+				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab);
 				// Each thumbnail is named after its ID so it can be told apart in the hierarchy.
 				captainThumbnailObj.name = data.CaptainID;
 
@@ -274,7 +274,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.CaptainCommandType == eUnitCommandType.Navy && x.IsOwn == true;
 				});
 			foreach (CaptainInfo data in navyCaptainsList) {
-				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab) as Transform;
+				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab);
 				captainThumbnailObj.name = data.CaptainID;
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
@@ -296,7 +296,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.CaptainCommandType == eUnitCommandType.Airforce && x.IsOwn == true;
 				});
 			foreach (CaptainInfo data in airForceCaptainsList) {
-				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab) as Transform;
+				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab);
 				captainThumbnailObj.name = data.CaptainID;
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
@@ -349,7 +349,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Army && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in armyUnitList) {
-				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab);
 				unitThumbnailObj.name = data.ID;
 
 				Texture2D unitImg = Resources.Load ("images/units/listing/" + data.ImageName) as Texture2D;
@@ -374,7 +374,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Navy && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in navyUnitList) {
-				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab);
 				unitThumbnailObj.name = data.ID;
 
 				Texture2D unitImg = Resources.Load ("images/units/listing/" + data.ImageName) as Texture2D;
@@ -399,7 +399,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Airforce && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in airforceUnitList) {
-				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab);
 				unitThumbnailObj.name = data.ID;
 
 				Texture2D unitImg = Resources.Load ("images/units/listing/" + data.ImageName) as Texture2D;
@@ -452,7 +452,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.IsHired;
 				});
 			foreach (MercenaryInfo data in hiredMercList) {
-				Transform mercenaryThumbnailObj = Instantiate (mercenaryThumbnailPrefab) as Transform;
+				Transform mercenaryThumbnailObj = Instantiate (mercenaryThumbnailPrefab);
 				mercenaryThumbnailObj.name = data.MercenaryID;
 
 				Texture2D mercImg = Resources.Load ("images/mercenaries/" + data.ImageName) as Texture2D;
@@ -502,7 +502,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Defense && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in defenseList) {
-				Transform defenseThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform defenseThumbnailObj = Instantiate (unitThumbnailPrefab);
 				defenseThumbnailObj.name = data.ID;
 
 				Texture2D defenseImg = Resources.Load ("images/properties/defense/listing/" + data.ImageName) as Texture2D;

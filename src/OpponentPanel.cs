@@ -294,8 +294,8 @@ public class OpponentPanel : BasePanel
                    {
                        AttackNow();
                        List<Parameter> parameters = new List<Parameter>();
-                       parameters.Add(new Parameter("Phase", (long)m_opponentProfile.CurrentPhase));
-                       parameters.Add(new Parameter("GoldSpent", (long)timeSkipCost));
+                       parameters.Add(new Parameter("Phase", m_opponentProfile.CurrentPhase));
+                       parameters.Add(new Parameter("GoldSpent", timeSkipCost));
                        CustomAnalyticsEvent.LogEvent("PvPPhaseWaitingTimeSkip", parameters);
                    });
         }
