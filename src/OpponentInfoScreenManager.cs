@@ -251,16 +251,16 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.CaptainCommandType == eUnitCommandType.Army && x.IsOwn == true;
 				});
 			foreach (CaptainInfo data in armyCaptainsList) {
-				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab) as Transform;
+				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab);
 				// Each thumbnail is named after its ID so it can be told apart in the hierarchy.
 				captainThumbnailObj.name = data.CaptainID;
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
 
 				// When the image resource is missing, the thumbnail keeps the prefab's own sprite.
-				Texture2D captainSprite = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
-				if (captainSprite != null)
-					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainSprite, new Rect (0, 0, captainSprite.width, captainSprite.height), new Vector2 (0.5f, 0.5f));
+				Texture2D captainImg = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
+				if (captainImg != null)
+					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainImg, new Rect (0, 0, captainImg.width, captainImg.height), new Vector2 (0.5f, 0.5f));
 
 				//Add to parent
 				captainThumbnailObj.SetParent (armyCommandingList, false);
@@ -274,14 +274,14 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.CaptainCommandType == eUnitCommandType.Navy && x.IsOwn == true;
 				});
 			foreach (CaptainInfo data in navyCaptainsList) {
-				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab) as Transform;
+				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab);
 				captainThumbnailObj.name = data.CaptainID;
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
 
-				Texture2D captainSprite = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
-				if (captainSprite != null)
-					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainSprite, new Rect (0, 0, captainSprite.width, captainSprite.height), new Vector2 (0.5f, 0.5f));
+				Texture2D captainImg = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
+				if (captainImg != null)
+					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainImg, new Rect (0, 0, captainImg.width, captainImg.height), new Vector2 (0.5f, 0.5f));
 
 				//Add to parent
 				captainThumbnailObj.SetParent (navyCommandingList, false);
@@ -296,14 +296,14 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.CaptainCommandType == eUnitCommandType.Airforce && x.IsOwn == true;
 				});
 			foreach (CaptainInfo data in airForceCaptainsList) {
-				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab) as Transform;
+				Transform captainThumbnailObj = Instantiate (captainThumbnailPrefab);
 				captainThumbnailObj.name = data.CaptainID;
 
 				captainThumbnailObj.Find ("captain_rank").GetComponent<Text> ().text = string.Format (LangaugesTextManager.Instance.GetTextById ("custom_rank_txt"), data.CurrentRank);
 
-				Texture2D captainSprite = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
-				if (captainSprite != null)
-					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainSprite, new Rect (0, 0, captainSprite.width, captainSprite.height), new Vector2 (0.5f, 0.5f));
+				Texture2D captainImg = Resources.Load ("images/captains/listing/" + data.CaptainImageName) as Texture2D;
+				if (captainImg != null)
+					captainThumbnailObj.Find ("captain_icon").GetComponent<Image> ().sprite = Sprite.Create (captainImg, new Rect (0, 0, captainImg.width, captainImg.height), new Vector2 (0.5f, 0.5f));
 
 				//Add to parent
 				captainThumbnailObj.SetParent (airforecCommandingList, false);
@@ -349,7 +349,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Army && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in armyUnitList) {
-				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab);
 				unitThumbnailObj.name = data.ID;
 
 				Texture2D unitImg = Resources.Load ("images/units/listing/" + data.ImageName) as Texture2D;
@@ -374,7 +374,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Navy && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in navyUnitList) {
-				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab);
 				unitThumbnailObj.name = data.ID;
 
 				Texture2D unitImg = Resources.Load ("images/units/listing/" + data.ImageName) as Texture2D;
@@ -399,7 +399,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Airforce && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in airforceUnitList) {
-				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform unitThumbnailObj = Instantiate (unitThumbnailPrefab);
 				unitThumbnailObj.name = data.ID;
 
 				Texture2D unitImg = Resources.Load ("images/units/listing/" + data.ImageName) as Texture2D;
@@ -447,12 +447,12 @@ public class OpponentInfoScreenManager : BaseScreen {
 		if ((int)MyProfile.Instance.PropertiesMgrObj.IntelligenceCenter.MaxUnlockFeatures >= (int)OpponentProfile.eIntelligenceFeatures.Mercenaries) {
 			mercLockInfoTxt.gameObject.SetActive (false);
 			// Only hired mercenaries are listed, whatever their command type.
-			List<MercenaryInfo> armyUnitList = m_opponentProfile.MercenariesMgrObj.MercenariesList.FindAll (
+			List<MercenaryInfo> hiredMercList = m_opponentProfile.MercenariesMgrObj.MercenariesList.FindAll (
 				delegate(MercenaryInfo x) {
 					return x.IsHired;
 				});
-			foreach (MercenaryInfo data in armyUnitList) {
-				Transform mercenaryThumbnailObj = Instantiate (mercenaryThumbnailPrefab) as Transform;
+			foreach (MercenaryInfo data in hiredMercList) {
+				Transform mercenaryThumbnailObj = Instantiate (mercenaryThumbnailPrefab);
 				mercenaryThumbnailObj.name = data.MercenaryID;
 
 				Texture2D mercImg = Resources.Load ("images/mercenaries/" + data.ImageName) as Texture2D;
@@ -465,7 +465,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 				//Add to list
 				m_mercList.Add (mercenaryThumbnailObj);
 			}
-			if (armyUnitList.Count > 0)
+			if (hiredMercList.Count > 0)
 				noMercTxtObj.SetActive (false);
 			else
 				noMercTxtObj.SetActive (true);
@@ -502,7 +502,7 @@ public class OpponentInfoScreenManager : BaseScreen {
 					return x.UnitCommandType == eUnitCommandType.Defense && x.OwnedQty > 0;
 				});
 			foreach (UnitInfo data in defenseList) {
-				Transform defenseThumbnailObj = Instantiate (unitThumbnailPrefab) as Transform;
+				Transform defenseThumbnailObj = Instantiate (unitThumbnailPrefab);
 				defenseThumbnailObj.name = data.ID;
 
 				Texture2D defenseImg = Resources.Load ("images/properties/defense/listing/" + data.ImageName) as Texture2D;
