@@ -59,7 +59,7 @@ public class RankingPanel : BasePanel
         {
             BaseUI.m_menuManager.ShowConnectingStatus();
             // The state id goes into the board name, so rankings are kept per state.
-            ServerUpdates.GetLeaderboard("PowerRanking.stateId."+ MyProfile.Instance.StateId, (GSData obj1) => {
+            ServerUpdates.GetLeaderboard("PowerRanking.stateId."+ MyProfile.Instance.StateId, (GSData leaderboardData) => {
                 // The old rows are destroyed when a response arrives, so the new rows never sit
                 // next to stale ones, nor next to those of an earlier request still in flight.
                 foreach (Transform child in powerRankingTransform)
@@ -67,11 +67,11 @@ public class RankingPanel : BasePanel
                     Destroy(child.gameObject);
                 }
 
-				if (obj1 != null)
+				if (leaderboardData != null)
 				{
-					if (obj1.ContainsKey("selfRank"))
+					if (leaderboardData.ContainsKey("selfRank"))
 					{
-						GSData selfRankData = obj1.GetGSData("selfRank");
+						GSData selfRankData = leaderboardData.GetGSData("selfRank");
 						if (selfRankData != null)
 						{
 							// The self row is only filled when the response has a rank. Player
@@ -90,9 +90,9 @@ public class RankingPanel : BasePanel
 						}
 					}
 					
-					if (obj1.ContainsKey("rankings"))
+					if (leaderboardData.ContainsKey("rankings"))
 					{
-						List<GSData> rankings = obj1.GetGSDataList("rankings");
+						List<GSData> rankings = leaderboardData.GetGSDataList("rankings");
 						if (rankings != null)
 						{
 							foreach (var item in rankings)
@@ -148,17 +148,17 @@ public class RankingPanel : BasePanel
         if (pvpWinsRankingToggle.isOn)
         {
             BaseUI.m_menuManager.ShowConnectingStatus();
-            ServerUpdates.GetLeaderboard("PvPWinsRanking.stateId."+ MyProfile.Instance.StateId, (GSData obj2) => {
+            ServerUpdates.GetLeaderboard("PvPWinsRanking.stateId."+ MyProfile.Instance.StateId, (GSData leaderboardData) => {
                 foreach (Transform child in pvpWinsRankingTransform)
                 {
                     Destroy(child.gameObject);
                 }
 
-				if (obj2 != null)
+				if (leaderboardData != null)
 				{
-					if (obj2.ContainsKey("selfRank"))
+					if (leaderboardData.ContainsKey("selfRank"))
 					{
-						GSData selfRankData = obj2.GetGSData("selfRank");
+						GSData selfRankData = leaderboardData.GetGSData("selfRank");
 						if (selfRankData != null)
 						{
 							if (selfRankData.ContainsKey("rank"))
@@ -174,9 +174,9 @@ public class RankingPanel : BasePanel
 						}
 					}
 					
-					if (obj2.ContainsKey("rankings"))
+					if (leaderboardData.ContainsKey("rankings"))
 					{
-						List<GSData> rankings = obj2.GetGSDataList("rankings");
+						List<GSData> rankings = leaderboardData.GetGSDataList("rankings");
 						if (rankings != null)
 						{
 							foreach (var item in rankings)
