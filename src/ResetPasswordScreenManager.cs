@@ -35,7 +35,7 @@ public class ResetPasswordScreenManager : MonoBehaviour
 
     public void Show(System.Action authenticatedCallback)
     {
-        m_userAuthenticatedCallback = (System.Action)authenticatedCallback;
+        m_userAuthenticatedCallback = authenticatedCallback;
         gameObject.SetActive(true);
     }
 
