@@ -104,11 +104,11 @@ public class ServerUpdates
 	// A write: durable, and a failure is only logged.
 	static void SendDurable(LogEventRequest request)
 	{
-		request.SetDurable(true).Send((obj) =>
+		request.SetDurable(true).Send((response) =>
 		{
-			if (obj.HasErrors)
+			if (response.HasErrors)
 			{
-				Debug.Log(obj.Errors.JSON);
+				Debug.Log(response.Errors.JSON);
 			}
 		});
 	}
@@ -116,16 +116,16 @@ public class ServerUpdates
 	// A read: the reply's script data, or null on failure.
 	static void Read(LogEventRequest request, Action<GSData> callback)
 	{
-		request.Send((obj) =>
+		request.Send((response) =>
 		{
-			if (obj.HasErrors)
+			if (response.HasErrors)
 			{
-				Debug.Log(obj.Errors.JSON);
+				Debug.Log(response.Errors.JSON);
 				callback(null);
 			}
 			else
 			{
-				callback(obj.ScriptData);
+				callback(response.ScriptData);
 			}
 		});
 	}
