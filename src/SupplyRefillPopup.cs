@@ -114,8 +114,8 @@ public class SupplyRefillPopup : BasePopup
             else
                 parameters.Add(new Parameter("Source", "FREE"));
 
-            parameters.Add(new Parameter("GoldSpent", (long)m_refillCost));
-            parameters.Add(new Parameter("SuppliesEarned", (long)m_qty));
+            parameters.Add(new Parameter("GoldSpent", m_refillCost));
+            parameters.Add(new Parameter("SuppliesEarned", m_qty));
             CustomAnalyticsEvent.LogEvent("RefillSupplies", parameters);
         }
         else
