@@ -75,9 +75,9 @@ public class TaskCompletedPopup : BasePopup
         {
             // The field is cleared before the call, so a listener registered inside the callback
             // survives and this one never runs twice.
-            System.Action temp = m_continueCallback;
+            System.Action continueCallback = m_continueCallback;
             m_continueCallback = null;
-            temp();
+            continueCallback();
         }
 
 
