@@ -44,10 +44,10 @@ public class ShopScreenManager : BaseScreen
 
 		foreach (GoldPackInfo goldPack in ShopManager.Instance.GoldPacksList)
 		{
-			Transform t = Instantiate(goldPackPanelPrefab);
-			t.name = goldPack.StoreIAPID;
-			t.SetParent(goldPacksList, false);
-			GoldPackPanel panel = t.GetComponent<GoldPackPanel>();
+			Transform panelTransform = Instantiate(goldPackPanelPrefab);
+			panelTransform.name = goldPack.StoreIAPID;
+			panelTransform.SetParent(goldPacksList, false);
+			GoldPackPanel panel = panelTransform.GetComponent<GoldPackPanel>();
 			panel.FillDetails(goldPack);
 			m_goldPackPanelList.Add(panel);
 		}
