@@ -27,10 +27,10 @@ public class ToolTips : MonoBehaviour {
 	/// Pivot x of 0.17 or 0.83 sits near the left or right edge; y of 1 pins the top edge to the
 	/// position, 0 the bottom edge.
 	/// </summary>
-	Vector2 m_topLeftAnchor = new Vector2(0.17f, 1);
-	Vector2 m_topRightAnchor = new Vector2(0.83f, 1);
-	Vector2 m_bottomLeftAnchor = new Vector2(0.17f, 0);
-	Vector2 m_bottomRightAnchor = new Vector2(0.83f, 0);
+	Vector2 m_topLeftPivot = new Vector2(0.17f, 1);
+	Vector2 m_topRightPivot = new Vector2(0.83f, 1);
+	Vector2 m_bottomLeftPivot = new Vector2(0.17f, 0);
+	Vector2 m_bottomRightPivot = new Vector2(0.83f, 0);
 
 	Color m_bgColor;
 	Color m_msgColor;
@@ -71,19 +71,19 @@ public class ToolTips : MonoBehaviour {
 
 		switch(tooltipsAlignment) {
 			case eToolTipsAlignment.TopLeft:
-				myRect.pivot = m_topLeftAnchor;
+				myRect.pivot = m_topLeftPivot;
 				topLeftArrow.SetActive(true);
 				break;
 			case eToolTipsAlignment.TopRight:
-				myRect.pivot = m_topRightAnchor;
+				myRect.pivot = m_topRightPivot;
 				topRightArrow.SetActive(true);
 				break;
 			case eToolTipsAlignment.BottomLeft:
-				myRect.pivot = m_bottomLeftAnchor;
+				myRect.pivot = m_bottomLeftPivot;
 				bottomLeftArrow.SetActive(true);
 				break;
 			case eToolTipsAlignment.BottomRight:
-				myRect.pivot = m_bottomRightAnchor;
+				myRect.pivot = m_bottomRightPivot;
 				bottomRightArrow.SetActive(true);
 				break;
 		}
