@@ -75,10 +75,10 @@ public class TaskInfoPanel : BasePanel
     /// Binds this panel to a task and its screen manager. Call it before UpdateInfo, EngageDelegate
     /// or the unit delegates, since all of them read m_taskInfo and m_tasksScrMgr.
     /// </summary>
-    public void FillDetail(TaskInfo obj, TasksScreenManager mgr)
+    public void FillDetail(TaskInfo taskInfo, TasksScreenManager scrMgr)
     {
-        m_taskInfo = obj;
-        m_tasksScrMgr = mgr;
+        m_taskInfo = taskInfo;
+        m_tasksScrMgr = scrMgr;
 
         name.text = m_taskInfo.Name;
         supplyRequiredTxt.text = "x" + m_taskInfo.SupplyRequired;
@@ -117,10 +117,10 @@ public class TaskInfoPanel : BasePanel
         for (int index = 0; index < m_taskInfo.RequiredUnitList.Count; index++)
         {
             // Fill the details
-            UnitInfo tUI = MyProfile.Instance.UnitMgrObj.AllUnitList[m_taskInfo.RequiredUnitList[index].UnitID];
+            UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_taskInfo.RequiredUnitList[index].UnitID];
             // Entries are appended in RequiredUnitList order, so index N here lines up with slot N
             // and with RequiredUnitList[N] in ShowUnitDeployPopup.
-            m_unitInfoList.Add(tUI);
+            m_unitInfoList.Add(unitInfo);
 
             // A slot that is already visible only gets its colors refreshed. As every slot is
             // hidden above, each one is activated and gets its texts and image below.
@@ -128,7 +128,7 @@ public class TaskInfoPanel : BasePanel
             {
                 // Red marks a shortfall. A current level equal to the required level, or an owned
                 // count equal to the required count, counts as met.
-                if (m_taskInfo.RequiredUnitList[index].RequiredLevel > tUI.CurrentLevel)
+                if (m_taskInfo.RequiredUnitList[index].RequiredLevel > unitInfo.CurrentLevel)
                 {
                     units[index].Find("level_number").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
                 }
@@ -137,7 +137,7 @@ public class TaskInfoPanel : BasePanel
                     units[index].Find("level_number").GetComponent<Text>().color = Utility.NATURAL_COLOR;
                 }
 
-                if (m_taskInfo.RequiredUnitList[index].RequiredQty > tUI.OwnedQty)
+                if (m_taskInfo.RequiredUnitList[index].RequiredQty > unitInfo.OwnedQty)
                 {
                     units[index].Find("qty").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
                 }
@@ -153,7 +153,7 @@ public class TaskInfoPanel : BasePanel
                 units[index].Find("level_number").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_taskInfo.RequiredUnitList[index].RequiredLevel);
                 units[index].Find("qty").GetComponent<Text>().text = string.Format("{0}", m_taskInfo.RequiredUnitList[index].RequiredQty);
 
-                if (m_taskInfo.RequiredUnitList[index].RequiredLevel > tUI.CurrentLevel)
+                if (m_taskInfo.RequiredUnitList[index].RequiredLevel > unitInfo.CurrentLevel)
                 {
                     units[index].Find("level_number").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
                 }
@@ -162,7 +162,7 @@ public class TaskInfoPanel : BasePanel
                     units[index].Find("level_number").GetComponent<Text>().color = Utility.NATURAL_COLOR;
                 }
 
-                if (m_taskInfo.RequiredUnitList[index].RequiredQty > tUI.OwnedQty)
+                if (m_taskInfo.RequiredUnitList[index].RequiredQty > unitInfo.OwnedQty)
                 {
                     units[index].Find("qty").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
                 }
@@ -172,7 +172,7 @@ public class TaskInfoPanel : BasePanel
                 }
 
                 // If the texture is missing, the slot keeps whatever sprite it already had.
-                Texture2D unitImg = Resources.Load("images/units/listing/" + tUI.ImageName) as Texture2D;
+                Texture2D unitImg = Resources.Load("images/units/listing/" + unitInfo.ImageName) as Texture2D;
                 if (unitImg != null)
                 {
                     units[index].Find("img").GetComponent<Image>().sprite = Sprite.Create(unitImg, new Rect(0.0f, 0.0f, unitImg.width, unitImg.height), new Vector2(0.5f, 0.5f));
@@ -229,15 +229,15 @@ public class TaskInfoPanel : BasePanel
         }
     }
 
-    private void ShowUnitDeployPopup(int ctr)
+    private void ShowUnitDeployPopup(int unitIndex)
     {
         SoundController.Instance.PlayClip(eSoundType.Click);
 
-        if (m_unitInfoList.Count > ctr)
+        if (m_unitInfoList.Count > unitIndex)
         {
             // This asks for the shortfall, with a minimum of one. Required 10 and owned 4 asks for
             // 6; owned 12 gives -2, which becomes 1.
-            int reqUnitQty = m_taskInfo.RequiredUnitList[ctr].RequiredQty - m_unitInfoList[ctr].OwnedQty;
+            int reqUnitQty = m_taskInfo.RequiredUnitList[unitIndex].RequiredQty - m_unitInfoList[unitIndex].OwnedQty;
 
             if (reqUnitQty <= 0)
             {
@@ -245,7 +245,7 @@ public class TaskInfoPanel : BasePanel
             }
 
             m_tasksScrMgr.moreUnitsPopup.unitDeployPopup.popupType = UnitDeployPopup.eUnitPopupType.DEPLOY;
-            m_tasksScrMgr.moreUnitsPopup.unitDeployPopup.UnitInfoObj = m_unitInfoList[ctr];
+            m_tasksScrMgr.moreUnitsPopup.unitDeployPopup.UnitInfoObj = m_unitInfoList[unitIndex];
             m_tasksScrMgr.moreUnitsPopup.unitDeployPopup.ParentPanelObj = this;
             m_tasksScrMgr.moreUnitsPopup.unitDeployPopup.UnitCount = reqUnitQty;
             m_tasksScrMgr.moreUnitsPopup.unitDeployPopup.AddListner(null);
@@ -260,44 +260,32 @@ public class TaskInfoPanel : BasePanel
     /// </summary>
     public void Unit1Delegate()
     {
-        int ctr = 0;
-
-        ShowUnitDeployPopup(ctr);
+        ShowUnitDeployPopup(0);
     }
 
     public void Unit2Delegate()
     {
-        int ctr = 1;
-
-        ShowUnitDeployPopup(ctr);
+        ShowUnitDeployPopup(1);
     }
 
     public void Unit3Delegate()
     {
-        int ctr = 2;
-
-        ShowUnitDeployPopup(ctr);
+        ShowUnitDeployPopup(2);
     }
 
     public void Unit4Delegate()
     {
-        int ctr = 3;
-
-        ShowUnitDeployPopup(ctr);
+        ShowUnitDeployPopup(3);
     }
 
     public void Unit5Delegate()
     {
-        int ctr = 4;
-
-        ShowUnitDeployPopup(ctr);
+        ShowUnitDeployPopup(4);
     }
 
     public void Unit6Delegate()
     {
-        int ctr = 5;
-
-        ShowUnitDeployPopup(ctr);
+        ShowUnitDeployPopup(5);
     }
 
     /// <summary>
@@ -316,11 +304,11 @@ public class TaskInfoPanel : BasePanel
         for (int index = 0; index < m_taskInfo.RequiredUnitList.Count; index++)
         {
             // Fill the details
-            UnitInfo tUI = MyProfile.Instance.UnitMgrObj.AllUnitList[m_taskInfo.RequiredUnitList[index].UnitID];
+            UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_taskInfo.RequiredUnitList[index].UnitID];
 
-            if (m_taskInfo.RequiredUnitList[index].RequiredLevel > tUI.CurrentLevel)
+            if (m_taskInfo.RequiredUnitList[index].RequiredLevel > unitInfo.CurrentLevel)
             {
-                m_tasksScrMgr.upgradeUnitsPopup.UnitInfoListObj.Add(tUI);
+                m_tasksScrMgr.upgradeUnitsPopup.UnitInfoListObj.Add(unitInfo);
                 m_tasksScrMgr.upgradeUnitsPopup.UnitLevelList.Add(m_taskInfo.RequiredUnitList[index].RequiredLevel);
 
                 isRequirementsMet = false;
@@ -343,13 +331,13 @@ public class TaskInfoPanel : BasePanel
         for (int index = 0; index < m_taskInfo.RequiredUnitList.Count; index++)
         {
             // Fill the details
-            UnitInfo tUI = MyProfile.Instance.UnitMgrObj.AllUnitList[m_taskInfo.RequiredUnitList[index].UnitID];
+            UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_taskInfo.RequiredUnitList[index].UnitID];
 
-            if (m_taskInfo.RequiredUnitList[index].RequiredQty > tUI.OwnedQty)
+            if (m_taskInfo.RequiredUnitList[index].RequiredQty > unitInfo.OwnedQty)
             {
-                m_tasksScrMgr.moreUnitsPopup.UnitInfoListObj.Add(tUI);
+                m_tasksScrMgr.moreUnitsPopup.UnitInfoListObj.Add(unitInfo);
                 // The quantity stored is the missing count: required 8 and owned 5 stores 3.
-                m_tasksScrMgr.moreUnitsPopup.UnitQtyList.Add((m_taskInfo.RequiredUnitList[index].RequiredQty - tUI.OwnedQty));
+                m_tasksScrMgr.moreUnitsPopup.UnitQtyList.Add((m_taskInfo.RequiredUnitList[index].RequiredQty - unitInfo.OwnedQty));
 
                 isRequirementsMet = false;
             }
