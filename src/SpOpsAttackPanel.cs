@@ -198,22 +198,22 @@ public class SpOpsAttackPanel : BasePanel
 		SoundController.Instance.PlayClip(eSoundType.Click);
 	}
 
-	void ShowUnitDeployPopup(int ctr)
+	void ShowUnitDeployPopup(int unitIndex)
 	{
 		SoundController.Instance.PlayClip(eSoundType.Click);
 		// Slots past the required-unit list have no entry and do nothing.
-		if(m_unitInfoList.Count > ctr)
+		if(m_unitInfoList.Count > unitIndex)
 		{
 			// Offers the shortfall, or 1 when nothing is missing. For example, 10 required and 4
 			// owned gives 6; 12 owned gives 1.
-			int diffQty = m_spOpsInfo.RequiredUnitList[ctr].RequiredQty - m_unitInfoList[ctr].OwnedQty;
+			int diffQty = m_spOpsInfo.RequiredUnitList[unitIndex].RequiredQty - m_unitInfoList[unitIndex].OwnedQty;
 			if(diffQty <= 0)
 			{
 				diffQty = 1;
 			}
 			
 			m_spOpsScrMgr.moreUnitsPopup.unitDeployPopup.popupType = UnitDeployPopup.eUnitPopupType.DEPLOY;
-			m_spOpsScrMgr.moreUnitsPopup.unitDeployPopup.UnitInfoObj = m_unitInfoList[ctr];
+			m_spOpsScrMgr.moreUnitsPopup.unitDeployPopup.UnitInfoObj = m_unitInfoList[unitIndex];
 			m_spOpsScrMgr.moreUnitsPopup.unitDeployPopup.ParentPanelObj = this;
 			m_spOpsScrMgr.moreUnitsPopup.unitDeployPopup.UnitCount = diffQty;
 			m_spOpsScrMgr.moreUnitsPopup.unitDeployPopup.AddListner(null);
@@ -223,43 +223,37 @@ public class SpOpsAttackPanel : BasePanel
 
 	public void Unit1Delegate()
 	{
-		int ctr = 0;
-		ShowUnitDeployPopup(ctr);
+		ShowUnitDeployPopup(0);
 	}
 
 	public void Unit2Delegate()
 	{
-		int ctr = 1;
-		ShowUnitDeployPopup(ctr);
+		ShowUnitDeployPopup(1);
 	}
 
 	public void Unit3Delegate()
 	{
-		int ctr = 2;
-		ShowUnitDeployPopup(ctr);
+		ShowUnitDeployPopup(2);
 	}
 
 	public void Unit4Delegate()
 	{
-		int ctr = 3;
-		ShowUnitDeployPopup(ctr);
+		ShowUnitDeployPopup(3);
 	}
 
 	public void Unit5Delegate()
 	{
-		int ctr = 4;
-		ShowUnitDeployPopup(ctr);
+		ShowUnitDeployPopup(4);
 	}
 
 	public void Unit6Delegate()
 	{
-		int ctr = 5;
-		ShowUnitDeployPopup(ctr);
+		ShowUnitDeployPopup(5);
 	}
 
 	private bool CheckAttackRequirements()
 	{
-		bool isCaptainsOk = true;
+		bool hasRequiredUnits = true;
 		// The popup lists are cleared first so they hold only the current shortfalls. Every short
 		// unit is collected before the popup is shown once.
 		m_spOpsScrMgr.moreUnitsPopup.UnitInfoListObj.Clear();
@@ -271,16 +265,16 @@ public class SpOpsAttackPanel : BasePanel
 			{
 				m_spOpsScrMgr.moreUnitsPopup.UnitInfoListObj.Add(unitInfo);
 				m_spOpsScrMgr.moreUnitsPopup.UnitQtyList.Add(m_spOpsInfo.RequiredUnitList[ctr].RequiredQty - unitInfo.OwnedQty);
-				isCaptainsOk = false;
+				hasRequiredUnits = false;
 			}
 		}
 
-		if(!isCaptainsOk)
+		if(!hasRequiredUnits)
 		{
 			m_spOpsScrMgr.moreUnitsPopup.ParentPanelObj = this;
 			m_menuManager.ShowPopupInQueue(m_spOpsScrMgr.moreUnitsPopup);
 		}
 
-		return isCaptainsOk;
+		return hasRequiredUnits;
 	}
 }
