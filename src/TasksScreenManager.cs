@@ -95,13 +95,13 @@ public class TasksScreenManager : BaseScreen
     }
 
     /// <summary>
-    /// Refreshes one sector's phase label and its task panels. obj must be a sector added by
+    /// Refreshes one sector's phase label and its task panels. The sector must be one added by
     /// AddSectorsToggleAndPanel, or the dictionary lookup throws.
     /// </summary>
-    public void UpdateScreenSubPanel(SectorInfo obj)
+    public void UpdateScreenSubPanel(SectorInfo sector)
     {
-        m_sectorsToggleButtonList[obj].Find("current_phase_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_current_phase_txt"), obj.UnlockPhase, obj.MAX_PHASE);
-        foreach (TaskInfoPanel panel in m_sectorsMissionsPanelList[obj])
+        m_sectorsToggleButtonList[sector].Find("current_phase_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_current_phase_txt"), sector.UnlockPhase, sector.MAX_PHASE);
+        foreach (TaskInfoPanel panel in m_sectorsMissionsPanelList[sector])
         {
             panel.UpdateInfo();
         }
@@ -113,9 +113,9 @@ public class TasksScreenManager : BaseScreen
     /// </summary>
     public void UpdateUnlockedMissions()
     {
-        foreach (var obj in m_subMissionInfo.SectorsList)
+        foreach (var sector in m_subMissionInfo.SectorsList)
         {
-            foreach (var task in obj.TasksList)
+            foreach (var task in sector.TasksList)
             {
                 if (task.UnlockPlayerLvl <= PlayerLevelManager.Instance.CurrentPlayerLevel && m_lockedMissionsList.ContainsKey(task.ID))
                 {
@@ -127,7 +127,7 @@ public class TasksScreenManager : BaseScreen
                     child.SetSiblingIndex(newSiblingIndex);
                     TaskInfoPanel taskPanel = child.GetComponent<TaskInfoPanel>();
                     taskPanel.FillDetail(task, this);
-                    m_sectorsMissionsPanelList[obj].Add(taskPanel);
+                    m_sectorsMissionsPanelList[sector].Add(taskPanel);
                     // Dropped from the lookup so a later call never replaces the same task twice.
                     m_lockedMissionsList.Remove(task.ID);
                     // DestroyImmediate takes the placeholder out of the hierarchy now. The new
@@ -143,9 +143,9 @@ public class TasksScreenManager : BaseScreen
     /// </summary>
     public void UpdateMissions()
     {
-        foreach (var obj in m_subMissionInfo.SectorsList)
+        foreach (var sector in m_subMissionInfo.SectorsList)
         {
-            foreach (TaskInfoPanel panel in m_sectorsMissionsPanelList[obj])
+            foreach (TaskInfoPanel panel in m_sectorsMissionsPanelList[sector])
             {
                 panel.UpdateInfo();
             }
@@ -159,13 +159,13 @@ public class TasksScreenManager : BaseScreen
     {
         ToggleGroup tg = m_sectors.GetComponent<ToggleGroup>();
         int k = 0;
-        Transform defaultSignIn = null;
-        foreach (var obj in m_subMissionInfo.SectorsList)
+        Transform defaultSectorToggle = null;
+        foreach (var sector in m_subMissionInfo.SectorsList)
         {
             Transform child = Instantiate(sectorTogglePrefab);
-            child.name = obj.Name;
-            child.Find("sector_name").GetComponent<Text>().text = obj.Name;
-            child.Find("current_phase_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_current_phase_txt"), obj.UnlockPhase, obj.MAX_PHASE);
+            child.name = sector.Name;
+            child.Find("sector_name").GetComponent<Text>().text = sector.Name;
+            child.Find("current_phase_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_current_phase_txt"), sector.UnlockPhase, sector.MAX_PHASE);
             child.SetParent(m_sectors, false);
             RectTransform rtChild = child.GetComponent<RectTransform>();
             // Toggles are laid out left to right with a 4 px gap: inset = k * (width + 4). With
@@ -174,41 +174,41 @@ public class TasksScreenManager : BaseScreen
             rtChild.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 0, rtChild.rect.height);
             rtChild.localScale = Vector3.one;
 
-            Transform spGO = Instantiate(sectorPanelPrefab);
-            spGO.name = obj.ID;
-            spGO.SetParent(m_panels, false);
-            spGO.gameObject.SetActive(false);
+            Transform sectorPanel = Instantiate(sectorPanelPrefab);
+            sectorPanel.name = sector.ID;
+            sectorPanel.SetParent(m_panels, false);
+            sectorPanel.gameObject.SetActive(false);
             Toggle toggle = child.GetComponent<Toggle>();
             toggle.group = tg;
             // Only switching a toggle on records the sector ID, so the last sector viewed is
             // restored on the next build.
-            toggle.onValueChanged.AddListener((val) =>
+            toggle.onValueChanged.AddListener((isOn) =>
             {
-                spGO.gameObject.SetActive(val);
-                if (val)
+                sectorPanel.gameObject.SetActive(isOn);
+                if (isOn)
                 {
-                    ServerPlayerPref.SetString("LastSectorVisitedID", obj.ID);
+                    ServerPlayerPref.SetString("LastSectorVisitedID", sector.ID);
                 }
             });
 
-            if (ServerPlayerPref.HasKey("LastSectorVisitedID") && (obj.ID == ServerPlayerPref.GetString("LastSectorVisitedID", string.Empty)))
-                defaultSignIn = child;
-            m_sectorsToggleButtonList.Add(obj, child);
-            m_sectorsMissionsPanelList.Add(obj, new List<TaskInfoPanel>());
-            AddMissions(obj, spGO);
+            if (ServerPlayerPref.HasKey("LastSectorVisitedID") && (sector.ID == ServerPlayerPref.GetString("LastSectorVisitedID", string.Empty)))
+                defaultSectorToggle = child;
+            m_sectorsToggleButtonList.Add(sector, child);
+            m_sectorsMissionsPanelList.Add(sector, new List<TaskInfoPanel>());
+            AddMissions(sector, sectorPanel);
             k++;
         }
         // Falls back to the first entry the dictionary enumerates. This needs at least one sector;
         // with none, the enumerator yields no entry.
-        if (defaultSignIn == null)
+        if (defaultSectorToggle == null)
         {
-            var tmp = m_sectorsToggleButtonList.GetEnumerator();
-            tmp.MoveNext();
-            defaultSignIn = tmp.Current.Value;
+            var enumerator = m_sectorsToggleButtonList.GetEnumerator();
+            enumerator.MoveNext();
+            defaultSectorToggle = enumerator.Current.Value;
         }
         // Setting isOn fires onValueChanged when it changes the value, which shows that sector's
         // panel and saves its ID.
-        defaultSignIn.GetComponent<Toggle>().isOn = true;
+        defaultSectorToggle.GetComponent<Toggle>().isOn = true;
 
     }
 
