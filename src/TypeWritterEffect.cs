@@ -56,8 +56,7 @@ public class TypeWritterEffect : MonoBehaviour {
 		// Text object's name is the text id.
 		if(m_tempTime < timeToFinish) {
 			m_txt = LangaugesTextManager.Instance.GetTextById(textObj.name);
-			int txtlenght = m_txt.Length;
-			m_perSecondCount = txtlenght / timeToFinish ;
+			m_perSecondCount = m_txt.Length / timeToFinish ;
 			m_tempTime = 0;
 			textObj.text = string.Empty;
 		}
