@@ -123,28 +123,28 @@ public class UnitDeployPopup : BasePopup
         upkeepVal.SetNumber(m_unitInfo.CurrentLevelObj.Upkeep,"#CASH {0}");
         unitTypeVal.text = m_unitInfo.UnitType.ToString();
         // Strengths and weaknesses are joined with ", ". An empty list leaves the field blank.
-        List<eUnitType> strongVRempList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].StrongVsList;
-        StringBuilder strongsb = new StringBuilder();
-        foreach (eUnitType entry in strongVRempList)
+        List<eUnitType> strongVsList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].StrongVsList;
+        StringBuilder strongVsBuilder = new StringBuilder();
+        foreach (eUnitType entry in strongVsList)
         {
-            if (strongsb.Length > 0)
+            if (strongVsBuilder.Length > 0)
             {
-                strongsb.Append(", ");
+                strongVsBuilder.Append(", ");
             }
-            strongsb.Append(entry.ToString());
+            strongVsBuilder.Append(entry.ToString());
         }
-        List<eUnitType> weekVRempList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].WeekVsList;
-        StringBuilder weeksb = new StringBuilder();
-        foreach (eUnitType entry in weekVRempList)
+        List<eUnitType> weakVsList = UnitAdvantageList.Instance.AdvantageList[m_unitInfo.ID].WeekVsList;
+        StringBuilder weakVsBuilder = new StringBuilder();
+        foreach (eUnitType entry in weakVsList)
         {
-            if (weeksb.Length > 0)
+            if (weakVsBuilder.Length > 0)
             {
-                weeksb.Append(", ");
+                weakVsBuilder.Append(", ");
             }
-            weeksb.Append(entry.ToString());
+            weakVsBuilder.Append(entry.ToString());
         }
-        strongVsVal.text = strongsb.ToString();
-        weekVsVal.text = weeksb.ToString();
+        strongVsVal.text = strongVsBuilder.ToString();
+        weekVsVal.text = weakVsBuilder.ToString();
         if (popupType == eUnitPopupType.DEPLOY)
         {
             // The outer format fills only the bonus and passes "{0}" through untouched, so
