@@ -33,26 +33,25 @@ public class UnitManager
     public void LoadData(GameSparks.Core.GSData data, Dictionary<string, UnitData> unitDataList)
     {
         List<GameSparks.Core.GSData> damageMatrixList = data.GetGSDataList("damage_matrix");
-        foreach (GameSparks.Core.GSData tempData in damageMatrixList)
+        foreach (GameSparks.Core.GSData rowData in damageMatrixList)
         {
             UnitDamageMatrix newDamageMatrix = new UnitDamageMatrix();
-            newDamageMatrix.FromPerc = (int)tempData.GetInt("from_perc");
-            newDamageMatrix.ToPerc = (int)tempData.GetInt("to_perc");
-            newDamageMatrix.InjuredPerc = (int)tempData.GetInt("injured_perc");
-            newDamageMatrix.DiePerc = (int)tempData.GetInt("die_perc");
+            newDamageMatrix.FromPerc = (int)rowData.GetInt("from_perc");
+            newDamageMatrix.ToPerc = (int)rowData.GetInt("to_perc");
+            newDamageMatrix.InjuredPerc = (int)rowData.GetInt("injured_perc");
+            newDamageMatrix.DiePerc = (int)rowData.GetInt("die_perc");
             m_damageMatrix.Add(newDamageMatrix);
         }
 
         List<GameSparks.Core.GSData> unitsList = data.GetGSDataList("units");
 
-        foreach (GameSparks.Core.GSData tempData in unitsList)
+        foreach (GameSparks.Core.GSData groupData in unitsList)
         {
-            if (tempData.ContainsKey("army_units"))
+            if (groupData.ContainsKey("army_units"))
             {
-                List<GameSparks.Core.GSData> list = tempData.GetGSDataList("army_units");
-                foreach (GameSparks.Core.GSData listData in list)
+                foreach (GameSparks.Core.GSData unitConfig in groupData.GetGSDataList("army_units"))
                 {
-                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, listData, eUnitCommandType.Army, m_damageMatrix);
+                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, unitConfig, eUnitCommandType.Army, m_damageMatrix);
                     // Units with no entry in unitDataList keep only the values from their
                     // definition.
                     if (unitDataList.ContainsKey(newUnitInfo.ID))
@@ -69,12 +68,11 @@ public class UnitManager
             }
 
 
-            if (tempData.ContainsKey("navy_units"))
+            if (groupData.ContainsKey("navy_units"))
             {
-                List<GameSparks.Core.GSData> list = tempData.GetGSDataList("navy_units");
-                foreach (GameSparks.Core.GSData listData in list)
+                foreach (GameSparks.Core.GSData unitConfig in groupData.GetGSDataList("navy_units"))
                 {
-                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, listData, eUnitCommandType.Navy, m_damageMatrix);
+                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, unitConfig, eUnitCommandType.Navy, m_damageMatrix);
                     if (unitDataList.ContainsKey(newUnitInfo.ID))
                     {
                         newUnitInfo.LoadOwnData(unitDataList[newUnitInfo.ID]);
@@ -84,12 +82,11 @@ public class UnitManager
                 }
             }
 
-            if (tempData.ContainsKey("airforce_units"))
+            if (groupData.ContainsKey("airforce_units"))
             {
-                List<GameSparks.Core.GSData> list = tempData.GetGSDataList("airforce_units");
-                foreach (GameSparks.Core.GSData listData in list)
+                foreach (GameSparks.Core.GSData unitConfig in groupData.GetGSDataList("airforce_units"))
                 {
-                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, listData, eUnitCommandType.Airforce, m_damageMatrix);
+                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, unitConfig, eUnitCommandType.Airforce, m_damageMatrix);
                     if (unitDataList.ContainsKey(newUnitInfo.ID))
                     {
                         newUnitInfo.LoadOwnData(unitDataList[newUnitInfo.ID]);
@@ -99,12 +96,11 @@ public class UnitManager
                 }
             }
 
-            if (tempData.ContainsKey("missiles_units"))
+            if (groupData.ContainsKey("missiles_units"))
             {
-                List<GameSparks.Core.GSData> list = tempData.GetGSDataList("missiles_units");
-                foreach (GameSparks.Core.GSData listData in list)
+                foreach (GameSparks.Core.GSData unitConfig in groupData.GetGSDataList("missiles_units"))
                 {
-                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, listData, eUnitCommandType.Missiles, m_damageMatrix);
+                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, unitConfig, eUnitCommandType.Missiles, m_damageMatrix);
                     if (unitDataList.ContainsKey(newUnitInfo.ID))
                     {
                         newUnitInfo.LoadOwnData(unitDataList[newUnitInfo.ID]);
@@ -114,12 +110,11 @@ public class UnitManager
                 }
             }
 
-            if (tempData.ContainsKey("defense_units"))
+            if (groupData.ContainsKey("defense_units"))
             {
-                List<GameSparks.Core.GSData> list = tempData.GetGSDataList("defense_units");
-                foreach (GameSparks.Core.GSData listData in list)
+                foreach (GameSparks.Core.GSData unitConfig in groupData.GetGSDataList("defense_units"))
                 {
-                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, listData, eUnitCommandType.Defense, m_damageMatrix);
+                    UnitInfo newUnitInfo = new UnitInfo(m_objectType, m_playerId, unitConfig, eUnitCommandType.Defense, m_damageMatrix);
                     if (unitDataList.ContainsKey(newUnitInfo.ID))
                     {
                         newUnitInfo.LoadOwnData(unitDataList[newUnitInfo.ID]);
