@@ -102,10 +102,10 @@ public class UnitSelectionPanel : BasePanel
 				}
 				else
 				{
-					int count = commandCapacity - m_unitSelectionScrMgr.SelectedArmyUnitsCount;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedArmyUnitsCount;
 					// Integer division drops any leftover space smaller than one unit; UnitSize
 					// must be non-zero on this path.
-					int unitCount = count / m_unitInfo.UnitSize;
+					int unitCount = spaceLeft / m_unitInfo.UnitSize;
 
 					m_unitSelectionScrMgr.SelectedArmyUnitsCount = m_unitSelectionScrMgr.SelectedArmyUnitsCount + (unitCount * m_unitInfo.UnitSize);
 					selectionSlider.value = unitCount;
@@ -132,8 +132,8 @@ public class UnitSelectionPanel : BasePanel
 				}
 				else
 				{
-					int count = commandCapacity - m_unitSelectionScrMgr.SelectedNavyUnitsCount;
-					int unitCount = count / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedNavyUnitsCount;
+					int unitCount = spaceLeft / m_unitInfo.UnitSize;
 
 					m_unitSelectionScrMgr.SelectedNavyUnitsCount = m_unitSelectionScrMgr.SelectedNavyUnitsCount + (unitCount * m_unitInfo.UnitSize);
 					selectionSlider.value = unitCount;
@@ -158,8 +158,8 @@ public class UnitSelectionPanel : BasePanel
 				}
 				else
 				{
-					int count = commandCapacity - m_unitSelectionScrMgr.SelectedAirforceUnitsCount;
-					int unitCount = count / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedAirforceUnitsCount;
+					int unitCount = spaceLeft / m_unitInfo.UnitSize;
 
 					m_unitSelectionScrMgr.SelectedAirforceUnitsCount = m_unitSelectionScrMgr.SelectedAirforceUnitsCount + (unitCount * m_unitInfo.UnitSize);
 					selectionSlider.value = unitCount;
@@ -184,8 +184,8 @@ public class UnitSelectionPanel : BasePanel
 				}
 				else
 				{
-					int count = commandCapacity - m_unitSelectionScrMgr.SelectedMissilesCount;
-					int unitCount = count / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedMissilesCount;
+					int unitCount = spaceLeft / m_unitInfo.UnitSize;
 
 					m_unitSelectionScrMgr.SelectedMissilesCount = m_unitSelectionScrMgr.SelectedMissilesCount + (unitCount * m_unitInfo.UnitSize);
 					selectionSlider.value = unitCount;
@@ -202,7 +202,7 @@ public class UnitSelectionPanel : BasePanel
 		m_unitSelectionScrMgr.UpdateSelectedUnitGrid(m_unitInfo, (int)selectionSlider.value);
 		// Added last so the writes above do not re-enter. Every call adds another listener, so
 		// callers that come back here must clear them first, as UpdatePanel does.
-		selectionSlider.onValueChanged.AddListener((float a) => { SelectionValueChangeDelegate(); });
+		selectionSlider.onValueChanged.AddListener((float value) => { SelectionValueChangeDelegate(); });
 	}
 
 	/// <summary>
@@ -226,8 +226,8 @@ public class UnitSelectionPanel : BasePanel
 				// slider goes to 5. The nested call then adds 30, giving 80/80.
 				if (m_unitSelectionScrMgr.SelectedArmyUnitsCount + (count * m_unitInfo.UnitSize) > commandCapacity)
 				{
-					int tmpCount = commandCapacity - m_unitSelectionScrMgr.SelectedArmyUnitsCount;
-					count = tmpCount / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedArmyUnitsCount;
+					count = spaceLeft / m_unitInfo.UnitSize;
 					selectionSlider.value = m_prevSelectionVal + count;
 				}
 				else
@@ -248,8 +248,8 @@ public class UnitSelectionPanel : BasePanel
 				commandCapacity = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Navy);
 				if (m_unitSelectionScrMgr.SelectedNavyUnitsCount + (count * m_unitInfo.UnitSize) > commandCapacity)
 				{
-					int tmpCount = commandCapacity - m_unitSelectionScrMgr.SelectedNavyUnitsCount;
-					count = tmpCount / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedNavyUnitsCount;
+					count = spaceLeft / m_unitInfo.UnitSize;
 					selectionSlider.value = m_prevSelectionVal + count;
 				}
 				else
@@ -270,8 +270,8 @@ public class UnitSelectionPanel : BasePanel
 				commandCapacity = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Airforce);
 				if (m_unitSelectionScrMgr.SelectedAirforceUnitsCount + (count * m_unitInfo.UnitSize) > commandCapacity)
 				{
-					int tmpCount = commandCapacity - m_unitSelectionScrMgr.SelectedAirforceUnitsCount;
-					count = tmpCount / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedAirforceUnitsCount;
+					count = spaceLeft / m_unitInfo.UnitSize;
 					selectionSlider.value = m_prevSelectionVal + count;
 				}
 				else
@@ -293,8 +293,8 @@ public class UnitSelectionPanel : BasePanel
 				// Same clamping as the other branches, without loot.
 				if (m_unitSelectionScrMgr.SelectedMissilesCount + (count * m_unitInfo.UnitSize) > commandCapacity)
 				{
-					int tmpCount = commandCapacity - m_unitSelectionScrMgr.SelectedMissilesCount;
-					count = tmpCount / m_unitInfo.UnitSize;
+					int spaceLeft = commandCapacity - m_unitSelectionScrMgr.SelectedMissilesCount;
+					count = spaceLeft / m_unitInfo.UnitSize;
 					selectionSlider.value = m_prevSelectionVal + count;
 				}
 				else
