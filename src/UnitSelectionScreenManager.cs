@@ -57,16 +57,16 @@ public class UnitSelectionScreenManager : BaseScreen
         m_selectedUnitsLootCapacity = 0;
         // SelectedQty is zeroed before Clear because the UnitInfo objects outlive the list and
         // would otherwise keep their old quantities.
-        foreach (var s in MyProfile.Instance.SelectedUnitList)
+        foreach (var entry in MyProfile.Instance.SelectedUnitList)
         {
-            s.Value.SelectedQty = 0;
+            entry.Value.SelectedQty = 0;
         }
         MyProfile.Instance.SelectedUnitList.Clear();
         // A capacity of 0 shows the captain-not-available label for that type. The label text
         // starts at 0/capacity since nothing is selected yet.
-        int count = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Army);
-        armyCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(count, 2));
-        if (count == 0)
+        int commandCapacity = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Army);
+        armyCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(commandCapacity, 2));
+        if (commandCapacity == 0)
         {
             armyCaptainNotAvailableTxt.SetActive(true);
         }
@@ -74,9 +74,9 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             armyCaptainNotAvailableTxt.SetActive(false);
         }
-        count = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Navy);
-        navyCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(count, 2));
-        if (count == 0)
+        commandCapacity = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Navy);
+        navyCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(commandCapacity, 2));
+        if (commandCapacity == 0)
         {
             navyCaptainNotAvailableTxt.SetActive(true);
         }
@@ -84,9 +84,9 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             navyCaptainNotAvailableTxt.SetActive(false);
         }
-        count = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Airforce);
-        airforceCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(count, 2));
-        if (count == 0)
+        commandCapacity = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Airforce);
+        airforceCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(commandCapacity, 2));
+        if (commandCapacity == 0)
         {
             airforceCaptainNotAvailableTxt.SetActive(true);
         }
@@ -94,9 +94,9 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             airforceCaptainNotAvailableTxt.SetActive(false);
         }
-        count = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Missiles);
-        missilesCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(count, 2));
-        if (count == 0)
+        commandCapacity = MyProfile.Instance.CaptainsMgrObj.GetCommandCapacity(eUnitCommandType.Missiles);
+        missilesCommandingCapacityTxt.text = string.Format("#POPULATION {0}/{1}", 0, Utility.FormatNumber(commandCapacity, 2));
+        if (commandCapacity == 0)
         {
             missilesCaptainNotAvailableTxt.SetActive(true);
         }
@@ -153,8 +153,8 @@ public class UnitSelectionScreenManager : BaseScreen
     /// </summary>
     void AddUnits()
     {
-        List<UnitInfo> list = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Army && x.OwnedQty > 0);
-        if (list.Count == 0)
+        List<UnitInfo> armyUnits = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Army && x.OwnedQty > 0);
+        if (armyUnits.Count == 0)
         {
             armyUnitsNotAvailableTxt.SetActive(true);
         }
@@ -162,7 +162,7 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             armyUnitsNotAvailableTxt.SetActive(false);
         }
-        foreach (UnitInfo info in list)
+        foreach (UnitInfo info in armyUnits)
         {
             Transform child = Instantiate(unitSelectionPanelPrefab);
             child.name = info.ID + "SelectionPanel";
@@ -172,8 +172,8 @@ public class UnitSelectionScreenManager : BaseScreen
             m_unitSelectionPanelList.Add(info.ID, panel);
         }
 
-        List<UnitInfo> list2 = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Navy && x.OwnedQty > 0);
-        if (list2.Count == 0)
+        List<UnitInfo> navyUnits = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Navy && x.OwnedQty > 0);
+        if (navyUnits.Count == 0)
         {
             navyUnitsNotAvailableTxt.SetActive(true);
         }
@@ -181,7 +181,7 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             navyUnitsNotAvailableTxt.SetActive(false);
         }
-        foreach (UnitInfo info in list2)
+        foreach (UnitInfo info in navyUnits)
         {
             Transform child = Instantiate(unitSelectionPanelPrefab);
             child.name = info.ID + "SelectionPanel";
@@ -191,8 +191,8 @@ public class UnitSelectionScreenManager : BaseScreen
             m_unitSelectionPanelList.Add(info.ID, panel);
         }
 
-        List<UnitInfo> list3 = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Airforce && x.OwnedQty > 0);
-        if (list3.Count == 0)
+        List<UnitInfo> airforceUnits = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Airforce && x.OwnedQty > 0);
+        if (airforceUnits.Count == 0)
         {
             airforceUnitsNotAvailableTxt.SetActive(true);
         }
@@ -200,7 +200,7 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             airforceUnitsNotAvailableTxt.SetActive(false);
         }
-        foreach (UnitInfo info in list3)
+        foreach (UnitInfo info in airforceUnits)
         {
             Transform child = Instantiate(unitSelectionPanelPrefab);
             child.name = info.ID + "SelectionPanel";
@@ -210,8 +210,8 @@ public class UnitSelectionScreenManager : BaseScreen
             m_unitSelectionPanelList.Add(info.ID, panel);
         }
 
-        List<UnitInfo> list4 = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Missiles && x.OwnedQty > 0);
-        if (list4.Count == 0)
+        List<UnitInfo> missileUnits = MyProfile.Instance.UnitMgrObj.UnitList.FindAll(x => x.UnitCommandType == eUnitCommandType.Missiles && x.OwnedQty > 0);
+        if (missileUnits.Count == 0)
         {
             missilesUnitsNotAvailableTxt.SetActive(true);
         }
@@ -219,7 +219,7 @@ public class UnitSelectionScreenManager : BaseScreen
         {
             missilesUnitsNotAvailableTxt.SetActive(false);
         }
-        foreach (UnitInfo info in list4)
+        foreach (UnitInfo info in missileUnits)
         {
             Transform child = Instantiate(unitSelectionPanelPrefab);
             child.name = info.ID + "SelectionPanel";
