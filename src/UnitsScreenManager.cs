@@ -143,10 +143,10 @@ public class UnitsScreenManager:BaseScreen {
 
 		foreach(UnitInfo unit in l_armyUnits)
 		{
-			Transform l_unit = Instantiate(unitInfoPrefab);
-			l_unit.name = unit.ID;
-			l_unit.SetParent(armyPanel,false);
-			UnitInfoPanel l_panel = l_unit.GetComponent<UnitInfoPanel>();
+			Transform l_panelTransform = Instantiate(unitInfoPrefab);
+			l_panelTransform.name = unit.ID;
+			l_panelTransform.SetParent(armyPanel,false);
+			UnitInfoPanel l_panel = l_panelTransform.GetComponent<UnitInfoPanel>();
 			l_panel.FillDetails(unit, this);
 			// Dictionary.Add throws on a repeated key, so unit IDs must be unique across all four
 			// branches.
@@ -158,10 +158,10 @@ public class UnitsScreenManager:BaseScreen {
 		});
 		foreach(UnitInfo unit in l_navyUnits)
 		{
-			Transform l_unit = Instantiate(unitInfoPrefab);
-			l_unit.name = unit.ID;
-			l_unit.SetParent(navyPanel,false);
-			UnitInfoPanel l_panel = l_unit.GetComponent<UnitInfoPanel>();
+			Transform l_panelTransform = Instantiate(unitInfoPrefab);
+			l_panelTransform.name = unit.ID;
+			l_panelTransform.SetParent(navyPanel,false);
+			UnitInfoPanel l_panel = l_panelTransform.GetComponent<UnitInfoPanel>();
 			l_panel.FillDetails(unit, this);
 			m_unitPanelList.Add(unit.ID, l_panel);
 		}
@@ -171,10 +171,10 @@ public class UnitsScreenManager:BaseScreen {
 		});
 		foreach(UnitInfo unit in l_airforceUnits)
 		{
-			Transform l_unit = Instantiate(unitInfoPrefab);
-			l_unit.name = unit.ID;
-			l_unit.SetParent(airForcePanel, false);
-			UnitInfoPanel l_panel = l_unit.GetComponent<UnitInfoPanel>();
+			Transform l_panelTransform = Instantiate(unitInfoPrefab);
+			l_panelTransform.name = unit.ID;
+			l_panelTransform.SetParent(airForcePanel, false);
+			UnitInfoPanel l_panel = l_panelTransform.GetComponent<UnitInfoPanel>();
 			l_panel.FillDetails(unit, this);
 			m_unitPanelList.Add(unit.ID, l_panel);
 		}
@@ -184,10 +184,10 @@ public class UnitsScreenManager:BaseScreen {
 		});
 		foreach(UnitInfo unit in l_missileUnits)
 		{
-			Transform l_unit = Instantiate(unitInfoPrefab);
-			l_unit.name = unit.ID;
-			l_unit.SetParent(missilesPanel, false);
-			UnitInfoPanel l_panel = l_unit.GetComponent<UnitInfoPanel>();
+			Transform l_panelTransform = Instantiate(unitInfoPrefab);
+			l_panelTransform.name = unit.ID;
+			l_panelTransform.SetParent(missilesPanel, false);
+			UnitInfoPanel l_panel = l_panelTransform.GetComponent<UnitInfoPanel>();
 			l_panel.FillDetails(unit, this);
 			m_unitPanelList.Add(unit.ID, l_panel);
 		}	
