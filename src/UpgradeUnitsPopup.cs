@@ -78,11 +78,11 @@ public class UpgradeUnitsPopup : BasePopup
         {
             units[index].gameObject.SetActive(true);
 
-            Texture2D unitSprite = Resources.Load("images/units/listing/"+m_unitInfoList[index].ImageName) as Texture2D;
+            Texture2D unitTexture = Resources.Load("images/units/listing/"+m_unitInfoList[index].ImageName) as Texture2D;
             // If no texture is found, the slot keeps whatever sprite it already had.
-            if (unitSprite != null)
+            if (unitTexture != null)
             {
-                units[index].Find("img").GetComponent<Image>().sprite = Sprite.Create(unitSprite, new Rect(0.0f, 0.0f, unitSprite.width, unitSprite.height), new Vector2(0.5f, 0.5f));
+                units[index].Find("img").GetComponent<Image>().sprite = Sprite.Create(unitTexture, new Rect(0.0f, 0.0f, unitTexture.width, unitTexture.height), new Vector2(0.5f, 0.5f));
             }
 
             units[index].Find("level_number").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_unitLevelList[index]);
