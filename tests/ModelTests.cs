@@ -88,7 +88,8 @@ static class ModelPlay
 	}
 }
 
-// The two jobs of the model issue, and how a profile document becomes a profile.
+// Signing in builds the player's model from the stored profile and the game content, what the model stores
+// comes back on the next sign-in, and how a profile document becomes a profile.
 public class ModelTests
 {
 	[Fact]

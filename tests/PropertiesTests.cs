@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 using static Play;
 
-// The base's jobs (issue 7), run the way a player runs them: facilities built and upgraded, income
+// The base's jobs, run the way a player runs them: facilities built and upgraded, income
 // properties bought and sold, the hospital and the bank. The numbers are data/'s: a veteran has
 // 30000 cash and 99 gold, the headquarters, hospital (capacity 20) and barrack at levels 1, 1 and 2,
 // 4 apartments (100 an hour each, 7321 for the next) and 145 upkeep; 4 infantry are injured.

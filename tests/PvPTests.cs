@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 using static Play;
 
-// Player versus player (issue 10): the first guest (device-1) is attacked, the second (device-2)
+// Player versus player: the first guest (device-1) is attacked, the second (device-2)
 // attacks. data/: a veteran has 30000 cash, 10 infantry, 2 tanks and 2 bunkers; captain_1 commands
 // 20 of army, 16 of it filled (loot capacity 1600). bot_1: 5000 cash, 5 infantry, a bunker. A win
 // gives 40 XP (a loss 15), half against a bot; phase 1 adds 5% of loot and XP; 30% of a player's

@@ -3,7 +3,7 @@ using Assets.SimpleAndroidNotifications;
 using Xunit;
 using static Play;
 
-// The units area's jobs (issue 6), run the way a player runs them: the units screen, training,
+// The units area's jobs, run the way a player runs them: the units screen, training,
 // disbanding and upgrading units, missiles, and the defenses of the properties screen. The numbers
 // are data/'s: a veteran has 30000 cash and 99 gold, 400 income an hour against 145 upkeep, the
 // barrack at level 2 (population 100, 25 used) and the headquarters at level 1 (5 defenses); it owns
