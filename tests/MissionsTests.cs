@@ -35,7 +35,7 @@ public class MissionsTests
 		return host.Do("tap UnitDeployPopup.DeployBtnDelegate");
 	}
 
-	// Leaves the player with fewer supplies than that.
+	// Leaves the player with that many supplies.
 	static void SpendSupplyDownTo(int left)
 	{
 		EnergyPanelManager.Instance.ConsumeSupply(EnergyManager.Instance.SupplyObj.CurrentEnergyCount - left);

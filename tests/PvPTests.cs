@@ -476,7 +476,7 @@ public class PvPTests
 		while (bunker.CurrentTotalHealth > 0 && battle.ProcessTurn());
 	}
 
-	// Attacks a bot with one infantry and goes back to the battleground.
+	// Attacks a bot with one infantry and waits for the result screen.
 	static string AttackWithOneInfantry(GameHost host, string bot)
 	{
 		host.Do("tap " + bot + ".AttackDelegate");
