@@ -30,8 +30,8 @@ namespace GameSparks.Server
 			{ "UpdateMercenary", UpdateMercenary },
 			{ "UpdateShield", UpdateShield },
 			{ "DeactivateShield", DeactivateShield },
-			{ "FindOpponent", (a, me) => Opponents(a, me, false) },
-			{ "FindFTUEOpponent", (a, me) => Opponents(a, me, true) },
+			{ "FindOpponent", (request, me) => Opponents(request, me, false) },
+			{ "FindFTUEOpponent", (request, me) => Opponents(request, me, true) },
 			{ "RemoveOpponentFromOpponentList", RemoveOpponentFromOpponentList },
 			{ "UpdatePvPBattlePhase", UpdatePvPBattlePhase },
 			{ "ResetAttackTimeTick", ResetAttackTimeTick },
@@ -49,36 +49,36 @@ namespace GameSparks.Server
 		};
 
 		// Gives the signed-in account e-mail login and the player name given.
-		static Dictionary<string, object> SaveEmailPassword(GSData a, Account me)
+		static Dictionary<string, object> SaveEmailPassword(GSData request, Account me)
 		{
-			string email = a.GetString("email");
+			string email = request.GetString("email");
 			Account owner = FindUser(email);
 			if (owner != null && owner != me)
 				throw new ServerError("ERROR", "This email is already registered.");
 			me.UserName = email;
-			me.Password = a.GetString("password");
-			me.DisplayName = a.GetString("name");
+			me.Password = request.GetString("password");
+			me.DisplayName = request.GetString("name");
 			me.Profile["playerName"] = me.DisplayName;
 			me.Profile["authType"] = "EmailPassword";
 			return null;
 		}
 
-		static Dictionary<string, object> SaveFBEmail(GSData a, Account me)
+		static Dictionary<string, object> SaveFBEmail(GSData request, Account me)
 		{
-			me.Email = a.GetString("email");
+			me.Email = request.GetString("email");
 			me.PlayerData["email"] = me.Email;
 			return null;
 		}
 
-		static Dictionary<string, object> GetPvPProfile(GSData a, Account me)
+		static Dictionary<string, object> GetPvPProfile(GSData request, Account me)
 		{
-			string id = a.GetString("playerID");
+			string id = request.GetString("playerID");
 			if (id == me.Id)
 				return Map("profile", Shielded(me.Profile), "healing_data", me.HealingData);
 			return Map("profile", Shielded(ProfileOf(id)));
 		}
 
-		static Dictionary<string, object> GetProfileUpdate(GSData a, Account me)
+		static Dictionary<string, object> GetProfileUpdate(GSData request, Account me)
 		{
 			Shielded(me.Profile);
 			Dictionary<string, object> update = new Dictionary<string, object>();
@@ -88,69 +88,69 @@ namespace GameSparks.Server
 			return Map("profileUpdate", update);
 		}
 
-		// Bots are not ranked. The state sent is always the sender's (PvPSystem.cs:138), so it is kept for the
-		// sender's own entry only.
-		static Dictionary<string, object> UpdatePower(GSData a, Account me)
+		// Bots are not ranked. The state sent is always the sender's (PvPSystem.UpdatePowerAndRank), so it is kept
+		// for the sender's own entry only.
+		static Dictionary<string, object> UpdatePower(GSData request, Account me)
 		{
-			Account player = s_accounts.Find(x => x.Id == a.GetString("playerID"));
+			Account player = s_accounts.Find(x => x.Id == request.GetString("playerID"));
 			if (player == null)
 				return null;
-			player.Power = a.GetLong("power").Value;
+			player.Power = request.GetLong("power").Value;
 			if (player == me)
-				player.PowerStateId = a.GetString("stateId");
+				player.PowerStateId = request.GetString("stateId");
 			return null;
 		}
 
-		static Dictionary<string, object> UpdatePvPWinsRank(GSData a, Account me)
+		static Dictionary<string, object> UpdatePvPWinsRank(GSData request, Account me)
 		{
-			me.PvPWins = a.GetLong("pvpWins").Value;
-			me.PvPWinsStateId = a.GetString("stateId");
+			me.PvPWins = request.GetLong("pvpWins").Value;
+			me.PvPWinsStateId = request.GetString("stateId");
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateUnit(GSData a, Account me)
+		static Dictionary<string, object> UpdateUnit(GSData request, Account me)
 		{
-			Copy(a, Entry(ListOf(ProfileOf(a.GetString("playerID")), "units"), "unitId", a.GetString("unitId"), "ownedQty", 0L), "ownedQty", "injuredQty", "health", "damageTimeTicks");
+			Copy(request, Entry(ListOf(ProfileOf(request.GetString("playerID")), "units"), "unitId", request.GetString("unitId"), "ownedQty", 0L), "ownedQty", "injuredQty", "health", "damageTimeTicks");
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateUnitUpgradeTime(GSData a, Account me)
+		static Dictionary<string, object> UpdateUnitUpgradeTime(GSData request, Account me)
 		{
-			Copy(a, Entry(ListOf(me.Profile, "units"), "unitId", a.GetString("unitId"), "ownedQty", 0L), "upgradeTime", "level");
+			Copy(request, Entry(ListOf(me.Profile, "units"), "unitId", request.GetString("unitId"), "ownedQty", 0L), "upgradeTime", "level");
 			return null;
 		}
 
 		// The event sends no "isOwn", which a captain entry needs: a captain added this way is owned.
-		static Dictionary<string, object> UpdateCaptain(GSData a, Account me)
+		static Dictionary<string, object> UpdateCaptain(GSData request, Account me)
 		{
-			Copy(a, Entry(ListOf(me.Profile, "captains"), "captainId", a.GetString("captainId"), "isOwn", true), "isOwn", "rank");
+			Copy(request, Entry(ListOf(me.Profile, "captains"), "captainId", request.GetString("captainId"), "isOwn", true), "isOwn", "rank");
 			return null;
 		}
 
 		// The profile's "mercenaries" is a list of ids: a positive expire time puts the id in it (the time kept in
 		// "mercenaryExpireTimes"), any other takes it out.
-		static Dictionary<string, object> UpdateMercenary(GSData a, Account me)
+		static Dictionary<string, object> UpdateMercenary(GSData request, Account me)
 		{
-			string id = a.GetString("mercenaryId");
+			string id = request.GetString("mercenaryId");
 			List<object> hired = ListOf(me.Profile, "mercenaries");
 			Dictionary<string, object> expireTimes = Part<Dictionary<string, object>>(me.Profile, "mercenaryExpireTimes");
 			hired.Remove(id);
 			expireTimes.Remove(id);
-			if (a.GetLong("expireTime") > 0)
+			if (request.GetLong("expireTime") > 0)
 			{
 				hired.Add(id);
-				expireTimes[id] = a.GetLong("expireTime").Value;
+				expireTimes[id] = request.GetLong("expireTime").Value;
 			}
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateShield(GSData a, Account me)
+		static Dictionary<string, object> UpdateShield(GSData request, Account me)
 		{
-			SetShield(ProfileOf(a.GetString("playerID")), a.GetString("shieldType"), a.GetLong("activeShieldTime") ?? 0);
+			SetShield(ProfileOf(request.GetString("playerID")), request.GetString("shieldType"), request.GetLong("activeShieldTime") ?? 0);
 			return null;
 		}
 
-		static Dictionary<string, object> DeactivateShield(GSData a, Account me)
+		static Dictionary<string, object> DeactivateShield(GSData request, Account me)
 		{
 			SetShield(me.Profile, "None", 0);
 			return null;
@@ -159,16 +159,16 @@ namespace GameSparks.Server
 		// The opponent list is kept until its refresh time (timeTicks of the call that made it) or a refresh call,
 		// then made again: the other players (not during the FTUE) and the bots, nearest in level first, minus those
 		// removed. Opponents beaten in every phase drop out of the kept list.
-		static Dictionary<string, object> Opponents(GSData a, Account me, bool ftue)
+		static Dictionary<string, object> Opponents(GSData request, Account me, bool ftue)
 		{
-			if (a.GetInt("refreshCall") == 1 || DateTime.UtcNow.Ticks >= me.RefreshTimeTicks)
+			if (request.GetInt("refreshCall") == 1 || DateTime.UtcNow.Ticks >= me.RefreshTimeTicks)
 			{
-				int level = a.GetInt("playerLevel") ?? 1;
+				int level = request.GetInt("playerLevel") ?? 1;
 				IEnumerable<Dictionary<string, object>> pool = ftue ? s_bots : s_accounts.Where(x => x != me).Select(x => x.Profile).Concat(s_bots);
 				me.Opponents = pool.Where(p => !me.Removed.Contains(IdOf(p)))
 					.OrderBy(p => Math.Abs((new GSData(p).GetInt("playerLevel") ?? 1) - level))
 					.Take(OPPONENT_COUNT).Select(IdOf).ToList();
-				me.RefreshTimeTicks = a.GetLong("timeTicks").Value;
+				me.RefreshTimeTicks = request.GetLong("timeTicks").Value;
 				me.Status.Clear();
 			}
 			List<object> opponents = new List<object>();
@@ -186,19 +186,19 @@ namespace GameSparks.Server
 			return Map("refreshTimeTicks", me.RefreshTimeTicks, "opponents", opponents, "opponentsStatus", status);
 		}
 
-		static Dictionary<string, object> RemoveOpponentFromOpponentList(GSData a, Account me)
+		static Dictionary<string, object> RemoveOpponentFromOpponentList(GSData request, Account me)
 		{
-			me.Removed.Add(a.GetString("opponentId"));
-			me.Opponents.Remove(a.GetString("opponentId"));
+			me.Removed.Add(request.GetString("opponentId"));
+			me.Opponents.Remove(request.GetString("opponentId"));
 			return null;
 		}
 
 		// Stores the battle as a log entry, the phase reached against a listed opponent (phase 0 is a revenge, not a
 		// list attack) and, for a player defender, a new notification and the loss of the looted cash.
-		static Dictionary<string, object> UpdatePvPBattlePhase(GSData a, Account me)
+		static Dictionary<string, object> UpdatePvPBattlePhase(GSData request, Account me)
 		{
-			string opponentId = a.GetString("opponentId");
-			Dictionary<string, object> log = new Dictionary<string, object>(a.BaseData);
+			string opponentId = request.GetString("opponentId");
+			Dictionary<string, object> log = new Dictionary<string, object>(request.BaseData);
 			foreach (string key in REQUEST_KEYS)
 				log.Remove(key);
 			log["id"] = NewId();
@@ -207,29 +207,29 @@ namespace GameSparks.Server
 			log["battleTimeTick"] = Tick();
 			log["isRevengeDone"] = false;
 			s_battleLogs.Add(log);
-			if (a.GetInt("currentPhase") != 0)
+			if (request.GetInt("currentPhase") != 0)
 				me.Status[opponentId] = Map("opponentId", opponentId, "currentPhase", log["currentPhase"], "maxPhase", log["maxPhase"], "lastAttackTimeTick", log["battleTimeTick"]);
 			Account defender = s_accounts.Find(x => x.Id == opponentId);
 			if (defender != null)
 			{
 				defender.Profile["newNotifications"] = 1L;
 				// The cash the attacker looted (extraData "cashLooted") leaves the defender's balance.
-				defender.Profile["balanceCash"] = (new GSData(defender.Profile).GetLong("balanceCash") ?? 0) - (a.GetGSData("extraData").GetLong("cashLooted") ?? 0);
+				defender.Profile["balanceCash"] = (new GSData(defender.Profile).GetLong("balanceCash") ?? 0) - (request.GetGSData("extraData").GetLong("cashLooted") ?? 0);
 			}
 			return null;
 		}
 
-		static Dictionary<string, object> ResetAttackTimeTick(GSData a, Account me)
+		static Dictionary<string, object> ResetAttackTimeTick(GSData request, Account me)
 		{
 			Dictionary<string, object> phase;
-			if (me.Status.TryGetValue(a.GetString("opponentId"), out phase))
+			if (me.Status.TryGetValue(request.GetString("opponentId"), out phase))
 				phase["lastAttackTimeTick"] = 0L;
 			return null;
 		}
 
-		static Dictionary<string, object> GetBattleLog(GSData a, Account me)
+		static Dictionary<string, object> GetBattleLog(GSData request, Account me)
 		{
-			long since = a.GetLong("lastRetrieveDT") ?? 0;
+			long since = request.GetLong("lastRetrieveDT") ?? 0;
 			List<object> logs = new List<object>();
 			foreach (Dictionary<string, object> log in s_battleLogs.Where(l => ((string)l["attackerId"] == me.Id || (string)l["defenderId"] == me.Id) && (long)l["battleTimeTick"] > since))
 			{
@@ -241,18 +241,18 @@ namespace GameSparks.Server
 			return Map("battleLogs", logs, "lastRetrieveDT", Tick());
 		}
 
-		static Dictionary<string, object> UpdateBattleLog(GSData a, Account me)
+		static Dictionary<string, object> UpdateBattleLog(GSData request, Account me)
 		{
-			Dictionary<string, object> log = s_battleLogs.Find(l => (string)l["id"] == a.GetString("battleLogID"));
+			Dictionary<string, object> log = s_battleLogs.Find(l => (string)l["id"] == request.GetString("battleLogID"));
 			if (log != null)
 				log["isRevengeDone"] = true;
 			return null;
 		}
 
 		// One "Attack" notification for each battle the player defended since lastRetrieveDT.
-		static Dictionary<string, object> GetNotifications(GSData a, Account me)
+		static Dictionary<string, object> GetNotifications(GSData request, Account me)
 		{
-			long since = a.GetLong("lastRetrieveDT") ?? 0;
+			long since = request.GetLong("lastRetrieveDT") ?? 0;
 			List<object> notifications = new List<object>();
 			foreach (Dictionary<string, object> log in s_battleLogs.Where(l => (string)l["defenderId"] == me.Id && (long)l["battleTimeTick"] > since))
 			{
@@ -265,9 +265,9 @@ namespace GameSparks.Server
 		}
 
 		// "PowerRanking.stateId.X" or "PvPWinsRanking.stateId.X": the players with an entry for state X, highest first.
-		static Dictionary<string, object> GetLeaderboard(GSData a, Account me)
+		static Dictionary<string, object> GetLeaderboard(GSData request, Account me)
 		{
-			string board = a.GetString("leaderboard");
+			string board = request.GetString("leaderboard");
 			bool power = board.StartsWith("PowerRanking.");
 			string state = board.Substring(board.IndexOf(".stateId.") + ".stateId.".Length);
 			List<Dictionary<string, object>> rankings = s_accounts.Where(x => (power ? x.PowerStateId : x.PvPWinsStateId) == state)
@@ -285,40 +285,40 @@ namespace GameSparks.Server
 				power ? "power" : "pvpWins", power ? player.Power : player.PvPWins);
 		}
 
-		static Dictionary<string, object> UpdatePlayerJSONData(GSData a, Account me)
+		static Dictionary<string, object> UpdatePlayerJSONData(GSData request, Account me)
 		{
-			foreach (KeyValuePair<string, object> pair in a.GetGSData("jsonData").BaseData)
+			foreach (KeyValuePair<string, object> pair in request.GetGSData("jsonData").BaseData)
 				me.PlayerData[pair.Key] = pair.Value;
 			return null;
 		}
 
-		static Dictionary<string, object> RemovePlayerData(GSData a, Account me)
+		static Dictionary<string, object> RemovePlayerData(GSData request, Account me)
 		{
-			me.PlayerData.Remove(a.GetString("dataKey"));
+			me.PlayerData.Remove(request.GetString("dataKey"));
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateProfileData(GSData a, Account me)
+		static Dictionary<string, object> UpdateProfileData(GSData request, Account me)
 		{
-			me.Profile[a.GetString("key")] = a.BaseData["value"];
+			me.Profile[request.GetString("key")] = request.BaseData["value"];
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateFacilityProperty(GSData a, Account me)
+		static Dictionary<string, object> UpdateFacilityProperty(GSData request, Account me)
 		{
-			Copy(a, Entry(ListOf(Part<Dictionary<string, object>>(me.Profile, "base"), "facilityPropeties"), "propertyId", a.GetString("propertyId")), "currentLevel");
+			Copy(request, Entry(ListOf(Part<Dictionary<string, object>>(me.Profile, "base"), "facilityPropeties"), "propertyId", request.GetString("propertyId")), "currentLevel");
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateIncomeProperty(GSData a, Account me)
+		static Dictionary<string, object> UpdateIncomeProperty(GSData request, Account me)
 		{
-			Copy(a, Entry(ListOf(Part<Dictionary<string, object>>(me.Profile, "base"), "incomePropeties"), "propertyId", a.GetString("propertyId")), "ownedQty");
+			Copy(request, Entry(ListOf(Part<Dictionary<string, object>>(me.Profile, "base"), "incomePropeties"), "propertyId", request.GetString("propertyId")), "ownedQty");
 			return null;
 		}
 
-		static Dictionary<string, object> UpdateHealingData(GSData a, Account me)
+		static Dictionary<string, object> UpdateHealingData(GSData request, Account me)
 		{
-			me.HealingData = (Dictionary<string, object>)a.BaseData["healingData"];
+			me.HealingData = (Dictionary<string, object>)request.BaseData["healingData"];
 			return null;
 		}
 
