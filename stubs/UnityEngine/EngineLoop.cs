@@ -19,7 +19,7 @@ namespace UnityEngine
 		static List<Object> s_destroyQueue = new List<Object>();
 		static List<Action> s_posts = new List<Action>();
 
-		public static void Post(Action a) { s_posts.Add(a); }
+		public static void Post(Action action) { s_posts.Add(action); }
 
 		// Something waits for the next frame: posted actions, a scene load, destroys, a Start, an Invoke due by then.
 		// (Coroutines are left out: some loop for as long as their screen shows.)
@@ -40,9 +40,9 @@ namespace UnityEngine
 
 			List<Action> posts = s_posts;
 			s_posts = new List<Action>();
-			foreach (Action a in posts)
+			foreach (Action post in posts)
 			{
-				try { a(); }
+				try { post(); }
 				catch (Exception e) { LogException(e); }
 			}
 

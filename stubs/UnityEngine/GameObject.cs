@@ -72,10 +72,10 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>()
 		{
-			var r = new List<T>();
+			var matches = new List<T>();
 			foreach (Component c in m_components)
-				if (c is T x) r.Add(x);
-			return r.ToArray();
+				if (c is T x) matches.Add(x);
+			return matches.ToArray();
 		}
 
 		Component Supply(Type t)
@@ -105,9 +105,9 @@ namespace UnityEngine
 		{
 			var found = new List<Component>();
 			Collect(typeof(T), includeInactive, found, false);
-			var r = new T[found.Count];
-			for (int i = 0; i < r.Length; i++) r[i] = (T)(object)found[i];
-			return r;
+			var matches = new T[found.Count];
+			for (int i = 0; i < matches.Length; i++) matches[i] = (T)(object)found[i];
+			return matches;
 		}
 
 		void Collect(Type t, bool includeInactive, List<Component> found, bool first)

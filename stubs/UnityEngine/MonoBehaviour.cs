@@ -147,12 +147,12 @@ namespace UnityEngine
 					if (m_stack.Count == 0) m_done = true;
 					continue;
 				}
-				object y = top.Current;
-				if (y is IEnumerator nested) { m_stack.Add(nested); continue; }
+				object yielded = top.Current;
+				if (yielded is IEnumerator nested) { m_stack.Add(nested); continue; }
 				m_afterFrame = Time.s_frameCount;
-				if (y is WaitForSeconds w) m_until = Time.s_time + w.m_seconds;
-				else if (y is WaitForEndOfFrame) m_endOfFrame = true;
-				else if (y is Coroutine c) m_waitFor = c;
+				if (yielded is WaitForSeconds w) m_until = Time.s_time + w.m_seconds;
+				else if (yielded is WaitForEndOfFrame) m_endOfFrame = true;
+				else if (yielded is Coroutine c) m_waitFor = c;
 				return;
 			}
 		}

@@ -78,9 +78,9 @@ namespace UnityEngine
 				if (!(c is Transform)) map[c] = go.AttachComponent(c.GetType());
 			foreach (Transform child in src.transform.m_children)
 			{
-				GameObject cc = CloneHierarchy(child.gameObject, map);
-				cc.transform.m_parent = go.transform;
-				go.transform.m_children.Add(cc.transform);
+				GameObject childClone = CloneHierarchy(child.gameObject, map);
+				childClone.transform.m_parent = go.transform;
+				go.transform.m_children.Add(childClone.transform);
 			}
 			return go;
 		}
@@ -98,32 +98,32 @@ namespace UnityEngine
 				}
 		}
 
-		static object CopyValue(object v, Dictionary<Object, Object> map)
+		static object CopyValue(object value, Dictionary<Object, Object> map)
 		{
-			if (v == null) return null;
-			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
-			Type t = v.GetType();
-			if (t.IsValueType || v is string) return v;
-			if (v is Events.UnityEventBase) return Activator.CreateInstance(t);
-			if (v is Array a)
+			if (value == null) return null;
+			if (value is Object o) return map.TryGetValue(o, out Object clone) ? clone : o;
+			Type t = value.GetType();
+			if (t.IsValueType || value is string) return value;
+			if (value is Events.UnityEventBase) return Activator.CreateInstance(t);
+			if (value is Array array)
 			{
-				Array na = Array.CreateInstance(t.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
-				return na;
+				Array arrayCopy = Array.CreateInstance(t.GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++) arrayCopy.SetValue(CopyValue(array.GetValue(i), map), i);
+				return arrayCopy;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				IList nl = (IList)Activator.CreateInstance(t);
-				foreach (object e in (IList)v) nl.Add(CopyValue(e, map));
-				return nl;
+				IList listCopy = (IList)Activator.CreateInstance(t);
+				foreach (object item in (IList)value) listCopy.Add(CopyValue(item, map));
+				return listCopy;
 			}
 			if (IsSerializableType(t) && t.Assembly != typeof(Object).Assembly)
 			{
-				object n = Activator.CreateInstance(t, true);
-				CopyFields(v, n, map);
-				return n;
+				object objectCopy = Activator.CreateInstance(t, true);
+				CopyFields(value, objectCopy, map);
+				return objectCopy;
 			}
-			return v;
+			return value;
 		}
 
 		public static bool IsSerializedField(FieldInfo f)

@@ -13,20 +13,20 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		List<UnityAction> m_listeners = new List<UnityAction>();
-		public void AddListener(UnityAction a) { m_listeners.Add(a); }
-		public void RemoveListener(UnityAction a) { m_listeners.Remove(a); }
+		public void AddListener(UnityAction listener) { m_listeners.Add(listener); }
+		public void RemoveListener(UnityAction listener) { m_listeners.Remove(listener); }
 		public void RemoveAllListeners() { m_listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction a in m_listeners.ToArray()) a(); }
+		public void Invoke() { foreach (UnityAction listener in m_listeners.ToArray()) listener(); }
 		public int ListenerCount { get { return m_listeners.Count; } }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> a) { m_listeners.Add(a); }
-		public void RemoveListener(UnityAction<T0> a) { m_listeners.Remove(a); }
+		public void AddListener(UnityAction<T0> listener) { m_listeners.Add(listener); }
+		public void RemoveListener(UnityAction<T0> listener) { m_listeners.Remove(listener); }
 		public void RemoveAllListeners() { m_listeners.Clear(); }
-		public void Invoke(T0 arg) { foreach (UnityAction<T0> a in m_listeners.ToArray()) a(arg); }
+		public void Invoke(T0 arg) { foreach (UnityAction<T0> listener in m_listeners.ToArray()) listener(arg); }
 		public int ListenerCount { get { return m_listeners.Count; } }
 	}
 }
