@@ -93,8 +93,8 @@ public class AmmoRefillPopup : BasePopup {
 			}else {
 				parameter.Add(new Parameter("Source", "FREE"));
 			}
-			parameter.Add(new Parameter("GoldSpent", (long)m_refillCost));
-			parameter.Add(new Parameter("AmmoEarned", (long)m_qty));
+			parameter.Add(new Parameter("GoldSpent", m_refillCost));
+			parameter.Add(new Parameter("AmmoEarned", m_qty));
 			CustomAnalyticsEvent.LogEvent("RefillAmmo", parameter);
 		}else {
 			// Positive here, since the balance is below the cost; it is the gold still needed.

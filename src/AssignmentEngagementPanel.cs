@@ -220,7 +220,7 @@ public class AssignmentEngagementPanel : BasePanel
 				for(int i = 0; i < m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; i++)
 				{
 					eventValues.Add(new Parameter(string.Format("ReqUnit{0}ID", i+1), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID));
-					eventValues.Add(new Parameter(string.Format("ReqUnit{0}Quantity", i+1), (long)m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty));
+					eventValues.Add(new Parameter(string.Format("ReqUnit{0}Quantity", i+1), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty));
 				}
 				
 				CustomAnalyticsEvent.LogEvent("CaptainAssignmentStarted", eventValues);

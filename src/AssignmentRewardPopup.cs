@@ -74,12 +74,11 @@ public class AssignmentRewardPopup : BasePopup {
 		// The ID joins captain and assignment number, e.g. captain 4 and assignment 2 give
 		// "4Assignment2".
 		parameter.Add(new Firebase.Analytics.Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captionInfo.CaptainID, assignmentNumber)));
-		parameter.Add(new Firebase.Analytics.Parameter("XPReward", (long)m_captionInfo.LastAssignmentInfo.XPReward));
-		// Gold and cash are already long, so they need no cast.
+		parameter.Add(new Firebase.Analytics.Parameter("XPReward", m_captionInfo.LastAssignmentInfo.XPReward));
 		parameter.Add(new Firebase.Analytics.Parameter("GoldReward", m_captionInfo.LastAssignmentInfo.GoldReward));
 		parameter.Add(new Firebase.Analytics.Parameter("CashReward", m_captionInfo.LastAssignmentInfo.CashReward));
-		parameter.Add(new Firebase.Analytics.Parameter("SkillPointsReward", (long)m_captionInfo.LastAssignmentInfo.SkillPointsReward));
-		parameter.Add(new Firebase.Analytics.Parameter("AmmoRequired", (long)m_captionInfo.LastAssignmentInfo.TotalAmmoRequired));
+		parameter.Add(new Firebase.Analytics.Parameter("SkillPointsReward", m_captionInfo.LastAssignmentInfo.SkillPointsReward));
+		parameter.Add(new Firebase.Analytics.Parameter("AmmoRequired", m_captionInfo.LastAssignmentInfo.TotalAmmoRequired));
 		CustomAnalyticsEvent.LogEvent("CaptainAssignmentCompleted", parameter);
 	}
 	#endregion

@@ -219,7 +219,7 @@ public class BattleGroundScreenManager : BaseScreen
                 AddOpponents(true);
 
                 List<Parameter> eventValues = new List<Parameter>();
-                eventValues.Add(new Parameter("GoldSpent", (long)timeSkipCost));
+                eventValues.Add(new Parameter("GoldSpent", timeSkipCost));
                 CustomAnalyticsEvent.LogEvent("PvPListRefresh", eventValues);
             });
         } else {

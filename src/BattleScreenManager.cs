@@ -234,21 +234,21 @@ public class BattleScreenManager : BaseScreen
 		if(m_opponentProfile.CurrentPhase != 0)
 		{
 			customAnalyticsEvent.Add(new Parameter("AttackType", "Attack"));
-			customAnalyticsEvent.Add(new Parameter("Phase", (long)m_opponentProfile.CurrentPhase));
+			customAnalyticsEvent.Add(new Parameter("Phase", m_opponentProfile.CurrentPhase));
 		}
 		else
 		{
 			customAnalyticsEvent.Add(new Parameter("AttackType", "Revenge"));
 		}
-		customAnalyticsEvent.Add(new Parameter("XPReward", (long)xpReward));
+		customAnalyticsEvent.Add(new Parameter("XPReward", xpReward));
 		customAnalyticsEvent.Add(new Parameter("CashLooted", cashLooted));
-		customAnalyticsEvent.Add(new Parameter("XPBonusReward", (long)xpBonus));
+		customAnalyticsEvent.Add(new Parameter("XPBonusReward", xpBonus));
 		customAnalyticsEvent.Add(new Parameter("CashReward", cashBonus));
 		if(winnerId == MyProfile.Instance.PlayerId)
 			customAnalyticsEvent.Add(new Parameter("Result", "Victory"));
 		else
 			customAnalyticsEvent.Add(new Parameter("Result", "Defeat"));
-		customAnalyticsEvent.Add(new Parameter("AmmoRequired", (long)PlayerLevelManager.Instance.PlayerLevelDataObj.PvPBattleAmmoRequired));
+		customAnalyticsEvent.Add(new Parameter("AmmoRequired", PlayerLevelManager.Instance.PlayerLevelDataObj.PvPBattleAmmoRequired));
 		CustomAnalyticsEvent.LogEvent("PvPAttack", customAnalyticsEvent);
 
 		//FTUE Step
