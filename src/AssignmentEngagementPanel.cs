@@ -46,7 +46,7 @@ public class AssignmentEngagementPanel : BasePanel
 	[SerializeField]
 	private Text engagementPercVal;
 	
-	private CaptainInfo m_captionInfo;
+	private CaptainInfo m_captainInfo;
 	private CaptainAssignmentPanel m_captainAssignmentPanel;
 		
 	private CaptainsAssignmentsScreenManager m_CAScrMgr;
@@ -76,13 +76,13 @@ public class AssignmentEngagementPanel : BasePanel
 
 	void OnApplicationPause(bool pause)
 	{
-    	// On resume, the countdown is reset from m_captionInfo.TimeRemaining. At zero or below,
+    	// On resume, the countdown is reset from m_captainInfo.TimeRemaining. At zero or below,
     	// the timer is stopped and the time-up handling runs instead.
     	if(!pause)
 		{
 			if(timeToCompleteTimer.IsActive)
 			{
-				long timeRemaining = m_captionInfo.TimeRemaining;
+				long timeRemaining = m_captainInfo.TimeRemaining;
 
 				if(timeRemaining > 0)
 				{
@@ -107,15 +107,15 @@ public class AssignmentEngagementPanel : BasePanel
 	
 	public void FillDetails(CaptainInfo capInfo, CaptainAssignmentPanel capanel, CaptainsAssignmentsScreenManager scrMgr)
 	{
-		m_captionInfo = capInfo;
+		m_captainInfo = capInfo;
 		m_captainAssignmentPanel = capanel;
 		m_CAScrMgr = scrMgr;
 
-		captainNameTxt.text = m_captionInfo.CaptainName;
-		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captionInfo.CurrentAssignmentNumber);
+		captainNameTxt.text = m_captainInfo.CaptainName;
+		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captainInfo.CurrentAssignmentNumber);
 
         // Set assignment image 
-		Texture2D imageTexture = Resources.Load("images/task_bg/" + m_captionInfo.AssignmentImageName) as Texture2D;
+		Texture2D imageTexture = Resources.Load("images/task_bg/" + m_captainInfo.AssignmentImageName) as Texture2D;
 		if(imageTexture !=null)
 		{
 			assignmentImg.sprite = Sprite.Create(imageTexture, new Rect(0, 0, imageTexture.width, imageTexture.height), new Vector2(0.5f, 0.5f));
@@ -124,19 +124,19 @@ public class AssignmentEngagementPanel : BasePanel
 		// A max of 100 lets the percentage serve as the bar value directly. 37.5 shows as "37.5%",
 		// and 40 as "40.0%".
 		enegagementbar.maxValue = 100.00f;
-		enegagementbar.value = m_captionInfo.CurrentEngagementPercentage;
-		engagementPercVal.text = string.Format("{0:0.0}%", m_captionInfo.CurrentEngagementPercentage);
+		enegagementbar.value = m_captainInfo.CurrentEngagementPercentage;
+		engagementPercVal.text = string.Format("{0:0.0}%", m_captainInfo.CurrentEngagementPercentage);
 
 		FillRequiredUnitDetails();
 
 		timeToCompleteTimer.AddListner(AttackingTimeUpCallback);
-		timeToCompleteTimer.SetTime(m_captionInfo.TimeRemaining);
+		timeToCompleteTimer.SetTime(m_captainInfo.TimeRemaining);
 
-		xpRewardVal.text = string.Format("#XP {0}", m_captionInfo.CurrentAssignmentInfo.XPReward);
-		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.CashReward));
-		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.GoldReward));
-		skillRewardVal.text = string.Format("#SKILL {0}",m_captionInfo.CurrentAssignmentInfo.SkillPointsReward);
-		ammoRequiredVal.text = string.Format("#AMMO {0}", m_captionInfo.CurrentAssignmentInfo.AmmoRequired);
+		xpRewardVal.text = string.Format("#XP {0}", m_captainInfo.CurrentAssignmentInfo.XPReward);
+		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captainInfo.CurrentAssignmentInfo.CashReward));
+		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captainInfo.CurrentAssignmentInfo.GoldReward));
+		skillRewardVal.text = string.Format("#SKILL {0}",m_captainInfo.CurrentAssignmentInfo.SkillPointsReward);
+		ammoRequiredVal.text = string.Format("#AMMO {0}", m_captainInfo.CurrentAssignmentInfo.AmmoRequired);
 	}
 	
 	/// <summary>
@@ -150,22 +150,22 @@ public class AssignmentEngagementPanel : BasePanel
 		int i = 0;
 		for(; i < units.Length; i++)
 		{
-			if(i >= m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count)
+			if(i >= m_captainInfo.CurrentAssignmentInfo.RequiredUnitList.Count)
 			{
 				break;
 			}
 			units[i].gameObject.SetActive(true);
 			// Each slot needs children named "level_number", "qty" and "img", since Find returns
 			// null when a child is absent.
-			units[i].Find("level_number").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredLevel);
-			units[i].Find("qty").GetComponent<Text>().text = string.Format("{0}", m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty);
+			units[i].Find("level_number").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredLevel);
+			units[i].Find("qty").GetComponent<Text>().text = string.Format("{0}", m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty);
 			
-			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID]; 
+			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID]; 
 			m_unitInfoList.Add(unitInfo);
 			
 			// Owning exactly the required count counts as enough; only a real shortfall turns the
 			// quantity red.
-			if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty > unitInfo.OwnedQty)
+			if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty > unitInfo.OwnedQty)
 			{
 				units[i].Find("qty").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
 			}
@@ -190,7 +190,7 @@ public class AssignmentEngagementPanel : BasePanel
 
 	private void AttackingTimeUpCallback()
 	{
-		if(!m_captionInfo.IsAttackActive)
+		if(!m_captainInfo.IsAttackActive)
 		{
 			m_CAScrMgr.assignmentEngagementPanel.SetActive(false);
 			m_CAScrMgr.assignmentsList.SetActive(true);
@@ -208,19 +208,19 @@ public class AssignmentEngagementPanel : BasePanel
 			return;
 		}
 		
-		if(EnergyManager.Instance.AmmoObj.CurrentEnergyCount >= m_captionInfo.CurrentAssignmentInfo.AmmoRequired)
+		if(EnergyManager.Instance.AmmoObj.CurrentEnergyCount >= m_captainInfo.CurrentAssignmentInfo.AmmoRequired)
 		{		
 			SoundController.Instance.PlayClip(eSoundType.AttackSfx);
 			// The start event is logged only while engagement is still 0%, before any progress on
 			// this assignment.
-			if(m_captionInfo.CurrentEngagementPercentage == 0.0f)
+			if(m_captainInfo.CurrentEngagementPercentage == 0.0f)
 			{
 				List<Parameter> eventValues = new List<Parameter>();
-				eventValues.Add(new Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captionInfo.CaptainID, m_captionInfo.CurrentAssignmentNumber)));
-				for(int i = 0; i < m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; i++)
+				eventValues.Add(new Parameter("CaptainAssignmentID", string.Format("{0}Assignment{1}", m_captainInfo.CaptainID, m_captainInfo.CurrentAssignmentNumber)));
+				for(int i = 0; i < m_captainInfo.CurrentAssignmentInfo.RequiredUnitList.Count; i++)
 				{
-					eventValues.Add(new Parameter(string.Format("ReqUnit{0}ID", i+1), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID));
-					eventValues.Add(new Parameter(string.Format("ReqUnit{0}Quantity", i+1), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty));
+					eventValues.Add(new Parameter(string.Format("ReqUnit{0}ID", i+1), m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID));
+					eventValues.Add(new Parameter(string.Format("ReqUnit{0}Quantity", i+1), m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty));
 				}
 				
 				CustomAnalyticsEvent.LogEvent("CaptainAssignmentStarted", eventValues);
@@ -228,10 +228,10 @@ public class AssignmentEngagementPanel : BasePanel
 			
 			// Ammo is consumed for every engagement, before a completion moves on to the next
 			// assignment and its AmmoRequired.
-			EnergyPanelManager.Instance.ConsumeAmmo(m_captionInfo.CurrentAssignmentInfo.AmmoRequired);
-			bool result = m_captionInfo.EngageToAssignment();
-			enegagementbar.value = m_captionInfo.CurrentEngagementPercentage;
-			engagementPercVal.text = string.Format("{0:0.0}%", m_captionInfo.CurrentEngagementPercentage);
+			EnergyPanelManager.Instance.ConsumeAmmo(m_captainInfo.CurrentAssignmentInfo.AmmoRequired);
+			bool result = m_captainInfo.EngageToAssignment();
+			enegagementbar.value = m_captainInfo.CurrentEngagementPercentage;
+			engagementPercVal.text = string.Format("{0:0.0}%", m_captainInfo.CurrentEngagementPercentage);
 			
 			// A true result is treated as completion: power is recomputed, the completion counter
 			// and fighter honor advance, and the reward popup is queued.
@@ -252,7 +252,7 @@ public class AssignmentEngagementPanel : BasePanel
 				m_CAScrMgr.assignmentEngagementPanel.SetActive(false);
 				m_CAScrMgr.assignmentsList.SetActive(true);
 				m_CAScrMgr.UpdateList();
-				m_CAScrMgr.assignmentRewardPopup.CaptainInfoObj = m_captionInfo;
+				m_CAScrMgr.assignmentRewardPopup.CaptainInfoObj = m_captainInfo;
 				BaseUI.m_menuManager.ShowPopupInQueue(m_CAScrMgr.assignmentRewardPopup);
 				
 				LocalNotification.CancelNotification(eLocalNotifcationType.AssignmentFailed, 0);
@@ -280,7 +280,7 @@ public class AssignmentEngagementPanel : BasePanel
 		{
 			// The deploy count is the shortfall, with a minimum of 1. Required 5 with 2 owned
 			// gives 3; with 7 owned it gives 1.
-			int unitCount = m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[unitIndex].RequiredQty - m_unitInfoList[unitIndex].OwnedQty;
+			int unitCount = m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[unitIndex].RequiredQty - m_unitInfoList[unitIndex].OwnedQty;
 			if(unitCount <=0)
 			{
 				unitCount = 1;
@@ -340,14 +340,14 @@ public class AssignmentEngagementPanel : BasePanel
 		m_CAScrMgr.moreUnitsPopup.UnitInfoListObj.Clear();
 		m_CAScrMgr.moreUnitsPopup.UnitQtyList.Clear();
 		
-		for(int i = 0; i < m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; i++)
+		for(int i = 0; i < m_captainInfo.CurrentAssignmentInfo.RequiredUnitList.Count; i++)
 		{
-			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID]; 
+			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].UnitID]; 
 			
-			if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty > unitInfo.OwnedQty)
+			if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty > unitInfo.OwnedQty)
 			{
 				m_CAScrMgr.moreUnitsPopup.UnitInfoListObj.Add(unitInfo);
-				m_CAScrMgr.moreUnitsPopup.UnitQtyList.Add(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty - unitInfo.OwnedQty);
+				m_CAScrMgr.moreUnitsPopup.UnitQtyList.Add(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[i].RequiredQty - unitInfo.OwnedQty);
 				result = false;
 			}
 		}

@@ -15,7 +15,7 @@ public class CaptainAssignmentPanel : BasePanel
 	[SerializeField]
 	private Text timeToCompleteTxt, xpRewardVal, cashRewardVal, goldRewardVal, skillRewardVal;
 	public CountDownTimer nextAssignmentTimer;
-	private CaptainInfo m_captionInfo;
+	private CaptainInfo m_captainInfo;
 	private List<UnitInfo> m_unitInfoList = new List<UnitInfo>();
 	private CaptainsAssignmentsScreenManager m_CAScrMgr;
 	private long m_assignmentAboutToExpireNotiOffsetTime;
@@ -49,7 +49,7 @@ public class CaptainAssignmentPanel : BasePanel
 		{
 			if(nextAssignmentTimer.IsActive)
 			{
-				long nextAssignmetTime = m_captionInfo.NextAssignmentWaitTime;
+				long nextAssignmetTime = m_captainInfo.NextAssignmentWaitTime;
 				if(nextAssignmetTime > 0)
 				{
 					nextAssignmentTimer.SetTime(nextAssignmetTime,LangaugesTextManager.Instance.GetTextById("custom_next_assignment_time_txt"));
@@ -72,17 +72,17 @@ public class CaptainAssignmentPanel : BasePanel
 	public override void UpdatePanel()
 	{
 		FillRequiredUnitDetails();
-		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captionInfo.CurrentAssignmentNumber);
-		timeToCompleteTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_time_limit_txt"), Utility.FormatTime(m_captionInfo.CurrentAssignmentInfo.TimeToComplete));
-		xpRewardVal.text = string.Format("#XP {0}", m_captionInfo.CurrentAssignmentInfo.XPReward);
-		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.CashReward, 2));
-		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.GoldReward, 2));
-		skillRewardVal.text = string.Format("#SKILL {0}", m_captionInfo.CurrentAssignmentInfo.SkillPointsReward);
-		rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
+		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captainInfo.CurrentAssignmentNumber);
+		timeToCompleteTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_time_limit_txt"), Utility.FormatTime(m_captainInfo.CurrentAssignmentInfo.TimeToComplete));
+		xpRewardVal.text = string.Format("#XP {0}", m_captainInfo.CurrentAssignmentInfo.XPReward);
+		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captainInfo.CurrentAssignmentInfo.CashReward, 2));
+		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captainInfo.CurrentAssignmentInfo.GoldReward, 2));
+		skillRewardVal.text = string.Format("#SKILL {0}", m_captainInfo.CurrentAssignmentInfo.SkillPointsReward);
+		rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
 		defeatedPanel.SetActive (false);
 		nextAssignmentTimerPanel.SetActive (false);
 
-		if(m_captionInfo.IsOwn)
+		if(m_captainInfo.IsOwn)
 		{
 			engagePanel.SetActive (true);
 			lockPanel.SetActive (false);
@@ -95,17 +95,17 @@ public class CaptainAssignmentPanel : BasePanel
 			assignmentImg.material = null;
 			vsImg.material = null;
 
-			if(m_captionInfo.IsNextAssignmentWaitActive)
+			if(m_captainInfo.IsNextAssignmentWaitActive)
 			{
 				engagePanel.SetActive (false);
 				nextAssignmentTimerPanel.SetActive (true);
 				nextAssignmentTimer.AddListner (NextAssignmentWaitTimeUp);
-				nextAssignmentTimer.SetTime(m_captionInfo.NextAssignmentWaitTime,LangaugesTextManager.Instance.GetTextById("custom_next_assignment_time_txt"));
+				nextAssignmentTimer.SetTime(m_captainInfo.NextAssignmentWaitTime,LangaugesTextManager.Instance.GetTextById("custom_next_assignment_time_txt"));
 			}
 
 			// Checked after the wait timer so that max rank wins: the defeated panel hides both
 			// the engage panel and the timer.
-			if(m_captionInfo.IsMaxRank)
+			if(m_captainInfo.IsMaxRank)
 			{
 				defeatedPanel.SetActive (true);
 				engagePanel.SetActive (false);
@@ -116,34 +116,34 @@ public class CaptainAssignmentPanel : BasePanel
 
 	public void FillDetails(CaptainInfo capInfo, CaptainsAssignmentsScreenManager scrMgr)
 	{
-		m_captionInfo = capInfo;
+		m_captainInfo = capInfo;
 		m_CAScrMgr = scrMgr;
-		captainNameTxt.text = string.Format("{0}",m_captionInfo.CaptainName);
-		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captionInfo.CurrentAssignmentNumber);
-		Texture2D img = Resources.Load("images/captains/listing/" + m_captionInfo.CaptainImageName) as Texture2D;
+		captainNameTxt.text = string.Format("{0}",m_captainInfo.CaptainName);
+		assignmentNumberTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captainInfo.CurrentAssignmentNumber);
+		Texture2D img = Resources.Load("images/captains/listing/" + m_captainInfo.CaptainImageName) as Texture2D;
 		if(img != null)
 		{
 			captainImg.sprite = Sprite.Create(img, new Rect(0,0,img.width,img.height), new Vector2(0.5f,0.5f));
 		}
 
-		img = Resources.Load("images/task_bg/assignment_list/" + m_captionInfo.AssignmentImageName) as Texture2D;
+		img = Resources.Load("images/task_bg/assignment_list/" + m_captainInfo.AssignmentImageName) as Texture2D;
 		if(img != null)
 		{
 			assignmentImg.sprite = Sprite.Create(img, new Rect(0,0,img.width,img.height), new Vector2(0.5f,0.5f));
 		}
 		FillRequiredUnitDetails();
 
-		timeToCompleteTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_time_limit_txt"), Utility.FormatTime(m_captionInfo.CurrentAssignmentInfo.TimeToComplete));
-		xpRewardVal.text = string.Format("#XP {0}", m_captionInfo.CurrentAssignmentInfo.XPReward);
-		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.CashReward, 2));
-		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.CurrentAssignmentInfo.GoldReward, 2));
-		skillRewardVal.text = string.Format("#SKILL {0}", m_captionInfo.CurrentAssignmentInfo.SkillPointsReward);
+		timeToCompleteTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_time_limit_txt"), Utility.FormatTime(m_captainInfo.CurrentAssignmentInfo.TimeToComplete));
+		xpRewardVal.text = string.Format("#XP {0}", m_captainInfo.CurrentAssignmentInfo.XPReward);
+		cashRewardVal.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captainInfo.CurrentAssignmentInfo.CashReward, 2));
+		goldRewardVal.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captainInfo.CurrentAssignmentInfo.GoldReward, 2));
+		skillRewardVal.text = string.Format("#SKILL {0}", m_captainInfo.CurrentAssignmentInfo.SkillPointsReward);
 		engagePanel.SetActive (false);
 		lockPanel.SetActive (false);
 		defeatedPanel.SetActive (false);
 		nextAssignmentTimerPanel.SetActive (false);
 
-		if(m_captionInfo.IsOwn)
+		if(m_captainInfo.IsOwn)
 		{
 			engagePanel.SetActive (true);
 			panelImg.material = null;
@@ -153,15 +153,15 @@ public class CaptainAssignmentPanel : BasePanel
 			assignmentImg.material = null;
 			vsImg.material = null;
 
-			if(m_captionInfo.IsNextAssignmentWaitActive)
+			if(m_captainInfo.IsNextAssignmentWaitActive)
 			{
 				engagePanel.SetActive (false);
 				nextAssignmentTimerPanel.SetActive (true);
 				nextAssignmentTimer.AddListner (NextAssignmentWaitTimeUp);
-				nextAssignmentTimer.SetTime(m_captionInfo.NextAssignmentWaitTime,LangaugesTextManager.Instance.GetTextById("custom_next_assignment_time_txt"));
+				nextAssignmentTimer.SetTime(m_captainInfo.NextAssignmentWaitTime,LangaugesTextManager.Instance.GetTextById("custom_next_assignment_time_txt"));
 			}
 
-			if(m_captionInfo.IsMaxRank)
+			if(m_captainInfo.IsMaxRank)
 			{
 				defeatedPanel.SetActive (true);
 				engagePanel.SetActive (false);
@@ -172,7 +172,7 @@ public class CaptainAssignmentPanel : BasePanel
 		else
 		{
 			lockPanel.SetActive (true);
-			lockPanel.transform.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_captain_assignment_unlock_txt"),m_captionInfo.CaptainName);
+			lockPanel.transform.Find("unlock_txt").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_captain_assignment_unlock_txt"),m_captainInfo.CaptainName);
 		}
 
 
@@ -186,9 +186,9 @@ public class CaptainAssignmentPanel : BasePanel
 		m_unitInfoList.Clear();
 		foreach (Transform unit in units)
 			unit.gameObject.SetActive(false);
-		for (int ctr=0; ctr<m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
+		for (int ctr=0; ctr<m_captainInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
 		{
-			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
+			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
 			// Appended in slot order. ShowUnitDeployPopup reads this list by the same slot index.
 			m_unitInfoList.Add(unitInfo);
 			// An active slot is taken as already filled, so only its colours are refreshed. As every
@@ -196,7 +196,7 @@ public class CaptainAssignmentPanel : BasePanel
 			if(units[ctr].gameObject.activeSelf)
 			{
 				// Equal values count as met; only a shortfall turns red.
-				if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel > unitInfo.CurrentLevel)
+				if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel > unitInfo.CurrentLevel)
 				{
 					units[ctr].Find("level_number").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
 				}
@@ -205,7 +205,7 @@ public class CaptainAssignmentPanel : BasePanel
 					units[ctr].Find("level_number").GetComponent<Text>().color = Utility.NATURAL_COLOR;
 				}
 
-				if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty > unitInfo.OwnedQty)
+				if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty > unitInfo.OwnedQty)
 				{
 					units[ctr].Find("qty").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
 				}
@@ -217,10 +217,10 @@ public class CaptainAssignmentPanel : BasePanel
 			else 
 			{
 				units[ctr].gameObject.SetActive(true);
-				units[ctr].Find("level_number").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel);
-				units[ctr].Find("qty").GetComponent<Text>().text = string.Format("{0}", m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty);
+				units[ctr].Find("level_number").GetComponent<Text>().text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_level_number"), m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel);
+				units[ctr].Find("qty").GetComponent<Text>().text = string.Format("{0}", m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty);
 
-				if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel > unitInfo.CurrentLevel)
+				if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel > unitInfo.CurrentLevel)
 				{
 					units[ctr].Find("level_number").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
 				}
@@ -229,7 +229,7 @@ public class CaptainAssignmentPanel : BasePanel
 					units[ctr].Find("level_number").GetComponent<Text>().color = Utility.NATURAL_COLOR;
 				}
 				
-				if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty > unitInfo.OwnedQty)
+				if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty > unitInfo.OwnedQty)
 				{
 					units[ctr].Find("qty").GetComponent<Text>().color = Utility.NEGATIVE_COLOR;
 				}
@@ -254,7 +254,7 @@ public class CaptainAssignmentPanel : BasePanel
 	/// </summary>
 	private void NextAssignmentWaitTimeUp()
 	{
-		if(m_captionInfo.IsNextAssignmentWaitActive ==  false)
+		if(m_captainInfo.IsNextAssignmentWaitActive ==  false)
 		{
 			engagePanel.SetActive (true);
 			nextAssignmentTimerPanel.SetActive (false);
@@ -280,17 +280,17 @@ public class CaptainAssignmentPanel : BasePanel
 		// if energy count = 0 then show info popup to refill energy
 		if(EnergyManager.Instance.AmmoObj.CurrentEnergyCount > 0)
 		{
-			m_captionInfo.IsAttackActive = true;
+			m_captainInfo.IsAttackActive = true;
 			m_CAScrMgr.assignmentEngagementPanel.gameObject.SetActive(true);
-			m_CAScrMgr.assignmentEngagementPanel.GetComponent<AssignmentEngagementPanel>().FillDetails(m_captionInfo, this, m_CAScrMgr);
+			m_CAScrMgr.assignmentEngagementPanel.GetComponent<AssignmentEngagementPanel>().FillDetails(m_captainInfo, this, m_CAScrMgr);
 			m_CAScrMgr.assignmentsList.SetActive(false);
 			// The failure reminder fires one time unit after the assignment runs out. For example,
 			// a TimeRemaining of 3600 schedules it at 3601.
-			LocalNotification.ScheduleNotification(eLocalNotifcationType.AssignmentFailed, m_captionInfo.TimeRemaining + 1, string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captionInfo.CurrentAssignmentNumber), 0);
+			LocalNotification.ScheduleNotification(eLocalNotifcationType.AssignmentFailed, m_captainInfo.TimeRemaining + 1, string.Format(LangaugesTextManager.Instance.GetTextById("custom_assignment_number"), m_captainInfo.CurrentAssignmentNumber), 0);
 
 			// For example, 3600 remaining with an offset of 600 gives a delay of 3000. An offset
 			// at or above TimeRemaining gives zero or less.
-			long aboutToExpireNotiDelay = m_captionInfo.TimeRemaining - m_assignmentAboutToExpireNotiOffsetTime;
+			long aboutToExpireNotiDelay = m_captainInfo.TimeRemaining - m_assignmentAboutToExpireNotiOffsetTime;
 			LocalNotification.ScheduleNotification(eLocalNotifcationType.AssignmentAboutToExpire, aboutToExpireNotiDelay, string.Empty, 0);
 
 			if(FTUEConfigManager.Instance.IsFTUECompleted == false)
@@ -311,7 +311,7 @@ public class CaptainAssignmentPanel : BasePanel
 	{
 		SoundController.Instance.PlayClip(eSoundType.Click);
 		BaseUI.m_menuManager.leadersScr.backScreenObj = m_CAScrMgr;
-		BaseUI.m_menuManager.leadersScr.captainsListingPanel.ScrollToCaptainId = m_captionInfo.CaptainID;
+		BaseUI.m_menuManager.leadersScr.captainsListingPanel.ScrollToCaptainId = m_captainInfo.CaptainID;
 		BaseUI.m_menuManager.ShowScreen(BaseUI.m_menuManager.leadersScr);
 	}
 
@@ -323,7 +323,7 @@ public class CaptainAssignmentPanel : BasePanel
 		{
 			// This is the shortfall, with a minimum of 1. Needing 10 and owning 7 gives 3; owning
 			// 12 gives 1.
-			int unitCount = m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty - m_unitInfoList[ctr].OwnedQty;
+			int unitCount = m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty - m_unitInfoList[ctr].OwnedQty;
 			if(unitCount <= 0)
 				unitCount = 1;
 
@@ -379,14 +379,14 @@ public class CaptainAssignmentPanel : BasePanel
 		
 		m_CAScrMgr.upgradeUnitsPopup.UnitInfoListObj.Clear();
 		m_CAScrMgr.upgradeUnitsPopup.UnitLevelList.Clear();
-		for (int ctr=0; ctr<m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
+		for (int ctr=0; ctr<m_captainInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
 		{
-			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
+			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
 			
-			if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel > unitInfo.CurrentLevel)
+			if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel > unitInfo.CurrentLevel)
 			{
 				m_CAScrMgr.upgradeUnitsPopup.UnitInfoListObj.Add(unitInfo);
-				m_CAScrMgr.upgradeUnitsPopup.UnitLevelList.Add(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel);
+				m_CAScrMgr.upgradeUnitsPopup.UnitLevelList.Add(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredLevel);
 				enoughReq = false;
 			}
 		}
@@ -405,14 +405,14 @@ public class CaptainAssignmentPanel : BasePanel
 		m_CAScrMgr.moreUnitsPopup.UnitInfoListObj.Clear();
 		m_CAScrMgr.moreUnitsPopup.UnitQtyList.Clear();
 		
-		for (int ctr=0; ctr<m_captionInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
+		for (int ctr=0; ctr<m_captainInfo.CurrentAssignmentInfo.RequiredUnitList.Count; ctr++) 
 		{
-			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
-			if(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty > unitInfo.OwnedQty)
+			UnitInfo unitInfo = MyProfile.Instance.UnitMgrObj.AllUnitList[m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].UnitID];
+			if(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty > unitInfo.OwnedQty)
 			{
 				m_CAScrMgr.moreUnitsPopup.UnitInfoListObj.Add(unitInfo);
 				// This is the missing count. Needing 10 and owning 4 adds 6.
-				m_CAScrMgr.moreUnitsPopup.UnitQtyList.Add(m_captionInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty - unitInfo.OwnedQty);
+				m_CAScrMgr.moreUnitsPopup.UnitQtyList.Add(m_captainInfo.CurrentAssignmentInfo.RequiredUnitList[ctr].RequiredQty - unitInfo.OwnedQty);
 				enoughReq = false;
 			}
 		}

@@ -14,7 +14,7 @@ public class CaptainPanel : BasePanel
 	public GameObject lockPanel;
 	public Text unlockTxt;
 
-	private CaptainInfo m_captionInfo;
+	private CaptainInfo m_captainInfo;
 	private CaptainsListingPanel m_captainsListingPanel;
 
 	void Awake () 
@@ -40,26 +40,26 @@ public class CaptainPanel : BasePanel
 	/// </summary>
 	public override void UpdatePanel()
 	{
-		rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
-		influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captionInfo.CurrentRankInfo.InfluencingPercentage, m_captionInfo.InfluencingFactor.InflueningStat.ToString(), m_captionInfo.InfluencingFactor.InfluencingCommandType.ToString());
-		commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captionInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captionInfo.CurrentRankInfo.CommmandCapacity, 2));
+		rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
+		influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captainInfo.CurrentRankInfo.InfluencingPercentage, m_captainInfo.InfluencingFactor.InflueningStat.ToString(), m_captainInfo.InfluencingFactor.InfluencingCommandType.ToString());
+		commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captainInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captainInfo.CurrentRankInfo.CommmandCapacity, 2));
 
 		// A player level equal to UnlockPlayerLevel counts as unlocked.
-		if(m_captionInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
+		if(m_captainInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
 		{
 			detailPanel.SetActive (true);
 			lockPanel.SetActive (false);
 			panelImg.material = null;
 			headerImg.material = null;
 			captainImg.material = null;
-			if(m_captionInfo.IsOwn)
+			if(m_captainInfo.IsOwn)
 			{
 				rankupPanel.SetActive (true);
 				recruitPanel.SetActive (false);
 				// The cost set in FillDetails is shown only before recruiting.
 				costTxt.gameObject.SetActive (false);
 				// At max rank, the rank-up button gives way to the maxed label.
-				if(m_captionInfo.IsMaxRank)
+				if(m_captainInfo.IsMaxRank)
 				{
 					rankUpBtn.SetActive(false);
 					maxedTxt.SetActive(true);
@@ -79,20 +79,20 @@ public class CaptainPanel : BasePanel
 	}
 	public void FillDetails(CaptainInfo capInfo, CaptainsListingPanel listingPanel)
 	{
-		m_captionInfo = capInfo;
+		m_captainInfo = capInfo;
 		m_captainsListingPanel = listingPanel;
-		captainNameTxt.text = m_captionInfo.CaptainName;
-		Texture2D img = Resources.Load("images/captains/listing/" + m_captionInfo.CaptainImageName) as Texture2D;
+		captainNameTxt.text = m_captainInfo.CaptainName;
+		Texture2D img = Resources.Load("images/captains/listing/" + m_captainInfo.CaptainImageName) as Texture2D;
 		if(img != null)
 		{
 			captainImg.sprite = Sprite.Create(img, new Rect(0,0,img.width,img.height), new Vector2(0.5f,0.5f));
 		}
-		rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
-		influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captionInfo.CurrentRankInfo.InfluencingPercentage, m_captionInfo.InfluencingFactor.InflueningStat.ToString(), m_captionInfo.InfluencingFactor.InfluencingCommandType.ToString());
-		commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captionInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captionInfo.CurrentRankInfo.CommmandCapacity, 2));
-		costTxt.text = string.Format("#CASH {0}",Utility.FormatNumber(m_captionInfo.RecruitAndUpgradeCost, 2));
+		rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
+		influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captainInfo.CurrentRankInfo.InfluencingPercentage, m_captainInfo.InfluencingFactor.InflueningStat.ToString(), m_captainInfo.InfluencingFactor.InfluencingCommandType.ToString());
+		commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captainInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captainInfo.CurrentRankInfo.CommmandCapacity, 2));
+		costTxt.text = string.Format("#CASH {0}",Utility.FormatNumber(m_captainInfo.RecruitAndUpgradeCost, 2));
 
-		if(m_captionInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
+		if(m_captainInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
 		{
 			detailPanel.SetActive (true);
 			lockPanel.SetActive (false);
@@ -100,12 +100,12 @@ public class CaptainPanel : BasePanel
 			headerImg.material = null;
 			captainImg.material = null;
 			
-			if(m_captionInfo.IsOwn)
+			if(m_captainInfo.IsOwn)
 			{
 				rankupPanel.SetActive (true);
 				recruitPanel.SetActive (false);
 				costTxt.gameObject.SetActive (false);
-				if(m_captionInfo.IsMaxRank)
+				if(m_captainInfo.IsMaxRank)
 				{
 					rankUpBtn.SetActive(false);
 					maxedTxt.SetActive(true);
@@ -126,7 +126,7 @@ public class CaptainPanel : BasePanel
 		{
 			detailPanel.SetActive (false);
 			lockPanel.SetActive (true);
-			unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"),m_captionInfo.UnlockPlayerLevel);
+			unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"),m_captainInfo.UnlockPlayerLevel);
 		}
 	}
 
@@ -152,7 +152,7 @@ public class CaptainPanel : BasePanel
 	
 	public void InfoBtnDelegate()
 	{
-		m_captainsListingPanel.captainPopup.CaptainInfoObj = m_captionInfo;
+		m_captainsListingPanel.captainPopup.CaptainInfoObj = m_captainInfo;
 		m_captainsListingPanel.captainPopup.BasePanelObj = this;
 		m_captainsListingPanel.captainPopup.CaptainsListingPanelObj = m_captainsListingPanel;
 		BaseUI.m_menuManager.ShowPopupInQueue(m_captainsListingPanel.captainPopup);

@@ -27,7 +27,7 @@ public class CaptainPopup : BasePopup
 	public Text unlockTxt;
 	public Text rankupUnlockTxt;
 
-	private CaptainInfo m_captionInfo;
+	private CaptainInfo m_captainInfo;
 	private BasePanel m_basePanel;
 	private CaptainsListingPanel m_captainsListingPanel;
 	#endregion
@@ -51,13 +51,13 @@ public class CaptainPopup : BasePopup
 	void OnEnable()
 	{
 		base.OnEnable();
-		Texture2D _captainTexture = Resources.Load("images/captains/popup/" + m_captionInfo.CaptainImageName) as Texture2D;
+		Texture2D _captainTexture = Resources.Load("images/captains/popup/" + m_captainInfo.CaptainImageName) as Texture2D;
 		if (_captainTexture != null)
 		{
 			captainImage.sprite = Sprite.Create(_captainTexture, new Rect(0f, 0f, _captainTexture.width, _captainTexture.height), new Vector2(0.5f, 0.5f));
 		}
 
-		captainNameTxt.text = m_captionInfo.CaptainName;
+		captainNameTxt.text = m_captainInfo.CaptainName;
 		UpdateDetailInfo();
 	}
 
@@ -66,9 +66,9 @@ public class CaptainPopup : BasePopup
 	/// </summary>
 	void UpdateDetailInfo()
 	{
-		rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
-		influencingDetailTxt.SetNumber(m_captionInfo.CurrentRankInfo.InfluencingPercentage, string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), "{0}", m_captionInfo.InfluencingFactor.InflueningStat.ToString(), m_captionInfo.InfluencingFactor.InfluencingCommandType.ToString()));
-		commandCapacityStatsValTxt.SetNumber(m_captionInfo.CurrentRankInfo.CommmandCapacity, string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captionInfo.CaptainCommandType.ToString(), "#POPULATION", "{0}"));
+		rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
+		influencingDetailTxt.SetNumber(m_captainInfo.CurrentRankInfo.InfluencingPercentage, string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), "{0}", m_captainInfo.InfluencingFactor.InflueningStat.ToString(), m_captainInfo.InfluencingFactor.InfluencingCommandType.ToString()));
+		commandCapacityStatsValTxt.SetNumber(m_captainInfo.CurrentRankInfo.CommmandCapacity, string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captainInfo.CaptainCommandType.ToString(), "#POPULATION", "{0}"));
 		unlockPanel.SetActive(false);
 		maxRankPanel.SetActive(false);
 		recruitBtn.SetActive(false);
@@ -76,21 +76,21 @@ public class CaptainPopup : BasePopup
 		rankUpUnlockPanel.SetActive(false);
 		costTxt.gameObject.SetActive(false);
 		rankValTxt.gameObject.SetActive(false);
-		if (m_captionInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
+		if (m_captainInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
 		{
-			costTxt.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captionInfo.RecruitAndUpgradeCost, 2));
-			if (m_captionInfo.IsOwn)
+			costTxt.text = string.Format("#CASH {0}", Utility.FormatNumber(m_captainInfo.RecruitAndUpgradeCost, 2));
+			if (m_captainInfo.IsOwn)
 			{
 				rankValTxt.gameObject.SetActive(true);
-				if (m_captionInfo.IsMaxRank)
+				if (m_captainInfo.IsMaxRank)
 				{
 					maxRankPanel.SetActive(true);
-					reachedMaxRankTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_captain_reached_high_rank"), m_captionInfo.CaptainName);
+					reachedMaxRankTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_captain_reached_high_rank"), m_captainInfo.CaptainName);
 				}
-				else if (m_captionInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
+				else if (m_captainInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
 				{
 					rankUpUnlockPanel.SetActive(true);
-					rankupUnlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captionInfo.NextRankInfo.UnlockPlayerLevel);
+					rankupUnlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captainInfo.NextRankInfo.UnlockPlayerLevel);
 				}
 				else
 				{
@@ -107,7 +107,7 @@ public class CaptainPopup : BasePopup
 		else
 		{
 			unlockPanel.SetActive(true);
-			unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captionInfo.UnlockPlayerLevel);
+			unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captainInfo.UnlockPlayerLevel);
 		}
 	}
 	#endregion
@@ -115,8 +115,8 @@ public class CaptainPopup : BasePopup
 	#region Properties
 	public CaptainInfo CaptainInfoObj
 	{
-		get { return m_captionInfo; }
-		set { m_captionInfo = value; }
+		get { return m_captainInfo; }
+		set { m_captainInfo = value; }
 	}
 
 	public BasePanel BasePanelObj
@@ -152,13 +152,13 @@ public class CaptainPopup : BasePopup
 	/// </summary>
 	void RecruitUsingCash()
 	{
-		long _cost = m_captionInfo.RecruitAndUpgradeCost;
+		long _cost = m_captainInfo.RecruitAndUpgradeCost;
 		MyProfile.Instance.CurrencyBalance.SubtrackCash(_cost);
 		TopPanelManager.Instance.UpdateCashPanel();
-		m_captionInfo.Recruit();
+		m_captainInfo.Recruit();
 		UpdateAfterChange();
 		List<Parameter> _parameterList = new List<Parameter>();
-		_parameterList.Add(new Parameter("CaptainID", m_captionInfo.CaptainID));
+		_parameterList.Add(new Parameter("CaptainID", m_captainInfo.CaptainID));
 		_parameterList.Add(new Parameter("CashSpent", _cost));
 		CustomAnalyticsEvent.LogEvent("CaptainRecruit", _parameterList);
 	}
@@ -169,14 +169,14 @@ public class CaptainPopup : BasePopup
 	/// </summary>
 	void RankUpUsingCash()
 	{
-		long _cost = m_captionInfo.RecruitAndUpgradeCost;
-		if (m_captionInfo.Upgrade())
+		long _cost = m_captainInfo.RecruitAndUpgradeCost;
+		if (m_captainInfo.Upgrade())
 		{
 			MyProfile.Instance.CurrencyBalance.SubtrackCash(_cost);
 			TopPanelManager.Instance.UpdateCashPanel();
 			UpdateAfterChange();
 			List<Parameter> _parameterList = new List<Parameter>();
-			_parameterList.Add(new Parameter("CaptainID", m_captionInfo.CaptainID));
+			_parameterList.Add(new Parameter("CaptainID", m_captainInfo.CaptainID));
 			_parameterList.Add(new Parameter("CashSpent", _cost));
 			CustomAnalyticsEvent.LogEvent("CaptainUpgraded", _parameterList);
 		}
@@ -188,7 +188,7 @@ public class CaptainPopup : BasePopup
 	/// </summary>
 	void PayWithCash(System.Action action)
 	{
-		long _cost = m_captionInfo.RecruitAndUpgradeCost;
+		long _cost = m_captainInfo.RecruitAndUpgradeCost;
 		if (MyProfile.Instance.CurrencyBalance.BalanceCash >= _cost)
 		{
 			action();

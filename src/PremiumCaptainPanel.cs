@@ -27,7 +27,7 @@ public class PremiumCaptainPanel : BasePanel
     public GameObject lockRankupBtn;
     public GameObject maxedTxt;
 
-    CaptainInfo m_captionInfo;
+    CaptainInfo m_captainInfo;
     CaptainsListingPanel m_captainsListingPanel;
 
     void Awake()
@@ -52,11 +52,11 @@ public class PremiumCaptainPanel : BasePanel
     /// </summary>
     public override void UpdatePanel()
     {
-        rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
-        influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captionInfo.CurrentRankInfo.InfluencingPercentage, m_captionInfo.InfluencingFactor.InflueningStat.ToString(), m_captionInfo.InfluencingFactor.InfluencingCommandType.ToString());
-        commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captionInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captionInfo.CurrentRankInfo.CommmandCapacity, 2));
-        costTxt.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.RecruitAndUpgradeCost, 2));
-        if (m_captionInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
+        rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
+        influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captainInfo.CurrentRankInfo.InfluencingPercentage, m_captainInfo.InfluencingFactor.InflueningStat.ToString(), m_captainInfo.InfluencingFactor.InfluencingCommandType.ToString());
+        commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captainInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captainInfo.CurrentRankInfo.CommmandCapacity, 2));
+        costTxt.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captainInfo.RecruitAndUpgradeCost, 2));
+        if (m_captainInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
         {
             detailPanel.SetActive(true);
             lockPanel.SetActive(false);
@@ -66,13 +66,13 @@ public class PremiumCaptainPanel : BasePanel
             headerImg.material = null;
             captainBgImg.material = null;
             captainImg.material = null;
-            if (m_captionInfo.IsOwn)
+            if (m_captainInfo.IsOwn)
             {
                 rankupPanel.SetActive(true);
                 recruitPanel.SetActive(false);
                 // At max rank, the cost and both rank-up buttons are hidden and the maxed label is
                 // shown.
-                if (m_captionInfo.IsMaxRank)
+                if (m_captainInfo.IsMaxRank)
                 {
                     costTxt.gameObject.SetActive(false);
                     lockRankupBtn.SetActive(false);
@@ -85,7 +85,7 @@ public class PremiumCaptainPanel : BasePanel
                     // The rank-up button stays locked while the next rank needs a higher player
                     // level than the current one. For example, if the next rank needs level 12 and
                     // the player is level 10, it stays locked.
-                    if (m_captionInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
+                    if (m_captainInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
                     {
                         lockRankupBtn.SetActive(true);
                         rankupBtn.SetActive(false);
@@ -110,20 +110,20 @@ public class PremiumCaptainPanel : BasePanel
     /// </summary>
     public void FillDetails(CaptainInfo capInfo , CaptainsListingPanel listingPanel)
     {
-        m_captionInfo = capInfo;
+        m_captainInfo = capInfo;
         m_captainsListingPanel = listingPanel;
-        captainNameTxt.text = m_captionInfo.CaptainName;
-        Texture2D captainImgData = Resources.Load("images/captains/listing/" + m_captionInfo.CaptainImageName) as Texture2D;
+        captainNameTxt.text = m_captainInfo.CaptainName;
+        Texture2D captainImgData = Resources.Load("images/captains/listing/" + m_captainInfo.CaptainImageName) as Texture2D;
         if (captainImgData != null)
         {
 			captainImg.sprite = Sprite.Create(captainImgData, new Rect(0, 0, captainImgData.width, captainImgData.height), new Vector2(0.5f, 0.5f));
         }
         
-        influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captionInfo.CurrentRankInfo.InfluencingPercentage, m_captionInfo.InfluencingFactor.InflueningStat.ToString(), m_captionInfo.InfluencingFactor.InfluencingCommandType.ToString());
-        commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captionInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captionInfo.CurrentRankInfo.CommmandCapacity, 2));
-        rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
-        costTxt.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.RecruitAndUpgradeCost, 2));
-        if (m_captionInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
+        influencingDetailTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), m_captainInfo.CurrentRankInfo.InfluencingPercentage, m_captainInfo.InfluencingFactor.InflueningStat.ToString(), m_captainInfo.InfluencingFactor.InfluencingCommandType.ToString());
+        commandCapacityTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captainInfo.CaptainCommandType.ToString(), "#POPULATION", Utility.FormatNumber(m_captainInfo.CurrentRankInfo.CommmandCapacity, 2));
+        rankUpTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
+        costTxt.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captainInfo.RecruitAndUpgradeCost, 2));
+        if (m_captainInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
         {
             detailPanel.SetActive(true);
             lockPanel.SetActive(false);
@@ -131,11 +131,11 @@ public class PremiumCaptainPanel : BasePanel
             headerImg.material = null;
             captainBgImg.material = null;
             captainImg.material = null;
-            if (m_captionInfo.IsOwn)
+            if (m_captainInfo.IsOwn)
             {
                 rankupPanel.SetActive(true);
                 recruitPanel.SetActive(false);
-                if (m_captionInfo.IsMaxRank)
+                if (m_captainInfo.IsMaxRank)
                 {
                     costTxt.gameObject.SetActive(false);
                     lockRankupBtn.SetActive(false);
@@ -145,7 +145,7 @@ public class PremiumCaptainPanel : BasePanel
                 else
                 {
                     maxedTxt.SetActive(false);
-                    if (m_captionInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
+                    if (m_captainInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
                     {
                         lockRankupBtn.SetActive(true);
                         rankupBtn.SetActive(false);
@@ -167,7 +167,7 @@ public class PremiumCaptainPanel : BasePanel
         {
             detailPanel.SetActive(false);
             lockPanel.SetActive(true);
-            unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captionInfo.UnlockPlayerLevel);
+            unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captainInfo.UnlockPlayerLevel);
         }
     }
     
@@ -177,7 +177,7 @@ public class PremiumCaptainPanel : BasePanel
     public void RecruitDelegate()
     {
         SoundController.Instance.PlayClip(eSoundType.Click);
-        m_captainsListingPanel.premiumCaptainPopup.CaptainInfoObj = m_captionInfo;
+        m_captainsListingPanel.premiumCaptainPopup.CaptainInfoObj = m_captainInfo;
         m_captainsListingPanel.premiumCaptainPopup.BasePanelObj = this;
         BaseUI.m_menuManager.ShowPopupInQueue(m_captainsListingPanel.premiumCaptainPopup);
     }

@@ -25,7 +25,7 @@ public class PremiumCaptainPopup : BasePopup
     public Text unlockTxt;
     public Text rankupUnlockTxt;
 
-    private CaptainInfo m_captionInfo;
+    private CaptainInfo m_captainInfo;
     private BasePanel m_basePanel;
     #endregion
     
@@ -48,24 +48,24 @@ public class PremiumCaptainPopup : BasePopup
     void OnEnable()
     {
         base.OnEnable();
-        Texture2D _captainTexture = Resources.Load("images/captains/popup/" + m_captionInfo.CaptainImageName) as Texture2D;
+        Texture2D _captainTexture = Resources.Load("images/captains/popup/" + m_captainInfo.CaptainImageName) as Texture2D;
         if (_captainTexture != null)
         {
             captainImage.sprite = Sprite.Create(_captainTexture, new Rect(0f, 0f, _captainTexture.width, _captainTexture.height), new Vector2(0.5f, 0.5f));
         }
 
-        captainNameTxt.text = m_captionInfo.CaptainName;
+        captainNameTxt.text = m_captainInfo.CaptainName;
         UpdateDetailInfo();
     }
 
     void UpdateDetailInfo()
     {
-        rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captionInfo.CurrentRank);
+        rankValTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_rank_txt"), m_captainInfo.CurrentRank);
         // A literal "{0}" is passed as the first argument so the result keeps a slot that
         // SetNumber fills with the percentage.
-        influencingDetailTxt.SetNumber(m_captionInfo.CurrentRankInfo.InfluencingPercentage, string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), "{0}", m_captionInfo.InfluencingFactor.InflueningStat.ToString(), m_captionInfo.InfluencingFactor.InfluencingCommandType.ToString()));
+        influencingDetailTxt.SetNumber(m_captainInfo.CurrentRankInfo.InfluencingPercentage, string.Format(LangaugesTextManager.Instance.GetTextById("cust_influencing_detail_txt"), "{0}", m_captainInfo.InfluencingFactor.InflueningStat.ToString(), m_captainInfo.InfluencingFactor.InfluencingCommandType.ToString()));
         // Same approach, but here the number's slot is the third placeholder.
-        commandCapacityStatsValTxt.SetNumber(m_captionInfo.CurrentRankInfo.CommmandCapacity, string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captionInfo.CaptainCommandType.ToString(), "#POPULATION", "{0}"));
+        commandCapacityStatsValTxt.SetNumber(m_captainInfo.CurrentRankInfo.CommmandCapacity, string.Format(LangaugesTextManager.Instance.GetTextById("custom_command_capacity_txt"), m_captainInfo.CaptainCommandType.ToString(), "#POPULATION", "{0}"));
         // Everything is hidden first. The branches below then show one state: locked, max rank,
         // next rank locked, rank-up, or recruit.
         unlockPanel.SetActive(false);
@@ -77,22 +77,22 @@ public class PremiumCaptainPopup : BasePopup
         rankValTxt.gameObject.SetActive(false);
         // The cost text is set for every unlocked captain but made visible only in the recruit and
         // rank-up states.
-        if (m_captionInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
+        if (m_captainInfo.UnlockPlayerLevel <= PlayerLevelManager.Instance.CurrentPlayerLevel)
         {
-            costTxt.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captionInfo.RecruitAndUpgradeCost, 2));
-            if (m_captionInfo.IsOwn)
+            costTxt.text = string.Format("#GOLD {0}", Utility.FormatNumber(m_captainInfo.RecruitAndUpgradeCost, 2));
+            if (m_captainInfo.IsOwn)
             {
                 rankValTxt.gameObject.SetActive(true);
                 // NextRankInfo is read only when the captain is not at max rank.
-                if (m_captionInfo.IsMaxRank)
+                if (m_captainInfo.IsMaxRank)
                 {
                     maxRankPanel.SetActive(true);
-                    reachedMaxRankTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_captain_reached_high_rank"), m_captionInfo.CaptainName);
+                    reachedMaxRankTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("cust_captain_reached_high_rank"), m_captainInfo.CaptainName);
                 }
-                else if(m_captionInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
+                else if(m_captainInfo.NextRankInfo.UnlockPlayerLevel > PlayerLevelManager.Instance.CurrentPlayerLevel)
                 {
                     rankUpUnlockPanel.SetActive(true);
-                    rankupUnlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captionInfo.NextRankInfo.UnlockPlayerLevel);
+                    rankupUnlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captainInfo.NextRankInfo.UnlockPlayerLevel);
                 }
                 else
                 {
@@ -109,7 +109,7 @@ public class PremiumCaptainPopup : BasePopup
         else
         {
             unlockPanel.SetActive(true);
-            unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captionInfo.UnlockPlayerLevel);
+            unlockTxt.text = string.Format(LangaugesTextManager.Instance.GetTextById("custom_unlock_at_player_level"), m_captainInfo.UnlockPlayerLevel);
         }
     }
     #endregion
@@ -119,11 +119,11 @@ public class PremiumCaptainPopup : BasePopup
     {
         get
         {
-            return m_captionInfo;
+            return m_captainInfo;
         }
         set
         {
-            m_captionInfo = value;
+            m_captainInfo = value;
         }
     }
 
@@ -143,13 +143,13 @@ public class PremiumCaptainPopup : BasePopup
     public void RecruitDelegate()
     {
         SoundController.Instance.PlayClip(eSoundType.Click);
-        long _cost = m_captionInfo.RecruitAndUpgradeCost;
+        long _cost = m_captainInfo.RecruitAndUpgradeCost;
         // When recruiting, gold is deducted before Recruit and before the stats are recomputed.
         if(MyProfile.Instance.CurrencyBalance.BalanceGold >= _cost)
         {
             MyProfile.Instance.CurrencyBalance.SubtrackGold(_cost);
             TopPanelManager.Instance.UpdateGoldPanel();
-            m_captionInfo.Recruit();
+            m_captainInfo.Recruit();
             // A new captain changes the unit influencing percentages, so they are rebuilt before
             // the power display is refreshed.
             MyProfile.Instance.UnitMgrObj.SetupInfluencingPercetage(MyProfile.Instance.CaptainsMgrObj, MyProfile.Instance.MercenariesMgrObj, MyProfile.Instance.StatsObj.AttackBonus, MyProfile.Instance.StatsObj.DefenseBonus, MyProfile.Instance.StatsObj.HealthBonus, MyProfile.Instance.MilitaryDrillsMgrObj);
@@ -159,7 +159,7 @@ public class PremiumCaptainPopup : BasePopup
             UpdateDetailInfo();
             m_basePanel.UpdatePanel();
             List<Parameter> _parameterList = new List<Parameter>();
-            _parameterList.Add(new Parameter("CaptainID", m_captionInfo.CaptainID));
+            _parameterList.Add(new Parameter("CaptainID", m_captainInfo.CaptainID));
             _parameterList.Add(new Parameter("GoldSpent", _cost));
             CustomAnalyticsEvent.LogEvent("CaptainRecruit", _parameterList);
         }
@@ -178,12 +178,12 @@ public class PremiumCaptainPopup : BasePopup
     public void UpgradeDelegate()
     {
         SoundController.Instance.PlayClip(eSoundType.Click);
-        long _cost = m_captionInfo.RecruitAndUpgradeCost;
+        long _cost = m_captainInfo.RecruitAndUpgradeCost;
         if (MyProfile.Instance.CurrencyBalance.BalanceGold >= _cost)
         {
             // Unlike recruiting, gold is charged only after Upgrade succeeds. If it returns false,
             // nothing is charged, refreshed or logged.
-            if (m_captionInfo.Upgrade())
+            if (m_captainInfo.Upgrade())
             {
                 MyProfile.Instance.UnitMgrObj.SetupInfluencingPercetage(MyProfile.Instance.CaptainsMgrObj, MyProfile.Instance.MercenariesMgrObj, MyProfile.Instance.StatsObj.AttackBonus, MyProfile.Instance.StatsObj.DefenseBonus, MyProfile.Instance.StatsObj.HealthBonus, MyProfile.Instance.MilitaryDrillsMgrObj);
                 TopPanelManager.Instance.UpdatePower();
@@ -192,7 +192,7 @@ public class PremiumCaptainPopup : BasePopup
                 UpdateDetailInfo();
                 m_basePanel.UpdatePanel();
                 List<Parameter> _parameterList = new List<Parameter>();
-                _parameterList.Add(new Parameter("CaptainID", m_captionInfo.CaptainID));
+                _parameterList.Add(new Parameter("CaptainID", m_captainInfo.CaptainID));
                 _parameterList.Add(new Parameter("GoldSpent", _cost));
                 CustomAnalyticsEvent.LogEvent("CaptainUpgraded", _parameterList);
             }
