@@ -24,7 +24,7 @@ public class CountUpTimer : MonoBehaviour
         StopAllCoroutines();
         m_timeInSeconds = secs;
         if (gameObject.activeInHierarchy)
-            StartCoroutine(UpdateCountDownTime());
+            StartCoroutine(UpdateCountUpTime());
     }
 
     public void SetTime(long secs)
@@ -32,7 +32,7 @@ public class CountUpTimer : MonoBehaviour
         StopAllCoroutines();
         m_timeInSeconds = secs;
         if (gameObject.activeInHierarchy)
-            StartCoroutine(UpdateCountDownTime());
+            StartCoroutine(UpdateCountUpTime());
     }
 
     public void SetTime(long secs, string formatedText)
@@ -40,10 +40,10 @@ public class CountUpTimer : MonoBehaviour
         StopAllCoroutines();
         m_timeInSeconds = secs;
         if (gameObject.activeInHierarchy)
-            StartCoroutine(UpdateCountDownTime(formatedText));
+            StartCoroutine(UpdateCountUpTime(formatedText));
     }
 
-    IEnumerator UpdateCountDownTime()
+    IEnumerator UpdateCountUpTime()
     {
         timerTxt.text = Utility.FormatTime(m_timeInSeconds);
         yield return new WaitForSeconds(1);
@@ -52,18 +52,18 @@ public class CountUpTimer : MonoBehaviour
         {
             // Each tick starts a fresh coroutine instead of looping. StopAllCoroutines in SetTime
             // still ends the chain.
-            StartCoroutine(UpdateCountDownTime());
+            StartCoroutine(UpdateCountUpTime());
         }
     }
 
-    IEnumerator UpdateCountDownTime(string formatedText)
+    IEnumerator UpdateCountUpTime(string formatedText)
     {
         timerTxt.text = string.Format(formatedText, Utility.FormatTime(m_timeInSeconds));
         yield return new WaitForSeconds(1);
         m_timeInSeconds++;
         if (m_timeInSeconds < 3600)
         {
-            StartCoroutine(UpdateCountDownTime(formatedText));
+            StartCoroutine(UpdateCountUpTime(formatedText));
         }
     }
 }
