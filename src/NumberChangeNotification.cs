@@ -16,7 +16,7 @@ public class NumberChangeNotification : MonoBehaviour {
     Color m_originalColor;
 
 
-    float m_tempTime;
+    float m_progress;
 
     string m_stringFormat = "{0}";
 
@@ -98,7 +98,7 @@ public class NumberChangeNotification : MonoBehaviour {
                     txtComp.color = Utility.NEGATIVE_COLOR;
                 }
 
-                m_tempTime = 0;
+                m_progress = 0;
                 txtComp.transform.localScale = Vector3.one * 1.2f;
                 StartCoroutine(UpdateCounting());
             }
@@ -113,11 +113,11 @@ public class NumberChangeNotification : MonoBehaviour {
     IEnumerator UpdateCounting()
     {
         yield return new WaitForEndOfFrame();
-        // Example: going from 100 to 150, a tempTime of 0.4 shows 120.
-        long delta = System.Convert.ToInt64(m_diff * m_tempTime);
+        // Example: going from 100 to 150, a progress of 0.4 shows 120.
+        long delta = System.Convert.ToInt64(m_diff * m_progress);
         txtComp.text = string.Format(m_stringFormat, Utility.FormatNumber((m_lastNumber + delta), 1));
-        m_tempTime += Time.deltaTime * 5;
-        if (m_tempTime >= 1)
+        m_progress += Time.deltaTime * 5;
+        if (m_progress >= 1)
         {
             m_lastNumber = m_newNumber;
             txtComp.text = string.Format(m_stringFormat, Utility.FormatNumber(m_lastNumber, 1));

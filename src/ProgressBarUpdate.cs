@@ -14,7 +14,7 @@ public class ProgressBarUpdate : MonoBehaviour
 
     float m_diff;
 
-    float m_tempTime;
+    float m_progress;
     public float updateTime = 0.2f;
     float m_multiplier;
 #region MonoBehavior Callbacks
@@ -49,7 +49,7 @@ public class ProgressBarUpdate : MonoBehaviour
             // While inactive, only the target is recorded and the slider value is left as it is.
             if (gameObject.activeInHierarchy)
             {
-                m_tempTime = 0;
+                m_progress = 0;
                 StartCoroutine(UpdateProgress());
             }
         }
@@ -58,10 +58,10 @@ public class ProgressBarUpdate : MonoBehaviour
     IEnumerator UpdateProgress()
     {
         yield return new WaitForEndOfFrame();
-        float delta = m_diff * m_tempTime;
+        float delta = m_diff * m_progress;
         sliderComp.value = m_lastNumber + delta;
-        m_tempTime += Time.deltaTime * m_multiplier;
-        if(m_tempTime >= 1)
+        m_progress += Time.deltaTime * m_multiplier;
+        if(m_progress >= 1)
         {
             m_lastNumber = m_newNumber;
             sliderComp.value = m_lastNumber;

@@ -11,7 +11,7 @@ public class TypeWritterEffect : MonoBehaviour {
 	
 	private string m_txt;
 	private float m_perSecondCount;
-	private float m_tempTime;
+	private float m_elapsedTime;
 
 	public bool startEffect = true;
 	
@@ -25,7 +25,7 @@ public class TypeWritterEffect : MonoBehaviour {
 		{
 			textObj = GetComponent<Text>();
 		}
-		m_tempTime = 0;
+		m_elapsedTime = 0;
 	}
 	
 	void Start () {
@@ -37,12 +37,12 @@ public class TypeWritterEffect : MonoBehaviour {
 			return;
 		}
 
-		if(m_tempTime < timeToFinish)
+		if(m_elapsedTime < timeToFinish)
 		{
-			m_tempTime = m_tempTime + Time.deltaTime;
+			m_elapsedTime = m_elapsedTime + Time.deltaTime;
 			// Shown characters grow linearly: 40 characters over 2 s show 20 at 1 s.
 			// Convert.ToInt32 rounds to the nearest whole number.
-			int charCnt = System.Convert.ToInt32(m_perSecondCount * m_tempTime);
+			int charCnt = System.Convert.ToInt32(m_perSecondCount * m_elapsedTime);
 			// The last frame can overshoot timeToFinish, so the count is clamped to the text
 			// length.
 			if(charCnt > m_txt.Length) charCnt = m_txt.Length;
@@ -54,10 +54,10 @@ public class TypeWritterEffect : MonoBehaviour {
 	{
 		// Only an unfinished reveal restarts; once finished, re-enabling keeps the full text. The
 		// Text object's name is the text id.
-		if(m_tempTime < timeToFinish) {
+		if(m_elapsedTime < timeToFinish) {
 			m_txt = LangaugesTextManager.Instance.GetTextById(textObj.name);
 			m_perSecondCount = m_txt.Length / timeToFinish ;
-			m_tempTime = 0;
+			m_elapsedTime = 0;
 			textObj.text = string.Empty;
 		}
 	}
