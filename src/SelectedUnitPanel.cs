@@ -24,9 +24,9 @@ public class SelectedUnitPanel : BasePanel
     /// <summary>
     /// Loads the unit image once. Later count changes go through UpdateQty without reloading it.
     /// </summary>
-    public void FillDetails(UnitInfo ui , int qty)
+    public void FillDetails(UnitInfo unitInfo , int qty)
     {
-        Texture2D unitImgData = Resources.Load("images/units/listing/" + ui.ImageName) as Texture2D;
+        Texture2D unitImgData = Resources.Load("images/units/listing/" + unitInfo.ImageName) as Texture2D;
 		if (unitImgData != null)
 		{
 			unitImg.sprite = Sprite.Create(unitImgData, new Rect(0, 0, unitImgData.width, unitImgData.height), new Vector2(0.5f, 0.5f));

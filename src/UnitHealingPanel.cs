@@ -37,9 +37,9 @@ public class UnitHealingPanel : BasePanel
     /// Call once per unit. Each call adds that unit's HealingQty to the screen's selected total
     /// again.
     /// </summary>
-    public void FillDetails(UnitInfo ui, HospitalScreenManager scrMgr)
+    public void FillDetails(UnitInfo unitInfo, HospitalScreenManager scrMgr)
     {
-        m_unitInfo = ui;
+        m_unitInfo = unitInfo;
         m_hospitalScrMgr = scrMgr;
 
         nameTxt.text = m_unitInfo.Name;

@@ -66,9 +66,9 @@ public class UnitInfoPanel : BasePanel
 		m_unitsScrMgr.UpdateInfo();
 	}
 
-	public void FillDetails(UnitInfo ui, UnitsScreenManager scrMgr)
+	public void FillDetails(UnitInfo unitInfo, UnitsScreenManager scrMgr)
 	{
-		m_unitInfo = ui;
+		m_unitInfo = unitInfo;
 		m_unitsScrMgr = scrMgr;
 
 		nameTxt.text = m_unitInfo.Name;

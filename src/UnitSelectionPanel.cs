@@ -58,9 +58,9 @@ public class UnitSelectionPanel : BasePanel
 		AddInSelectionList();
 	}
 
-	public void FillDetails(UnitInfo ui, UnitSelectionScreenManager scrMgr)
+	public void FillDetails(UnitInfo unitInfo, UnitSelectionScreenManager scrMgr)
 	{
-		m_unitInfo = ui;
+		m_unitInfo = unitInfo;
 		m_unitSelectionScrMgr = scrMgr;
 
 		nameTxt.text = m_unitInfo.Name;
